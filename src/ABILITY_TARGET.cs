@@ -1,0 +1,13 @@
+/// <summary>
+/// COUNT equals the number of entries before it, INVALIDE included.
+/// </summary>
+public enum ABILITY_TARGET
+{
+	INVALIDE = 0,
+	CHAMPION = 1,
+	MINION = 2,
+	MINION_STACK = 3,
+	MONSTER = 4,
+	PLAYER = 5,
+	COUNT = 6
+}

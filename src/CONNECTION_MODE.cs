@@ -1,0 +1,16 @@
+/// <summary>
+/// default(CONNECTION_MODE) is INVALIDE, not AUTO; COUNT = 9.
+/// </summary>
+public enum CONNECTION_MODE
+{
+	INVALIDE = 0,
+	AUTO = 1,
+	LOCALHOST = 2,
+	ONLINE_DEV_SERVER = 3,
+	ONLINE_TEST_SERVER = 4,
+	TF_FL_REVIEW_EUROPE = 5,
+	TF_FL_REVIEW_SYDNEY = 6,
+	TF_FL_EUROPE = 7,
+	TF_FL_SYDNEY = 8,
+	COUNT = 9
+}

@@ -1,0 +1,30 @@
+/// <summary>
+/// ALL = 1 is its own entry next to the single pages; COUNT = 23 counts entries 0 to 22.
+/// </summary>
+public enum GAME_PAGES
+{
+	INVALIDE = 0,
+	ALL = 1,
+	LANDINGPAGE = 2,
+	RADAR = 3,
+	PORTAL = 4,
+	SCANNER = 5,
+	DECK_SELECTION = 6,
+	MATCH_MAKING = 7,
+	DUEL = 8,
+	END_OF_MATCH = 9,
+	PLAYER_DEX = 10,
+	CRAFTING_LANDING = 11,
+	CRAFTING_CREATURES = 12,
+	CRAFTING_RESOURCES = 13,
+	CRAFTING_CRAFT = 14,
+	SHOP_LANDING = 15,
+	SHOP_BOOSTER = 16,
+	GUILDS = 17,
+	REWARDS = 18,
+	SUPPORT = 19,
+	DECK_CUSTOMIZATION = 20,
+	STORY = 21,
+	QUESTS = 22,
+	COUNT = 23
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Takes no arguments and returns nothing.
+/// </summary>
+public delegate void GenericDelegate();

@@ -1,0 +1,4 @@
+/// <summary>
+/// Takes no arguments, so handlers are given no state.
+/// </summary>
+public delegate void GenericMainMenustateChangeDelegate();

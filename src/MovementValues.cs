@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class MovementValues {
+    public AnimationCurve movement;
+    public float time;
+    public MOVE_GUID_BEHAVIOUR movementBehaviour;
+}

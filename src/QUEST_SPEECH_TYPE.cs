@@ -1,0 +1,16 @@
+/// <summary>
+/// NORMAL sits after all the special cases, so it is not the default; zero is INVALID.
+/// </summary>
+public enum QUEST_SPEECH_TYPE
+{
+    INVALID,
+    INSTANT_FINISH_TIMER,
+    ALL_QUESTS_COMPLETE_TIMER_NOT_STARTED,
+    QUEST_COMPLETE_TIMER_NOT_STARTED,
+    ONE_PORTAL_READY_TO_COLLECT,
+    MORE_THAN_ONE_PORTAL_READY_TO_COLLECT,
+    TIER_5_PORTAL_ROLLED,
+    ALL_PORTALS_COUNTING_DOWN,
+    NORMAL,
+    COUNT
+}
