@@ -26,6 +26,9 @@ public class AreaButtonSelectedHandler : MonoBehaviour
 	public const uint ANIMATION_SHRINK = 2;
 	public const uint ANIMATION_GROW = 3;
 
+	public enum AnimationStates : uint { ACTIVATE = ANIMATION_GROW, DEACTIVATE = ANIMATION_SHRINK }
+	public enum ArrowAnimationStates : uint { SHOW = ANIMATION_FROM_TOP, HIDE = ANIMATION_TO_TOP }
+
 	private bool _isActivated;
 
 	/// <summary>

@@ -1,6 +1,3 @@
-using EventHelper;
-using FreedomLife.CraftingSystems;
-using FreedomLife.TCPClient;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

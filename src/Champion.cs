@@ -116,7 +116,7 @@ public class Champion : Creature {
         DuelAbilityManager.abilityVisualizations.Add(new RPC_DS_Action_Ability(rpc.mGUID, rpc.mGUID, ABILITY_TARGET_ORDER.SEQUENZ, rpc.mEffect, rpc.mAllowMultipleEffects));
 
         // Update the champions lifebar with a coroutine for timed damage effect
-        PlayerInfo playerInfo = DuelManager.init.getPlayerByID(DuelManager.init.getPlayerIDOfCreature(rpc.mGUID));
+        RPC_Data_DS_Player playerInfo = DuelManager.init.getPlayerByID(DuelManager.init.getPlayerIDOfCreature(rpc.mGUID));
         RPC_Data_DS_Champion championData = playerInfo.champion;
 
         // Reads current hp from the player data rather than the rpc, so the bar shows the stored

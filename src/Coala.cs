@@ -1,6 +1,3 @@
-using Mapbox.Unity.MeshGeneration.Factories;
-using Mapbox.Unity.Utilities;
-using Mapbox.VectorTile;
 using System;
 using UnityEngine;
 using UnityEngine.Networking;

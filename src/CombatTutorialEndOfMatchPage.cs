@@ -1,5 +1,4 @@
 using UnityEngine;
-using XsollaAsset;
 using UnityEngine.UI;
 
 public class CombatTutorialEndOfMatchPage : BaseMenuPage<CombatTutorialEndOfMatchPage>, IPage

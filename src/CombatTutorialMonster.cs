@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-public delegate void TutorialMonsterAnimationReady(int id);
 public delegate void TutorialMonsterLogicalMax();
 
 /// <summary>

@@ -957,8 +957,8 @@ public class CraftingCreatures : CraftingPageBase<CraftingCreatures>, IPage
         if (_notCrafted && CreatureCraftable(activeRecipe, 1))
         {
             _fusionXpBackground.SetActive(true);
-            uint tier = (uint)RPC_LS_ClientDatabaseInit.instance.GetColorAndTierLevelForCreature(_fusionData.creature.id);
-            ushort xp = XpManager.GetXpFromCreature(_fusionData, 1, false);
+            uint tier = (uint)RPC_LS_ClientDatabaseInit.instance.GetColorAndTierLevelForCreature(_fusionData.creature.id).Value;
+            ushort xp = XpManager.GetXpFromCreature(_fusionData, 1, false, false);
             _fusionXpValueText.text = xp.ToString();
         }
 
@@ -1021,7 +1021,7 @@ public class CraftingCreatures : CraftingPageBase<CraftingCreatures>, IPage
         resourceIconClone4.color = Color.white;
         resourceBackground.color = Color.white;
         MainMenuManager.EndGlowing(MAINMENUBUTTONGLOW.LAB);
-        int SetIdForCreature = (int)(RPC_LS_ClientDatabaseInit.instance.GetColorAndSetIDForCreature(activeRecipe.mResult.mIdResult));
+        int SetIdForCreature = RPC_LS_ClientDatabaseInit.instance.GetColorAndSetIDForCreature(activeRecipe.mResult.mIdResult).Value;
         RPC_CS_Craft craft = new RPC_CS_Craft(RPC_LS_ClientDatabaseInit.instance.playerData.playerId,
             RPC_CRAFTING_TYPE.CRAFTING_TYPE_RESOURCE, (uint)SetIdForCreature, activeRecipe, (byte)countOfLastCraft);
 
@@ -1067,7 +1067,7 @@ public class CraftingCreatures : CraftingPageBase<CraftingCreatures>, IPage
         if (_notCrafted)
         {
             _notCrafted = false;
-            uint tier = (uint)RPC_LS_ClientDatabaseInit.instance.GetColorAndTierLevelForCreature(_fusionData.creature.id);
+            uint tier = (uint)RPC_LS_ClientDatabaseInit.instance.GetColorAndTierLevelForCreature(_fusionData.creature.id).Value;
             ushort xp = XpManager.GetXpFromCreature(_fusionData, 1, false, false);
             switch (_fusionData.creature.creatureType)
             {

@@ -573,7 +573,7 @@ public class CreatureManager : SingletonMonobehaviour<CreatureManager> {
 		go.GetComponent<Monster>()._visualization.material.SetFloat("_EffectMonsterStrength", 1f);
 		wrapper.pairHolder.gameObject.GetComponent<CreatureInfoActivator>().SetData(DuelManager.init.GetCreatureValues(rpc.mMonsters[0]), go.GetComponent<Monster>().visualization);
 
-		yield return StartCoroutine(AssetBundleDownloader.GetObject<GameObject>(RPC_LS_ClientDatabaseInit.instance.getABStringFromResource(DuelManager.init.GetCreatureValues(rpc.mMonsters[0]).CreatureID, CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE, getWithCardBG: true), RPC_LS_ClientDatabaseInit.instance.getABPrefabFromResource(DuelManager.init.GetCreatureValues(rpc.mMonsters[0]).CreatureID, CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE, getWithCardBG: true), delegate (GameObject result) {
+		yield return StartCoroutine(AssetBundleDownloader.GetObject<GameObject>(RPC_LS_ClientDatabaseInit.instance.getABStringFromResource(DuelManager.init.GetCreatureValues(rpc.mMonsters[0]).CreatureID, CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE, detailed: true), RPC_LS_ClientDatabaseInit.instance.getABPrefabFromResource(DuelManager.init.GetCreatureValues(rpc.mMonsters[0]).CreatureID, CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE, detailed: true), delegate (GameObject result) {
 			wrapper.pairGraphic.texture = result.GetComponent<SpriteHolder>().GetSpriteWithID(DuelManager.init.GetCreatureValues(rpc.mMonsters[0]).CreatureID).texture;
 		}));
 
@@ -594,7 +594,7 @@ public class CreatureManager : SingletonMonobehaviour<CreatureManager> {
 		go.transform.localPosition = Vector3.zero;
 
 		if(rpc != null && sprite != null) {
-			go.GetComponent<Monster>().Init(rpc, sprite, background);
+			go.GetComponent<Monster>().Init(rpc, sprite, background, 0);
 		}
 
 		return go;

@@ -1,5 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Services;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -427,7 +426,7 @@ public class DeckSelectionPage : BaseMenuPage<DeckSelectionPage>, IPage
             // manager allows it again.
             LeaderBoardManager.leaderBoardUpdatePossible = false;
             var request = new RPC_PS_Leaderboard_Get(RPC_LS_ClientDatabaseInit.instance.playerData.playerId);
-            LIVE_TCP_Connection_PS.instance.SendToPS(request);
+            LIVE_TCP_Connection_PS.instance.SendToPS(request, false);
         }
     }
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Static queue of duel actions from the server, played one at a time by a coroutine and routed to

@@ -1,4 +1,3 @@
-using Mapbox.VectorTile.Geometry;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -331,7 +331,7 @@ public static class FusionMaster
 				break;
 				
 			case ABILITY_TARGET.CHAMPION:
-				switch(locaValues.abilityType)
+				switch((ABILITY_TYPE)locaValues.abilityType)
 				{
 				case ABILITY_TYPE.DMG_SINGLE:
 				case ABILITY_TYPE.DMG_MULTI:
@@ -467,7 +467,7 @@ public static class FusionMaster
 		{
 			// The champion bonus multiplies HP by the champion's current CREATURE_HP passive
 			// bonus.
-			SET_ID setid = mDataSrc.laborData.GetSetBy(cfd.creature).setID;
+			int setid = mDataSrc.laborData.GetSetBy(cfd.creature).setID;
 			CraftingCreature champion_bonusGiver = mDataSrc.getChampion(setid);
 			CreatureFusionData cfd_bonusGiver = GetCreatureFusionData(champion_bonusGiver.id);
 			float modifier = cfd_bonusGiver.GETPassiveCurrent(CREATURE_PASSIVE_BONUS.CREATURE_HP);
@@ -698,7 +698,7 @@ public static class FusionMaster
 			}
 			else
 			{ // default bonus giver
-				SET_ID setid = mDataSrc.laborData.GetSetBy(cfd.creature).setID;
+				int setid = mDataSrc.laborData.GetSetBy(cfd.creature).setID;
 				CraftingCreature champion_bonusGiver_ = mDataSrc.getChampion(setid);
 				cfd_bonusGiver = GetCreatureFusionData(champion_bonusGiver_.id);
 			}

@@ -5,12 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using LitJson;
-using Mapbox.VectorTile;
-using Mapbox.VectorTile.Geometry;
-using Mapbox.VectorTile.ExtensionMethods;
 using Literal;
-using I2.Loc;
 
 /// <summary>
 /// Drives start-up. It moves saved keys to their current form, picks the tutorial or the landing
@@ -273,7 +268,7 @@ public class GameInitializer : SingletonMonobehaviour<GameInitializer>
                 _lastTrackedException = newException;
                 _appearedTime = System.DateTime.UtcNow;
                 RPC_TS_Client_Exception rpc = new RPC_TS_Client_Exception(accId, type, _lastTrackedException);
-                LIVE_TCP_Connection_TS.instance.SendToTS(rpc, throwAway: false);
+                LIVE_TCP_Connection_TS.instance.SendToTS(rpc, false);
                 break;
             default:
                 break;

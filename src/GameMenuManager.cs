@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using I2.Loc;
 
 /// <summary>
 /// Switches the game sub-menus. Entering radar or duel resets the main menu state to NONE.

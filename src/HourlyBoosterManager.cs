@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using I2.Loc;
 using UnityEngine.SceneManagement;
 
 /// <summary>

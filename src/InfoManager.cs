@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using SimpleJSON;
 
 /// <summary>
 /// Pop-up controller: the static methods fill one shared Instance from a prefab, and the callbacks

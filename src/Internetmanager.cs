@@ -241,7 +241,7 @@ public class InternetManager : AsyncComponent
 		foreach(KeyValuePair<TCP_Base, FL_RPCBase> tcp in _serverUnableToSendList)
 		{
 			if(tcp.Value != null)
-				StartCoroutine(tcp.Key.Send(tcp.Value, tcp.Value.mWaitForResponse));
+				StartCoroutine(((Base_TCP_Connection)tcp.Key).Send(tcp.Value, tcp.Value.mWaitForResponse));
 
 		}
 	}

@@ -1,5 +1,3 @@
-using Parse;
-using Prime31;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,3 @@
-using Gameplay.BattleField;
-using Menu;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

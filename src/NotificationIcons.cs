@@ -1,4 +1,3 @@
-using RpcDatasKind;
 using System;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO.Compression;
 using System.Linq;
-using Coala;
+using static Coala;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -161,7 +161,7 @@ public class PointsOfInterestManager : SingletonMonobehaviour<PointsOfInterestMa
 	{
 		var radarEvent = new RadarEvent
 		{
-			Position = new Coordinates(rpcData.mLat, rpcData.mLong, 0),
+			Position = new Coordinates(rpcData.mLong, rpcData.mLat, 0),
 			StartTimeUtc = rpcData.mTimestampUtcStart,
 			EndTimeUtc = rpcData.mTimestampUtcEnd,
 			EventType = rpcData.mEvent
@@ -349,7 +349,7 @@ public class PointsOfInterestManager : SingletonMonobehaviour<PointsOfInterestMa
 				new RPC_Data_TS_EventData(TrackingEventDataKey.VALUE, tileCount.ToString())
 			});
 
-			LIVE_TCP_Connection_TS.instance.SendToTS(trackingEvent, fireAndForget: false);
+			LIVE_TCP_Connection_TS.instance.SendToTS(trackingEvent, false);
 		}
 	}
 

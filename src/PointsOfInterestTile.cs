@@ -5,7 +5,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using Coala;
+using static Coala;
 using UnityEngine;
 using UnityEngine.Networking;
 

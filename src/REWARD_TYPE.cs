@@ -1,4 +1,3 @@
-using RpcDatasKind;
 
 /// <summary>
 /// Three members lack the REWARD_TYPE prefix but still take the next values, so reordering

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FantasyLords;
 
 /// <summary>
 /// Minigame reroll settings in wire order: a UINT1 count of UINT2 costs, a UINT1 maximum reroll

@@ -1,4 +1,3 @@
-using FL.Core;
 using UnityEngine;
 
 /// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
-using AssetBundles;
-using SharedModel.Meta.Objects;
 
 public class ResultChampion : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System;
-using Com.Zalnevik.Utils;
 using UnityEngine;
 
 /// <summary>

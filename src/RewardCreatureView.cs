@@ -1,5 +1,4 @@
 using System.Collections;
-using Com.Zalnevik.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Com.Zalnevik.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using FL.Core;
 
 public class ScannerManager : SingletonMonobehaviour<ScannerManager>
 {

@@ -141,6 +141,7 @@ public enum TrackingEventDataKey : int
     /// COUNT equals the number of real keys plus INVALIDE and can size arrays indexed by this enum.
     /// </summary>
     COUNT,
+    TEDK_INVALID = INVALIDE,
 }
 
 /// <summary>

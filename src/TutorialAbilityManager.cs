@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-public delegate void TutorialBanishMinionReady(int monsterId);
-public delegate void TutorialSequenzReady();
 
 /// <summary>
 /// Shared state here is static and must be cleared by Reset between tutorial runs.

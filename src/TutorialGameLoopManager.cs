@@ -1,4 +1,3 @@
-using FL.Core;
 
 /// <summary>
 /// Holds a loading screen flag that starts true when the singleton initializes.

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine.Analytics;
 
-public delegate void TutorialFinishedDelegate();
 
 /// <summary>
 /// Drives the tutorial: maps states to popup prefabs, swaps the active popup on each state change

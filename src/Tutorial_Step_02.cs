@@ -5,8 +5,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using Vector2I = Utility.Vector2I;
-using Coordinates = Utility.Coordinates;
 
 public class Tutorial_Step_02 : TutorialBasePopUp
 {

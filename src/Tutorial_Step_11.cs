@@ -1,4 +1,3 @@
-using Mapbox.VectorTile.Geometry;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

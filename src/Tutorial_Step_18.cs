@@ -450,8 +450,8 @@ public class Tutorial_Step_18 : TutorialDuelBase
                 }
 
 
-                _circle.transform.sizeDelta = _advisorData[_contentIndex].advisorData[_subContentIndex].circleDimensions;
-                _circle.transform.anchoredPosition = _advisorData[_contentIndex].advisorData[_subContentIndex].circlePosition;
+                ((RectTransform)_circle.transform).sizeDelta = _advisorData[_contentIndex].advisorData[_subContentIndex].circleDimensions;
+                ((RectTransform)_circle.transform).anchoredPosition = _advisorData[_contentIndex].advisorData[_subContentIndex].circlePosition;
                 _overlay.SetActive(true);
             }
             _textBackground.gameObject.SetActive(true);

@@ -1,4 +1,3 @@
-using FL.Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -46,7 +45,7 @@ public class VersionChecker : SingletonMonobehaviour<VersionChecker>
     {
         LIVE_TCP_Connection_VS.instance.SendToVS(new RPC_VS_IngameVersionCheck(
             new RPC_Data_VersionNumber(Config.version, clientdataVersion),
-            Config.clientType, upcomingGamePage));
+            Config.clientType, upcomingGamePage), false);
     }
 
     /// <summary>
