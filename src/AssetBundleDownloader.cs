@@ -82,11 +82,48 @@ public static class AssetBundleDownloader
         {
             UpdateProgress(bundles.Count, bundles.Count);
             GamestateManager.ChangeGamestateTo(GAMESTATE.LOGINCHECK);
+            LogInOrRegister();
         }
         if (onDone != null)
         {
             onDone();
         }
+    }
+
+    /// <summary>
+    /// A saved account logs in with its saved password; a new player goes to the tutorial and is
+    /// registered when it ends, with a new password kept beside the account id the reply brings.
+    /// </summary>
+    private static void LogInOrRegister()
+    {
+        if (ObscuredPrefs.HasKey("accountID"))
+        {
+            GamestateManager.ChangeGamestateTo(GAMESTATE.LOGIN);
+            LIVE_TCP_Connection_LS.instance.SendToLS(new RPC_LS_Player_Login(ObscuredPrefs.GetUInt("accountID"), ObscuredPrefs.GetString("password")), true);
+            return;
+        }
+        TutorialManager.EventTutorialFinished -= Register;
+        TutorialManager.EventTutorialFinished += Register;
+        GamestateManager.ChangeGamestateTo(GAMESTATE.REGISTER);
+    }
+
+    private static void Register()
+    {
+        TutorialManager.EventTutorialFinished -= Register;
+        ObscuredPrefs.SetString("password", Guid.NewGuid().ToString("N"));
+        NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent += OnRegistered;
+        LIVE_TCP_Connection_LS.instance.SendToLS(new RPC_LS_Player_Registration(Utility.deviceId, SystemInfo.deviceModel, SystemInfo.operatingSystem,
+            System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName, ObscuredPrefs.GetString("password")), true);
+    }
+
+    /// <summary>
+    /// The new account is saved, and the game starts again to log in with it.
+    /// </summary>
+    private static void OnRegistered(RPC_LS_ClientDatabaseInit rpc)
+    {
+        NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent -= OnRegistered;
+        ObscuredPrefs.SetUInt("accountID", rpc.playerData.playerId);
+        GameInitializer.Instance.OnDirectAfterTutorial(ASSETBUNDLE_DOWNLOAD.AFTER_TUTORIAL);
     }
 
     /// <summary>

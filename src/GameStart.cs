@@ -20,6 +20,11 @@ public static class GameStart
         EngineHost.RegisterScene(1, "tutorial", BuildTutorial);
         EngineHost.RegisterScene(2, "landingpage", BuildLandingPage);
 
+        // Prefabs that the game loads by a name other than their component's, with the components
+        // it takes from the instance.
+        EngineHost.RegisterPrefab("Blur", typeof(RawImage));
+        EngineHost.RegisterPrefab("NoInternetOverlay", typeof(RawImage), typeof(NoInternetOverlay), typeof(Text));
+
         return EngineHost.Run(args.Length > 0 ? args[0] : null);
     }
 
@@ -42,14 +47,20 @@ public static class GameStart
         LIVE_TCP_Connection_VS vs = generator.GetComponent<LIVE_TCP_Connection_VS>();
         vs.connectionMode = CONNECTION_MODE.LOCALHOST;
 
-        Kept("Utility", typeof(Utility));
+        Utility utility = Kept("Utility", typeof(Utility)).GetComponent<Utility>();
+        // One colour a SET_COLOR, from INVALIDE to RAINBOW.
+        utility.ResourceColorTypes = new[] { Color.gray, Color.red, Color.green, new Color(0f, 0f, 1f), Color.yellow, new Color(1f, 0.5f, 0f), new Color(0.6f, 0.2f, 0.8f), Color.white };
+        utility.FusionProgressColorTypes = new[] { Color.yellow, Color.green };
+        utility.CapReachingColors = new[] { new Utility.CapReachingColor { percentage = 90f, color = Color.red } };
         Child(generator, "GameInitializer", typeof(GameInitializer));
 
         InternetManager internet = Child(generator, "InternetManager", typeof(InternetManager)).GetComponent<InternetManager>();
         Set(internet, "_timeoutInMS", 10000);
         Set(internet, "_maxReconnectTries", 3);
+        Set(internet, "_overlayGameObject", Resources.Load<GameObject>("NoInternetOverlay"));
+        Set(internet, "_assetBundleErrorOverlay", Resources.Load<GameObject>("AssetBundleDownloadError"));
 
-        Kept("AudioManager", typeof(AudioManager));
+        BuildAudio();
         Child(generator, "Services", typeof(Services));
         Kept("PopupCanvas", typeof(Canvas), typeof(PopUpCanvas));
         Kept("BorderCanvas", typeof(Canvas));
@@ -63,9 +74,26 @@ public static class GameStart
         Child(generator, "MainMenuLoadingScreen", typeof(MainMenuLoadingScreen));
         Child(generator, "TutorialGameLoopManager", typeof(TutorialGameLoopManager));
         Child(generator, "GUILockManager", typeof(GUILockManager));
-        Child(generator, "BlurManager", typeof(BlurManager));
+        Set(Child(generator, "BlurManager", typeof(BlurManager)).GetComponent<BlurManager>(), "_blurGO", Resources.Load<GameObject>("Blur"));
 
         BuildMainMenuBar();
+    }
+
+    /// <summary>
+    /// The audio manager with one sound object a sound and one music object a track, each registering
+    /// itself under its file.
+    /// </summary>
+    private static void BuildAudio()
+    {
+        GameObject audio = Kept("AudioManager", typeof(AudioManager));
+        foreach (SFXFILES file in Enum.GetValues(typeof(SFXFILES)))
+        {
+            Set(Child(audio, file.ToString(), typeof(AudioFile)).GetComponent<AudioFile>(), "_file", file);
+        }
+        foreach (BGMFILES file in Enum.GetValues(typeof(BGMFILES)))
+        {
+            Set(Child(audio, file.ToString(), typeof(BGMFile)).GetComponent<BGMFile>(), "_file", file);
+        }
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// Listens on 127.0.0.1 and ::1 at the role's LOCALHOST port.
+        /// Listens on 127.0.0.1 and ::1 (where the machine has it) at the role's LOCALHOST port.
         /// </summary>
         public static void Listen(FL_SERVER server)
         {
@@ -38,8 +38,15 @@ namespace StandInServer
             foreach (IPAddress ip in new[] { IPAddress.Loopback, IPAddress.IPv6Loopback })
             {
                 TcpListener listener = new TcpListener(ip, port);
-                listener.Start();
-                _ = Accept(server, listener);
+                try
+                {
+                    listener.Start();
+                    _ = Accept(server, listener);
+                }
+                catch (SocketException e) when (ip.Equals(IPAddress.IPv6Loopback) && e.SocketErrorCode != SocketError.AddressAlreadyInUse)
+                {
+                    Program.Print(RoleNames[(int)server] + " not on ::1: " + e.Message);
+                }
             }
         }
 

@@ -15,10 +15,7 @@ namespace UnityEngine.Networking
         public string text => data == null ? "" : Encoding.UTF8.GetString(data);
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
@@ -41,7 +38,6 @@ namespace UnityEngine.Networking
         // Set for failures of the transfer itself; an HTTP error status is not one (see responseCode).
         public string error { get; private set; }
         public bool isError => error != null;
-        public bool isDone => operation != null && operation.isDone;
 
         public void SetRequestHeader(string name, string value) => requestHeaders[name] = value;
 
@@ -54,7 +50,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation Send()
         {
             if (operation != null) return operation;
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new UnityWebRequestAsyncOperation();
             Task.Run(Run);
             return operation;
         }
@@ -87,8 +83,7 @@ namespace UnityEngine.Networking
             }
             catch (OperationCanceledException) when (cancel.IsCancellationRequested) { error = "Request aborted"; }
             catch (Exception e) { error = e.Message; }
-            operation.progress = 1f;
-            operation.isDone = true;
+            operation.Complete();
         }
 
         // Aborts a transfer still running.
