@@ -116,10 +116,22 @@ public static class GameStart
         Set(menu, "_mainMenuButtons", buttons);
     }
 
+    /// <summary>
+    /// The tutorial: TutorialManager under the Canvas with its step prefabs, Tutorial_Step_01 to 24
+    /// in their TUTORIAL_STATE order, starting at the first.
+    /// </summary>
     private static void BuildTutorial()
     {
         Stage("Main Camera", typeof(Camera));
-        Stage("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
+        GameObject canvas = Stage("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
+        TutorialManager tutorial = Child(canvas, "TutorialManager", typeof(TutorialManager)).GetComponent<TutorialManager>();
+        List<GameObject> steps = new List<GameObject>();
+        for (int i = 1; i < (int)TUTORIAL_STATE.COUNT; i++)
+        {
+            steps.Add(Resources.Load<GameObject>("Tutorial_Step_" + i.ToString("00")));
+        }
+        Set(tutorial, "_tutorialPopUps", steps);
+        Set(tutorial, "_initState", TUTORIAL_STATE.TUTORIAL_STATE_01);
     }
 
     /// <summary>
