@@ -26,6 +26,7 @@ public static class AssetBundleDownloader
     private static Dictionary<string, byte[]> _downloadedBundles = new Dictionary<string, byte[]>();
     private static Dictionary<string, AssetBundle> _loadedBundles = new Dictionary<string, AssetBundle>();
     private static HashSet<string> _bundlesInLoading = new HashSet<string>();
+    private static string _newPassword;
 
     /// <summary>
     /// Takes the bundle lists of the version response, then loads the string table and downloads
@@ -92,10 +93,14 @@ public static class AssetBundleDownloader
 
     /// <summary>
     /// A saved account logs in with its saved password; a new player goes to the tutorial and is
-    /// registered when it ends, with a new password kept beside the account id the reply brings.
+    /// registered when it ends. Registering, or switching to another account with its name and switch
+    /// code, saves the account id that the reply brings with the password it used, and starts again.
     /// </summary>
     private static void LogInOrRegister()
     {
+        NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent -= OnAccountChanged;
+        LoginPopUp.EventLoginWithCode -= SwitchDevice;
+        LoginPopUp.EventLoginWithCode += SwitchDevice;
         if (ObscuredPrefs.HasKey("accountID"))
         {
             GamestateManager.ChangeGamestateTo(GAMESTATE.LOGIN);
@@ -110,19 +115,29 @@ public static class AssetBundleDownloader
     private static void Register()
     {
         TutorialManager.EventTutorialFinished -= Register;
-        ObscuredPrefs.SetString("password", Guid.NewGuid().ToString("N"));
-        NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent += OnRegistered;
-        LIVE_TCP_Connection_LS.instance.SendToLS(new RPC_LS_Player_Registration(Utility.deviceId, SystemInfo.deviceModel, SystemInfo.operatingSystem,
-            System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName, ObscuredPrefs.GetString("password")), true);
+        _newPassword = Guid.NewGuid().ToString("N");
+        ChangeAccount(new RPC_LS_Player_Registration(Utility.deviceId, SystemInfo.deviceModel, SystemInfo.operatingSystem,
+            System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName, _newPassword));
     }
 
-    /// <summary>
-    /// The new account is saved, and the game starts again to log in with it.
-    /// </summary>
-    private static void OnRegistered(RPC_LS_ClientDatabaseInit rpc)
+    private static void SwitchDevice(string accountName, string switchCode)
     {
-        NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent -= OnRegistered;
+        _newPassword = switchCode;
+        ChangeAccount(new RPC_LS_Device_Switch(accountName, switchCode));
+    }
+
+    private static void ChangeAccount(FL_RPCBase rpc)
+    {
+        NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent -= OnAccountChanged;
+        NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent += OnAccountChanged;
+        LIVE_TCP_Connection_LS.instance.SendToLS(rpc, true);
+    }
+
+    private static void OnAccountChanged(RPC_LS_ClientDatabaseInit rpc)
+    {
+        NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent -= OnAccountChanged;
         ObscuredPrefs.SetUInt("accountID", rpc.playerData.playerId);
+        ObscuredPrefs.SetString("password", _newPassword);
         GameInitializer.Instance.OnDirectAfterTutorial(ASSETBUNDLE_DOWNLOAD.AFTER_TUTORIAL);
     }
 

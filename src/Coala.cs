@@ -31,6 +31,11 @@ public class Coala : MonoBehaviour
 
     private const string ApiKey = "YOUR_API_KEY";
 
+    /// <summary>
+    /// The service's address, a setting like the map's URL; the start points it at this machine.
+    /// </summary>
+    public static string ServerAddress = "http://coala-server.example:25000";
+
     [System.Serializable]
     public struct Poi
     {
@@ -61,7 +66,7 @@ public class Coala : MonoBehaviour
         float time_start = Time.time;
 
         string request_url =
-            $"http://coala-server.example:25000/coala?zoom=14&tile_x={index.x}&tile_y={index.y}&format=JSON&&api_key={ApiKey}&content=poi";
+            $"{ServerAddress}/coala?zoom=14&tile_x={index.x}&tile_y={index.y}&format=JSON&&api_key={ApiKey}&content=poi";
         // The logs use this copy, with the key masked.
         string log_url = request_url.Replace(ApiKey, "***");
 

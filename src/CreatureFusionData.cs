@@ -6,6 +6,7 @@ using System.Collections.Generic;
 /// level, and the bonuses at both levels. DuplicatesAvailable and fusionStatus are the player's live
 /// values, set on each copy FusionMaster hands out.
 /// </summary>
+[System.Serializable]
 public class CreatureFusionData
 {
     public CraftingCreature creature;

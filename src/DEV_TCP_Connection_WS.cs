@@ -4,6 +4,12 @@ public class DEV_TCP_Connection_WS : Base_TCP_Connection_WS
 {
 	public static DEV_TCP_Connection_WS instance;
 
+	/// <summary>
+	/// The world server to use, set in the inspector.
+	/// </summary>
+	[UnityEngine.SerializeField] private string _host = "world-server.example";
+	[UnityEngine.SerializeField] private int _port = 26104;
+
 
 	void Awake()
 	{
@@ -12,8 +18,8 @@ public class DEV_TCP_Connection_WS : Base_TCP_Connection_WS
 		// The static instance points at the most recently awakened object.
 		instance = this;
 
-		// The connection data is fixed to the world server host and port once Awake has run.
-		setConnectionData(new RPC_Data_ServerConnection(FL_SERVER.FL_SERVER_WORLD, "world-server.example", 26104));
+		// The connection data is the inspector's world server host and port once Awake has run.
+		setConnectionData(new RPC_Data_ServerConnection(FL_SERVER.FL_SERVER_WORLD, _host, _port));
 	}
 	
 	void OnDestroy()

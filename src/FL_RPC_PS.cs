@@ -698,7 +698,7 @@ public class RPC_PS_Friendlist_Action : RPCDirection_to_Server  {
 	private uint idPlayerSend;
 	private uint idPlayerTargetFriend;
 	public RPC_PS_Friendlist_Action()
-        : base(FL_RPCTYPE.FL_RPCTYPE_PS_FRIENDLIST_ADD)
+        : base(FL_RPCTYPE.FL_RPCTYPE_PS_FRIENDLIST_ACTION)
     {
 
 	}

@@ -100,6 +100,7 @@ public class GameInitializer : SingletonMonobehaviour<GameInitializer>
         if (_isFirstStart)
         {
             InfoManager.Init();
+            ShopManager.EventInitProductInformations += ShopPage.OnGettingGoogleProducts;
             ShopManager.Init();
             DuelManager.Init();
 

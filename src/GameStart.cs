@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -8,13 +9,15 @@ using UnityEngine.UI;
 /// <summary>
 /// The start: registers the scenes and the prefab table, then runs the player loop. The scenes are
 /// built here as the engine's scene data would hold them: plain GameObjects with their components
-/// and the inspector values the game needs. The one optional argument names the scene to begin with.
+/// and the inspector values the game needs. The first optional argument names the scene to begin
+/// with (a developer tool's scene is named after the tool), the second the connection mode.
 /// </summary>
 public static class GameStart
 {
     public static int Main(string[] args)
     {
-        Utility.connectToServer = CONNECTION_MODE.LOCALHOST;
+        // The second optional argument is the developer's switch of the servers' connection mode.
+        Utility.connectToServer = args.Length > 1 ? (CONNECTION_MODE)Enum.Parse(typeof(CONNECTION_MODE), args[1]) : CONNECTION_MODE.LOCALHOST;
 
         EngineHost.RegisterScene(0, "start", BuildStart);
         EngineHost.RegisterScene(1, "tutorial", BuildTutorial);
@@ -24,7 +27,46 @@ public static class GameStart
         // it takes from the instance.
         EngineHost.RegisterPrefab("Blur", typeof(RawImage));
         EngineHost.RegisterPrefab("NoInternetOverlay", typeof(RawImage), typeof(NoInternetOverlay), typeof(Text));
+        SetUpTutorialSteps();
+        EngineHost.RegisterPrefabSetup("SupportPage", page => { SetUpSupportLogin(page); SetUpSupportTabs(page); });
+        EngineHost.RegisterPrefab("PrivacyPolicyText", typeof(Text));
+        EngineHost.RegisterPrefabSetup("NoInternetOverlay", SetUpNoInternetOverlay);
+        EngineHost.RegisterPrefabSetup("AssetBundleDownloadError", go =>
+        {
+            Label(go, "ASSETBUNDLE_DOWNLOAD_ERROR_HEADER");
+            Child(go, "RestartButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(go.GetComponent<AssetBundleDownloadError>().OnRestart);
+        });
+        Type[] tools = { typeof(NetworkDebugTool), typeof(DEV_TCP_Connection_LS), typeof(DEV_TCP_Connection_MMS), typeof(DEV_TCP_Connection_PS),
+            typeof(DEV_TCP_Connection_SS), typeof(DEV_TCP_Connection_VS) };
+        FL_SERVER[] servers = { FL_SERVER.FL_SERVER_LOGIN, FL_SERVER.FL_SERVER_LOGIN, FL_SERVER.FL_SERVER_MACHTMAKING, FL_SERVER.FL_SERVER_PROFILE,
+            FL_SERVER.FL_SERVER_SHOP, FL_SERVER.FL_SERVER_VERSION };
+        for (int i = 0; i < tools.Length; i++)
+        {
+            Type tool = tools[i];
+            FL_SERVER server = servers[i];
+            EngineHost.RegisterScene(20 + i, tool.Name, () => BuildDevScene(tool, server));
+        }
+        EngineHost.RegisterPrefab("CurrencyView", typeof(CurrencyView), typeof(Button));
+        foreach (string box in new[] { "InfoBox", "InfoBoxWithStoreLink", "NotificationPopUp", "QuestionBox", "PauseBox", "ReconnectionBox",
+            "BuyDialog", "ShopOfferBuyPopUp", "HardCurrencySuccessBuyPopUp" })
+        {
+            EngineHost.RegisterPrefab(box, typeof(InfoManager), typeof(Animation));
+            EngineHost.RegisterPrefabSetup(box, SetUpInfoBox);
+        }
+        EngineHost.RegisterPrefabSetup("PlayerDexPage", SetUpPlayerDexPage);
+        EngineHost.RegisterPrefab("InboxItem", typeof(Notification), typeof(LayoutElement));
+        EngineHost.RegisterPrefab("FriendlistItem", typeof(FriendItem));
+        EngineHost.RegisterPrefabSetup("RadarPage", SetUpRadarXpButton);
+        EngineHost.RegisterPrefab("QuestPage", typeof(QuestPage), typeof(Animation));
+        EngineHost.RegisterPrefabSetup("QuestPage", SetUpQuestPage);
+        SetUpShopAndRewards();
+        SetUpDuelPrefabs();
+        EngineHost.RegisterScene(40, "FLDuellDebugGUI", BuildDuelDebugGUI);
+        EngineHost.RegisterScene(41, "FLDuelDebugController", BuildDuelDebugController);
+        SetUpRadar();
+        EngineHost.RegisterScene(30, "DEV_FLWorldMovementGUI", BuildWorldMovementTool);
 
+        SetUpCrafting();
         return EngineHost.Run(args.Length > 0 ? args[0] : null);
     }
 
@@ -77,6 +119,7 @@ public static class GameStart
         Set(Child(generator, "BlurManager", typeof(BlurManager)).GetComponent<BlurManager>(), "_blurGO", Resources.Load<GameObject>("Blur"));
 
         BuildMainMenuBar();
+        SetUpLevelBadges(generator.GetComponentInChildren<XpManager>());
     }
 
     /// <summary>
@@ -124,7 +167,15 @@ public static class GameStart
     {
         Stage("Main Camera", typeof(Camera));
         GameObject canvas = Stage("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
-        TutorialManager tutorial = Child(canvas, "TutorialManager", typeof(TutorialManager)).GetComponent<TutorialManager>();
+        RawImage background = Child(canvas, "Background", typeof(RawImage)).GetComponent<RawImage>();
+        Child(canvas, "CreatureActivator", typeof(Image), typeof(CreatureActivator));
+        // The combat tutorial's managers sit above the steps, where the board's cards look them up.
+        TutorialManager tutorial = Child(canvas, "TutorialManager", typeof(TutorialManager), typeof(CombatTutorialManager), typeof(TutorialAbilityManager))
+            .GetComponent<TutorialManager>();
+        Set(tutorial, "_backgroundReference", background);
+        GameObject overlay = Child(tutorial.gameObject, "ClickOverlay", typeof(Image), typeof(Button));
+        overlay.GetComponent<Button>().onClick.AddListener(tutorial.ExecuteClickEvent);
+        Set(tutorial, "_clickOverlay", overlay);
         List<GameObject> steps = new List<GameObject>();
         for (int i = 1; i < (int)TUTORIAL_STATE.COUNT; i++)
         {
@@ -132,6 +183,237 @@ public static class GameStart
         }
         Set(tutorial, "_tutorialPopUps", steps);
         Set(tutorial, "_initState", TUTORIAL_STATE.TUTORIAL_STATE_01);
+    }
+
+    /// <summary>
+    /// The tutorial's step prefabs: each tracks its own state and hands on to the next (22 to the
+    /// story, 24, then 23, which registers), with the lists the steps read.
+    /// </summary>
+    private static void SetUpTutorialSteps()
+    {
+        foreach (Type animated in new[] { typeof(Tutorial_Step_04), typeof(Tutorial_Step_09), typeof(Tutorial_Step_16), typeof(Tutorial_Step_18),
+            typeof(Tutorial_Step_20), typeof(Tutorial_Step_21) })
+        {
+            EngineHost.RegisterPrefab(animated.Name, animated, typeof(Animation));
+        }
+        // A board card: its picture flips (the flip's animation event reaches CombatEventForward), a tap
+        // uncovers it.
+        EngineHost.RegisterPrefab("CTMonster", typeof(RawImage), typeof(Animation), typeof(Button), typeof(CombatTutorialMonster), typeof(CombatEventForward));
+        EngineHost.RegisterPrefabSetup("CTMonster", go =>
+        {
+            CombatTutorialMonster card = go.GetComponent<CombatTutorialMonster>();
+            Set(card, "_visualization", go.GetComponent<RawImage>());
+            Set(card, "_button", go.GetComponent<Button>());
+            go.GetComponent<Button>().onClick.AddListener(card.PlayUncoverAnimation);
+            card.statusEffectIcon = Child(go, "Blocked", typeof(Image)).GetComponent<Image>();
+            card.statusEffectIconForText = Child(go, "BlockedTurns", typeof(Image)).GetComponent<Image>();
+            card.MonsterTexture = null;
+            Unset(card, "CTutorialManager");
+            Unset(go.GetComponent<CombatEventForward>(), "CTMonster");
+        });
+        EngineHost.RegisterPrefab("CTRow", typeof(HorizontalLayoutGroup));
+        for (int i = 1; i < (int)TUTORIAL_STATE.COUNT; i++)
+        {
+            TUTORIAL_STATE state = (TUTORIAL_STATE)i;
+            TUTORIAL_STATE next = state == TUTORIAL_STATE.TUTORIAL_STATE_22 ? TUTORIAL_STATE.TUTORIAL_STATE_24
+                : state == TUTORIAL_STATE.TUTORIAL_STATE_24 ? TUTORIAL_STATE.TUTORIAL_STATE_23 : state + 1;
+            EngineHost.RegisterPrefabSetup("Tutorial_Step_" + i.ToString("00"), go =>
+            {
+                TutorialBasePopUp step = go.GetComponent<TutorialBasePopUp>();
+                Set(step, "_trackingState", state);
+                Set(step, "_targetState", next);
+                SetUpTutorialStep(step);
+            });
+        }
+    }
+
+    /// <summary>
+    /// A step's inspector values: two texts (or pictures) to tap through, arrows hidden until a step
+    /// points one, the currency views' labels, a rewards page with one creature that finishes the
+    /// step, and what the single steps read.
+    /// </summary>
+    private static void SetUpTutorialStep(TutorialBasePopUp step)
+    {
+        string key = step.name.ToUpper() + "_";
+        foreach (FieldInfo f in step.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+        {
+            object value = f.GetValue(step);
+            if (f.Name == "_locaKeys")
+            {
+                f.SetValue(step, new List<string> { key + 0, key + 1 });
+            }
+            else if (f.Name == "_tutorialLocaData")
+            {
+                f.SetValue(step, new List<TutorialLocaData> { new TutorialLocaData { key = key + 0, tabToContinueActive = true }, new TutorialLocaData { key = key + 1, tabToContinueActive = true } });
+            }
+            else if (f.Name == "_textures")
+            {
+                f.SetValue(step, new List<Texture2D> { new Texture2D(), new Texture2D() });
+            }
+            else if (value is TutorialArrow arrow)
+            {
+                arrow.gameObject.SetActive(false);
+            }
+            else if (value is TutorialCurrencyViewController currencies)
+            {
+                foreach (string view in new[] { "_softCurrencyView", "_hardCurrencyView", "_resourceCurrencyView" })
+                {
+                    TutorialCurrencyView currency = Get<TutorialCurrencyView>(currencies, view);
+                    Set(currency, "_amountText", Child(currency.gameObject, "Amount", typeof(Text)).GetComponent<Text>());
+                }
+            }
+            else if (value is TutorialRewardsPage page)
+            {
+                page.EventOnFinish.AddListener(step.NextState);
+                MinionsForFirstMonsterHandler minions = Get<TutorialRewardCreatureView>(page, "_creatureView").MinionsView;
+                Set(minions, "_minionHolder", Child(minions.gameObject, "Minions"));
+                foreach (MonoBehaviour view in new MonoBehaviour[] { Get<TutorialRewardCreatureView>(page, "_creatureView"), Get<TutorialRewardCurrencyView>(page, "_currencyView") })
+                {
+                    AdvisorView advisor = Get<AdvisorView>(view, "_advisorView");
+                    advisor.AdvisorText = Child(advisor.gameObject, "Text", typeof(Text)).GetComponent<Text>();
+                }
+                Set(page, "_effects", new[] { Child(page.gameObject, "Effect") });
+                Set(step, "_rewards", new List<TutorialRewardData> { new TutorialRewardData { rewardType = REWARD_TYPE.REWARD_TYPE_CREATURE,
+                    locaKeyName = "CreatureName1", fusionData = new CreatureFusionData { Level = 1, DuplicatesAvailable = 1, DuplicatesNeeded = 2 },
+                    advisorLocaKeys = new[] { key + "REWARD" }, texture = new Texture2D() } });
+            }
+        }
+        switch (step)
+        {
+            case Tutorial_Step_04 s:
+                // The opponent uncovers cards 0 and 4, the player is led to 2 and 6 (a pair), then picks
+                // freely; on its second turn the opponent pairs creature 0, which beats the player.
+                SetUpDuel(s, new[] { 0, 1, 2, 2, 0, 3, 1, 3 }, 7);
+                Set(s, "_enemySecondMonsterIndex", 4);
+                List<TutorialAdvisorDataList> advisor = Get<List<TutorialAdvisorDataList>>(s, "_advisorData");
+                advisor[2] = Advisor(key + 2, 2);
+                advisor[3] = Advisor(key + 3, 6);
+                break;
+            case Tutorial_Step_06 s:
+                SetUpDecks(s);
+                break;
+            case Tutorial_Step_09 s:
+                // The player's first creature, uncovered first, beats the opponent at once.
+                SetUpDuel(s, new[] { 1, 1, 2, 2, 3, 3, 4, 4 }, 2);
+                Replace(s, "PlayerChampion", Get<CombatTutorialChampion>(s, "_playerChampion").gameObject);
+                Replace(s, "EnemyChampion", Get<CombatTutorialChampion>(s, "_enemyChampion").gameObject);
+                break;
+            case Tutorial_Step_11 s:
+                Set(s, "_radarViewPrefab", Resources.Load<GameObject>("RadarView"));
+                Set(s, "_radarModel", new TextAsset("{\"Weather\":0,\"Time\":12}"));
+                Set(s, "_maxXP", 100);
+                Set(s, "_advisorData", new List<TutorialAdvisorDataList> { Advisor(key + 0, 0), Advisor(key + 1, 0) });
+                Get<List<TutorialAdvisorDataList>>(s, "_advisorData")[1].advisorData.Add(Advisor(key + 2, 0).advisorData[0]);
+                GameObject transition = Child(s.gameObject, "MinigameTransition");
+                AnimatorEvents events = Child(transition, "Effect", typeof(AnimatorEvents)).GetComponent<AnimatorEvents>();
+                Set(events, "Events", new[] { new AnimatorEvents.EventWrapper { EventName = "EnableNextScreen", Event = new UnityEngine.Events.UnityEvent() } });
+                Set(s, "_minigameTransition", transition);
+                Get<GameObject>(s, "_minigame").SetActive(false);
+                break;
+            case Tutorial_Step_08 s:
+                Get<GameObject>(s, "_fusionParticle").AddComponent<ParticleSystem>();
+                Get<FlyingXp>(s, "_flyingXp").gameObject.AddComponent<Animator>();
+                break;
+            case Tutorial_Step_14 s:
+                SetUpDecks(s);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// The deck view of steps 06 and 14: a row holding three decks.
+    /// </summary>
+    private static void SetUpDecks(TutorialBasePopUp step)
+    {
+        GameObject row = Child(step.gameObject, "Row", typeof(HorizontalLayoutGroup), typeof(DeckHolder));
+        for (int i = 0; i < 3; i++)
+        {
+            row.GetComponent<DeckHolder>().decks.Add(Child(row, "Deck", typeof(Deck)).GetComponent<Deck>());
+        }
+        Set(step, "_rowHolder", new List<HorizontalLayoutGroup> { row.GetComponent<HorizontalLayoutGroup>() });
+    }
+
+    /// <summary>
+    /// A duel step: the board's card and row prefabs, the turn badge, both champions, one creature a
+    /// card (the ids in the order the cards are uncovered; on a pair creature 0, the opponent's, deals
+    /// the player's champion its health, creature 1 the opponent's) and an advisor text for each
+    /// script index.
+    /// </summary>
+    private static void SetUpDuel(TutorialDuelBase duel, int[] ids, int advisors)
+    {
+        GameObject go = duel.gameObject;
+        Set(duel, "tutorialCreature", Resources.Load<GameObject>("CTMonster"));
+        Set(duel, "rowHolder", Resources.Load<GameObject>("CTRow"));
+        GameObject badge = Child(go, "TurnBadge", typeof(Animation));
+        Child(badge, "Text", typeof(Text));
+        Set(duel, "turnBadge", badge);
+        List<CreatureData> creatures = new List<CreatureData>();
+        List<Texture> textures = new List<Texture>();
+        foreach (int id in ids)
+        {
+            creatures.Add(Creature(id, id == 0, id > 1 ? null : new TutorialAbility { abilityType = AbilityType.DAMAGE, target = id == 0 ? TARGET.PLAYER : TARGET.ENEMY, value = 100 }));
+            textures.Add(new Texture2D());
+        }
+        Set(duel, "_monsterData", creatures);
+        Set(duel, "_monsterTexture", textures);
+        Set(duel, "_championData", new List<CreatureData> { Creature(10, false, null), Creature(11, true, null) });
+        Set(duel, "enemyHealth", 100);
+        Set(duel, "playerHealth", 100);
+        Set(duel, "enemyHealthPerSegment", 10u);
+        Set(duel, "playerHealthPerSegment", 10u);
+        List<TutorialAdvisorDataList> advisor = new List<TutorialAdvisorDataList>();
+        for (int i = 0; i < advisors; i++)
+        {
+            advisor.Add(Advisor(duel.GetType().Name.ToUpper() + "_" + i, 0));
+        }
+        Set(duel, "_advisorData", advisor);
+        foreach (string field in new[] { "_playerChampion", "_enemyChampion" })
+        {
+            CombatTutorialChampion champion = Get<CombatTutorialChampion>(duel, field);
+            Set(champion, "_visualization", Child(champion.gameObject, "Visualization", typeof(RawImage)).GetComponent<RawImage>());
+            foreach (GameObject effect in new[] { champion.HitEffect, champion.HealthEffect })
+            {
+                effect.AddComponent<ParticleSystem>();
+                effect.AddComponent<AudioPlayer>();
+            }
+            champion.HealthUI.AddComponent<Animation>();
+            champion.Hand.AddComponent<Animation>();
+        }
+    }
+
+    /// <summary>
+    /// A reference the prefab leaves empty for the code to fill at run time: the stand-in's blank for
+    /// it is dropped.
+    /// </summary>
+    private static void Unset(object target, string field)
+    {
+        Replace(target, field, null);
+    }
+
+    /// <summary>
+    /// A reference the prefab sets to another of its objects: the stand-in's blank for it is dropped.
+    /// </summary>
+    private static void Replace(object target, string field, UnityEngine.Object value)
+    {
+        object blank = Get<object>(target, field);
+        (blank as GameObject ?? (blank as Component)?.gameObject)?.SetActive(false);
+        Set(target, field, value);
+    }
+
+    private static CreatureData Creature(int id, bool enemy, TutorialAbility? ability)
+    {
+        List<TutorialAbility> abilities = new List<TutorialAbility>();
+        if (ability.HasValue)
+        {
+            abilities.Add(ability.Value);
+        }
+        return new CreatureData { CreatureID = id, isEnemyCreature = enemy, creatureNameLocaKey = "CreatureName" + id, texture = new Texture2D(),
+            tutorialAbilitiesPositive = abilities, tutorialAbilitiesNegative = new List<TutorialAbility>() };
+    }
+
+    private static TutorialAdvisorDataList Advisor(string locaKey, int card)
+    {
+        return new TutorialAdvisorDataList { advisorData = new List<TutorialAdvisorData> { new TutorialAdvisorData { locaKey = locaKey, tabToContinueActive = true, monsterPositionIndex = card } } };
     }
 
     /// <summary>
@@ -146,7 +428,657 @@ public static class GameStart
         Child(managers, "MainMenuManager", typeof(MainMenuManager));
         Child(managers, "GameMenuManager", typeof(GameMenuManager));
         Child(managers, "CraftingMenuManager", typeof(CraftingMenuManager));
+        Stage("PreParticleCanvas", typeof(Canvas), typeof(PreParticleCanvas));
         Child(managers, "DuelMenuManager", typeof(DuelMenuManager));
+        Child(managers, "RewardsManager", typeof(RewardsManager));
+    }
+
+    /// <summary>
+    /// The shop's category views (offer stripes in a list, packages in a grid), offer slots, package
+    /// buttons and the thumbnails of the stand-in server's offer packages 1 and 2; the reward page's
+    /// tier effects and sprite holders, one sprite a tier; the radar page's ad button and hourly booster
+    /// view with their buttons wired.
+    /// </summary>
+    private static void SetUpShopAndRewards()
+    {
+        EngineHost.RegisterPrefab("OffersView", typeof(AreaOffersViewController));
+        EngineHost.RegisterPrefabSetup("OffersView", go => Set(go.GetComponent<AreaOffersViewController>(), "_layoutGroup", Child(go, "Offers", typeof(VerticalLayoutGroup)).GetComponent<LayoutGroup>()));
+        EngineHost.RegisterPrefab("BoxView", typeof(AreaOffersViewController));
+        EngineHost.RegisterPrefabSetup("BoxView", go => Set(go.GetComponent<AreaOffersViewController>(), "_layoutGroup", Child(go, "Packages", typeof(GridLayoutGroup)).GetComponent<LayoutGroup>()));
+        EngineHost.RegisterPrefab("ShopOfferSlot", typeof(ShopOffer));
+        EngineHost.RegisterPrefab("HardCurrencyButton", typeof(HardCurrencyPackageButton));
+        for (int i = 1; i <= 2; i++)
+        {
+            EngineHost.RegisterPrefab("ShopOfferThumbsPackage" + i, typeof(SpriteHolderOffers));
+            EngineHost.RegisterPrefabSetup("ShopOfferThumbsPackage" + i, go => go.GetComponent<SpriteHolderOffers>().shopOffersBoosterSprites.Add(new ShopOfferSpriteValues(Resources.Load<Sprite>(go.name))));
+        }
+        EngineHost.RegisterPrefabSetup("RewardsPage", go => Set(go.GetComponent<RewardsPage>(), "_effects", new[] { 0, 1, 2, 3 }.Select(tier => Resources.Load<GameObject>("RewardEffect" + tier)).ToArray()));
+        List<string> holders = new List<string> { "ShopRewardAllCurrencyCap", "ShopRewardPlayerXpHolder", "ShopRewardCreatureSetHolder" };
+        foreach (CURRENCY_LIST currency in Enum.GetValues(typeof(CURRENCY_LIST)))
+        {
+            holders.AddRange(new[] { "ShopRewardCurrencies_" + (int)currency, "ShopRewardSpecificCurrencyCap_" + (int)currency });
+        }
+        foreach (string holder in holders)
+        {
+            EngineHost.RegisterPrefab(holder, typeof(SpriteHolder));
+            EngineHost.RegisterPrefabSetup(holder, go => go.GetComponent<SpriteHolder>().spriteValues.AddRange(new[] { 0, 1, 2, 3 }.Select(tier => new SpriteValues(Resources.Load<Sprite>(go.name + "_" + tier)) { spriteID = tier })));
+        }
+        EngineHost.RegisterPrefabSetup("RadarPage", go =>
+        {
+            Transform page = go.GetComponent<RadarPage>().GamePage.transform;
+            AdButton ad = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("AdButton"), page).GetComponent<AdButton>();
+            ad.name = "AdButton";
+            ad.transform.Find("_button").GetComponent<Button>().onClick.AddListener(ad.OnClickHandler);
+            HourlyBoosterView booster = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("HourlyBoosterView"), page).GetComponent<HourlyBoosterView>();
+            booster.name = "HourlyBoosterView";
+            booster.transform.Find("_collectButton").GetComponent<Button>().onClick.AddListener(booster.OnCollectClicked);
+        });
+    }
+
+    /// <summary>
+    /// The support page's login with a switch code: the code view, its login popup and the popup's
+    /// two input fields and button, wired as the inspector wires them.
+    /// </summary>
+    private static void SetUpSupportLogin(GameObject page)
+    {
+        SupportCodeView codeView = Child(page, "SupportCodeView", typeof(SupportCodeView)).GetComponent<SupportCodeView>();
+        Set(codeView, "_codeText", Child(codeView.gameObject, "Code", typeof(Text)).GetComponent<Text>());
+        Child(codeView.gameObject, "LoginWithCodeButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(codeView.OnLoginButtonClick);
+        GameObject popupObject = Child(page, "LoginPopUp", typeof(LoginPopUp));
+        popupObject.SetActive(false);
+        LoginPopUp popup = popupObject.GetComponent<LoginPopUp>();
+        Set(codeView, "_loginPopup", popupObject);
+        Set(popup, "_accountName", InputText(popupObject, "AccountName", popup.OnAccountNameChange));
+        Set(popup, "_switchCode", InputText(popupObject, "SwitchCode", popup.OnSwitchCodeChange));
+        Set(popup, "_errorHandlingText", Child(popupObject, "Error", typeof(Text)).GetComponent<Text>());
+        Button login = Child(popupObject, "LoginButton", typeof(Button)).GetComponent<Button>();
+        login.onClick.AddListener(popup.LoginWithCode);
+        Set(popup, "_loginButton", login);
+    }
+
+    /// <summary>
+    /// The info boxes' accept and right buttons (and the store link's), wired as the inspector wires them.
+    /// </summary>
+    private static void SetUpInfoBox(GameObject box)
+    {
+        InfoManager info = box.GetComponent<InfoManager>();
+        box.transform.Find("_acceptButton").GetComponent<Button>().onClick.AddListener(info.OnButtonClicked);
+        Child(box, "RightButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(info.OnButtonRightClicked);
+        if (box.name == "InfoBoxWithStoreLink")
+        {
+            StoreButton store = Child(box, "StoreButton", typeof(Button), typeof(StoreButton)).GetComponent<StoreButton>();
+            store.GetComponent<Button>().onClick.AddListener(store.OnClick);
+        }
+    }
+
+    /// <summary>
+    /// An input field whose typed text shows in its Text and goes to onChange.
+    /// </summary>
+    private static Text InputText(GameObject parent, string name, UnityEngine.Events.UnityAction<string> onChange)
+    {
+        GameObject go = Child(parent, name, typeof(Text), typeof(InputField));
+        InputField field = go.GetComponent<InputField>();
+        field.textComponent = go.GetComponent<Text>();
+        field.onValueChanged.AddListener(onChange);
+        return field.textComponent;
+    }
+
+    /// <summary>
+    /// The player dex: inventory and inbox belong to the profile tab, whose inbox list is the page's
+    /// (three messages before "more"); the friend list's add-friend popup with its code field and
+    /// send button (reached with `call EnterFriendCodePopUp.OnSendCodeClicked`).
+    /// </summary>
+    private static void SetUpPlayerDexPage(GameObject go)
+    {
+        Transform profile = go.transform.Find("_profilView");
+        NotificationView inbox = profile.Find("_notificationView").GetComponent<NotificationView>();
+        go.transform.Find("_notificationView").gameObject.SetActive(false);
+        go.transform.Find("_inventoryView").SetParent(profile, false);
+        Set(go.GetComponent<PlayerDexPage>(), "_notificationView", inbox);
+        Set(inbox, "_amountItemsToDisplay", 3u);
+
+        GameObject popup = go.transform.Find("_friendListView/_addFriendPopUp").gameObject;
+        EnterFriendCodePopUp enterCode = popup.AddComponent<EnterFriendCodePopUp>();
+        Set(enterCode, "_codeInputField", Child(popup, "_codeInputField", typeof(InputField)).GetComponent<InputField>());
+        Set(enterCode, "_sendButton", Child(popup, "_sendButton", typeof(Button)).GetComponent<Button>());
+        popup.SetActive(false);
+    }
+
+    /// <summary>
+    /// The radar page's level and XP button, on its game page.
+    /// </summary>
+    private static void SetUpRadarXpButton(GameObject go)
+    {
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("PlayerDexRadarXpButton"), go.GetComponent<RadarPage>().GamePage.transform).name = "PlayerDexRadarXpButton";
+    }
+
+    /// <summary>
+    /// The quest page builds its slots from the QuestSlot prefab; buying a slot's reward costs 10 gems.
+    /// </summary>
+    private static void SetUpQuestPage(GameObject go)
+    {
+        GameObject slot = Resources.Load<GameObject>("QuestSlot");
+        Set(slot.GetComponent<QuestSlot>(), "_rewardPrice", 10u);
+        Set(go.GetComponent<QuestPage>(), "_slotGameObject", slot);
+    }
+
+    /// <summary>
+    /// The XP manager's level badges: one from level 1 on.
+    /// </summary>
+    private static void SetUpLevelBadges(XpManager xpManager)
+    {
+        Type badgeType = typeof(XpManager).GetNestedType("LevelBadge", BindingFlags.NonPublic);
+        object badge = Activator.CreateInstance(badgeType);
+        Set(badge, "Level", 1u);
+        Set(badge, "Sprite", Resources.Load<Sprite>("LevelBadge1"));
+        Set(badge, "SmallSprite", Resources.Load<Sprite>("LevelBadge1Small"));
+        System.Collections.IList badges = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(badgeType));
+        badges.Add(badge);
+        Set(xpManager, "LevelBadges", badges);
+    }
+
+    /// <summary>
+    /// The support page's four tabs under SupportAreaCategoryController, each a button with its
+    /// selection marker and a sliding view: help, the account (shown first), the privacy policy with
+    /// its "show more" button, and the settings with the language switch and the sound button.
+    /// </summary>
+    private static void SetUpSupportTabs(GameObject page)
+    {
+        GameObject list = Child(page, "List");
+        SupportAreaCategoryController tabs = Child(list, "Tabs", typeof(SupportAreaCategoryController)).GetComponent<SupportAreaCategoryController>();
+        UnityEngine.Events.UnityAction[] clicks = { tabs.onClickLeft, tabs.onClickMiddle, tabs.onClickRight, tabs.onClickSettings };
+        string[] names = { "Help", "Account", "Privacy", "Settings" }, fields = { "_left", "_middle", "_right", "_settings" };
+        GameObject[] views = new GameObject[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            GameObject button = Child(tabs.gameObject, names[i] + "Tab", typeof(Button));
+            button.GetComponent<Button>().onClick.AddListener(clicks[i]);
+            Label(button, "SUPPORT_TAB_" + names[i].ToUpper());
+            AreaButtonSelectedHandler selected = Child(button, "Selected", typeof(AreaButtonSelectedHandler)).GetComponent<AreaButtonSelectedHandler>();
+            Set(selected, "_arrowGameObject", Child(selected.gameObject, "Arrow", typeof(Animation)));
+            Set(selected, "_backgroundGameObject", Child(selected.gameObject, "Background", typeof(Animation)));
+            Set(tabs, fields[i] + "ButtonSelectedBackground", selected);
+            views[i] = Child(list, names[i] + "View", typeof(AreaCategoryViewAnimation));
+            Set(views[i].GetComponent<AreaCategoryViewAnimation>(), "_gameObjectToAnimate", views[i]);
+            Set(tabs, fields[i] + "View", views[i]);
+            views[i].SetActive(false);
+        }
+        Label(views[0], "SUPPORT_HELP_BODY");
+        Label(views[1], "SUPPORT_ACCOUNT_BODY");
+
+        PrivacyPolicyView privacy = Child(views[2], "PrivacyPolicyView", typeof(PrivacyPolicyView)).GetComponent<PrivacyPolicyView>();
+        Set(privacy, "_localizationKey", "PRIVACY_POLICY_1");
+        Set(privacy, "_localizationKey2", "PRIVACY_POLICY_2");
+        Set(privacy, "_textParent", Child(privacy.gameObject, "Text").transform);
+        Set(privacy, "_textPrototype", Resources.Load<GameObject>("PrivacyPolicyText").GetComponent<Text>());
+        Child(views[2], "ShowMoreButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(privacy.OnShowMore);
+
+        Label(views[3], "SETTINGS_LANGUAGE");
+        LanguageSelectButton language = Child(views[3], "LanguageSelectButton", typeof(LanguageSelectButton)).GetComponent<LanguageSelectButton>();
+        Set(language, "_languageText", Child(language.gameObject, "Language", typeof(Text)).GetComponent<Text>());
+        Child(language.gameObject, "PrevLanguageButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(language.OnPrevLanguageClick);
+        Child(language.gameObject, "NextLanguageButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(language.OnNextLanguageClick);
+        AudioButton audio = Child(views[3], "AudioButton", typeof(Image), typeof(AudioButton)).GetComponent<AudioButton>();
+        audio.GetComponent<Button>().targetGraphic = audio.GetComponent<Image>();
+        audio.GetComponent<Button>().onClick.AddListener(audio.OnButtonClick);
+        Set(audio, "_text", Child(audio.gameObject, "Label", typeof(Text)).GetComponent<Text>());
+    }
+
+    /// <summary>
+    /// A label that shows its text key in the current language (LocalizeText).
+    /// </summary>
+    private static void Label(GameObject parent, string key)
+    {
+        LocalizeText label = Child(parent, key, typeof(LocalizeText)).GetComponent<LocalizeText>();
+        label.key = key;
+        label.OnValueChanged = new UnityEngine.Events.UnityEvent();
+    }
+
+    /// <summary>
+    /// The no-internet overlay: the counter is the Text on the overlay itself; its pop-up, hidden until
+    /// the reconnection tries run out, holds the notice and the retry and cancel buttons.
+    /// </summary>
+    private static void SetUpNoInternetOverlay(GameObject go)
+    {
+        NoInternetOverlay overlay = go.GetComponent<NoInternetOverlay>();
+        GameObject popUp = go.transform.Find("_popUp").gameObject;
+        popUp.SetActive(false);
+        Label(popUp, "NO_INTERNET_BODY");
+        Child(popUp, "RetryButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(overlay.OnRetry);
+        Child(popUp, "CancelButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(overlay.OnCancel);
+    }
+
+    /// <summary>
+    /// A developer scene: the camera, Utility (logging every RPC, but for the login loop's tool) and
+    /// the tool with the connection component it uses for server. The version server follows
+    /// Utility.connectToServer; another server gets the address on this machine that the version
+    /// server's push would give it. The version check self-test reads the player id from the client
+    /// database, which here is an empty one (no player logged in).
+    /// </summary>
+    private static void BuildDevScene(Type tool, FL_SERVER server)
+    {
+        Stage("Main Camera", typeof(Camera));
+        Stage("Utility", typeof(Utility)).GetComponent<Utility>().rpcDebug = tool != typeof(NetworkDebugTool);
+        GameObject go = Stage(tool.Name, tool == typeof(NetworkDebugTool) ? new[] { typeof(LIVE_TCP_Connection_LS), tool } : new[] { tool });
+        TCP_Base connection = go.GetComponent<TCP_Base>();
+        if (server == FL_SERVER.FL_SERVER_VERSION)
+        {
+            RPC_LS_ClientDatabaseInit.instance = new RPC_LS_ClientDatabaseInit();
+        }
+        else
+        {
+            connection.connectionMode = CONNECTION_MODE.AUTO;
+            connection.setConnectionData(new RPC_Data_ServerConnection(server, "127.0.0.1", ConnectionManager.getPort(server, CONNECTION_MODE.LOCALHOST)));
+        }
+    }
+
+    /// <summary>
+    /// The duel's prefabs. The duel page carries the managers the duel finds by Instance (board,
+    /// turns, start animation, input, moves, ability states and effects, the drop zone); the board's
+    /// hand holders for the hands 3 and 4 are units themselves. The board's row and card prefabs, the
+    /// champions, the colour backgrounds (one a SET_COLOR) and the default ability effect; the deck
+    /// selection page's four reward milestones with one look a skin.
+    /// </summary>
+    private static void SetUpDuelPrefabs()
+    {
+        EngineHost.RegisterPrefab("DuellPage", typeof(DuellPage), typeof(CreatureManager), typeof(VerticalLayoutGroup), typeof(GeneralUnit), typeof(AnimationManager),
+            typeof(TurnManager), typeof(DuelInputManager), typeof(DuelMoveGUIDManager), typeof(AbilityStatusManager), typeof(DuelAbilityManager), typeof(CreatureActivator));
+        EngineHost.RegisterPrefabSetup("DuellPage", go =>
+        {
+            BoardWrapper wrapper = go.GetComponent<CreatureManager>().wrapper;
+            wrapper.row = Resources.Load<GameObject>("BoardRow");
+            wrapper.monster = Resources.Load<GameObject>("BoardMonster");
+            wrapper.minion = Resources.Load<GameObject>("BoardMinion");
+            wrapper.ownHandHolderLeft.gameObject.AddComponent<GeneralUnit>();
+            wrapper.enemyHandHolderLeft.gameObject.AddComponent<GeneralUnit>();
+            go.GetComponent<AnimationManager>().animValues.Add(new AnimationManager.AnimValues { animationType = AnimationManager.ANIMATIONS.DUELSTART, animClip = new AnimationClip() });
+            go.GetComponent<DuelAbilityManager>().defaultParticleTime.AddRange(Enumerable.Repeat(0.3f, (int)DUEL_PARTICEL_EFFECT.PARTIKEL_COUNT));
+        });
+        EngineHost.RegisterPrefab("BoardRow", typeof(HorizontalLayoutGroup));
+        EngineHost.RegisterPrefab("BoardMonster", typeof(Monster), typeof(Animation));
+        EngineHost.RegisterPrefabSetup("BoardMonster", go =>
+        {
+            Monster monster = go.GetComponent<Monster>();
+            monster._visualization = Child(go, "Visualization", typeof(RawImage)).GetComponent<RawImage>();
+            monster.statusEffectIcon = Child(go, "Blocked", typeof(Image)).GetComponent<Image>();
+            monster.statusEffectIconForText = Child(go, "BlockedTurns", typeof(Image)).GetComponent<Image>();
+        });
+        EngineHost.RegisterPrefab("BoardMinion", typeof(Minion), typeof(Animation));
+        EngineHost.RegisterPrefabSetup("BoardMinion", go => Set(go.GetComponent<Minion>(), "_visualization", Child(go, "Visualization", typeof(RawImage)).GetComponent<RawImage>()));
+        EngineHost.RegisterPrefab("Champion", typeof(Champion), typeof(Animation));
+        EngineHost.RegisterPrefabSetup("Champion", go => go.GetComponent<Champion>().icon = Child(go, "Icon", typeof(RawImage)).GetComponent<RawImage>());
+        EngineHost.RegisterPrefab("DuelColorBackgrounds", typeof(SpriteHolder));
+        EngineHost.RegisterPrefabSetup("DuelColorBackgrounds", go => go.GetComponent<SpriteHolder>().spriteValues.AddRange(Enum.GetValues(typeof(SET_COLOR)).Cast<int>()
+            .Select(color => new SpriteValues(Resources.Load<Sprite>("FL_duel_background_" + color)) { spriteID = color })));
+        EngineHost.RegisterPrefab("DuelParticle/DefaultParticle", typeof(ParticleSystem));
+        EngineHost.RegisterPrefabSetup("EloRewardViews", go =>
+        {
+            EloRewardViews views = go.GetComponent<EloRewardViews>();
+            System.Collections.IList looks = Get<System.Collections.IList>(views, "_leaderBoardRewardData");
+            Type look = looks.GetType().GetGenericArguments()[0];
+            for (int skin = 1; skin < (int)LEADERBOARD_REWARD_SKIN_COMBAT.COUNT; skin++)
+            {
+                object data = Activator.CreateInstance(look);
+                look.GetField("skin").SetValue(data, (LEADERBOARD_REWARD_SKIN_COMBAT)skin);
+                look.GetField("backgroundImage").SetValue(data, Resources.Load<Sprite>("FL_elo_reward_portal_" + skin));
+                look.GetField("decorationImage").SetValue(data, Resources.Load<Sprite>("FL_elo_reward_decoration_" + skin));
+                looks.Add(data);
+            }
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject holder = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("EloRewardViewHolder"), go.transform);
+                holder.name = "EloReward" + i;
+                Get<List<EloRewardViewHolder>>(views, "_listEloRewardViewHolders").Add(holder.GetComponent<EloRewardViewHolder>());
+            }
+        });
+    }
+
+    /// <summary>
+    /// The manual duel client's scene: Utility (logging every RPC) and the tool on its duel server
+    /// connection, aimed at the duel server on this machine, with the input fields whose texts it
+    /// reads (duel id, input response) and its log view.
+    /// </summary>
+    private static void BuildDuelDebugGUI()
+    {
+        Stage("Main Camera", typeof(Camera));
+        Stage("Utility", typeof(Utility)).GetComponent<Utility>().rpcDebug = true;
+        GameObject go = Stage("FLDuellDebugGUI", typeof(DEV_TCP_Connection_DS), typeof(FLDuellDebugGUI));
+        go.GetComponent<DEV_TCP_Connection_DS>().autoConnectTo = new RPC_Data_ServerConnection(FL_SERVER.FL_SERVER_DUELL, "127.0.0.1",
+            ConnectionManager.getPort(FL_SERVER.FL_SERVER_DUELL, CONNECTION_MODE.LOCALHOST));
+        FLDuellDebugGUI gui = go.GetComponent<FLDuellDebugGUI>();
+        gui.TxtDuelId = DuelInputField(go, "DuelId").textComponent;
+        gui.TxtInputResponseP1 = DuelInputField(go, "InputResponse").textComponent;
+        gui.logElement = DuelLog(go);
+    }
+
+    /// <summary>
+    /// The duel debug controller's scene: Utility (logging every RPC) and the controller on its
+    /// connection, which starts at the matchmaking server on this machine and is sent on to the duel
+    /// server by the matchmaking answer; the player id, GUID fields and the log view.
+    /// </summary>
+    private static void BuildDuelDebugController()
+    {
+        Stage("Main Camera", typeof(Camera));
+        Stage("Utility", typeof(Utility)).GetComponent<Utility>().rpcDebug = true;
+        GameObject go = Stage("FLDuelDebugController", typeof(Debug_TCP_Connection_DS), typeof(FLDuelDebugController));
+        FLDuelDebugController controller = go.GetComponent<FLDuelDebugController>();
+        controller.mConnection = go.GetComponent<Debug_TCP_Connection_DS>();
+        controller.mConnection.autoConnectTo = new RPC_Data_ServerConnection(FL_SERVER.FL_SERVER_MACHTMAKING, "127.0.0.1",
+            ConnectionManager.getPort(FL_SERVER.FL_SERVER_MACHTMAKING, CONNECTION_MODE.LOCALHOST));
+        controller.InputPlayerID = DuelInputField(go, "PlayerID");
+        controller.InputActivateGUID = DuelInputField(go, "ActivateGUID");
+        controller.InputSelectGUIDs = DuelInputField(go, "SelectGUIDs");
+        controller.OutputLog = DuelLog(go);
+    }
+
+    private static InputField DuelInputField(GameObject parent, string name)
+    {
+        InputField field = Child(parent, name, typeof(InputField)).GetComponent<InputField>();
+        field.textComponent = Child(field.gameObject, "Text", typeof(Text)).GetComponent<Text>();
+        return field;
+    }
+
+    private static ScrollRect DuelLog(GameObject parent)
+    {
+        ScrollRect log = Child(parent, "Log", typeof(ScrollRect)).GetComponent<ScrollRect>();
+        log.content = (RectTransform)Child(log.gameObject, "Content", typeof(Text)).transform;
+        log.verticalScrollbar = Child(log.gameObject, "Scrollbar", typeof(Scrollbar)).GetComponent<Scrollbar>();
+        return log;
+    }
+
+    /// <summary>
+    /// The radar: the page (its view and the minigame's transition are prefabs, the minigame waits
+    /// hidden for the transition, the game page has its GPS screen), the view with its map, points of
+    /// interest, camera and weather, and the address of the points-of-interest service: the stand-in
+    /// server on this machine.
+    /// </summary>
+    private static void SetUpRadar()
+    {
+        Coala.ServerAddress = "http://127.0.0.1:26080";
+        EngineHost.RegisterPrefabSetup("RadarPage", SetUpRadarPage);
+        EngineHost.RegisterPrefabSetup("RadarView", SetUpRadarView);
+        EngineHost.RegisterPrefabSetup("PopUpPOI", SetUpPopUpPoi);
+        EngineHost.RegisterPrefab("PointsOfInterestMarker", typeof(PointsOfInterestMarker), typeof(Animator));
+        EngineHost.RegisterPrefabSetup("PointsOfInterestMarker", go => PrefabField(go.GetComponent<PointsOfInterestMarker>(), "_popupPOI", "PopUpPOI"));
+        EngineHost.RegisterPrefab("DynamicPointOfInterest", typeof(DynamicPointOfInterest), typeof(Animator));
+        EngineHost.RegisterPrefabSetup("DynamicPointOfInterest", go =>
+        {
+            PrefabField(go.GetComponent<DynamicPointOfInterest>(), "_popupPOI", "PopUpPOI");
+            PrefabField(go.GetComponent<DynamicPointOfInterest>(), "_groundPlane", "CellHighlight");
+        });
+        EngineHost.RegisterPrefab("CellHighlight", typeof(Animator));
+        // The transition's animation raises EnableNextScreen (`call AnimatorEvents.FireEvent EnableNextScreen`).
+        EngineHost.RegisterPrefab("MinigameTransition", typeof(AnimatorEvents));
+        EngineHost.RegisterPrefabSetup("MinigameTransition", go => Set(go.GetComponent<AnimatorEvents>(), "Events",
+            new[] { new AnimatorEvents.EventWrapper { EventName = "EnableNextScreen", Event = new UnityEngine.Events.UnityEvent() } }));
+    }
+
+    /// <summary>
+    /// The minigame's booster rows and one token button a colour (`call
+    /// MinigameRainbowTokenHolder.OnClickColorButton N`, N a SET_COLOR), its open button; the game
+    /// page's GPS screen with its full-experience button.
+    /// </summary>
+    private static void SetUpRadarPage(GameObject go)
+    {
+        RadarPage page = go.GetComponent<RadarPage>();
+        PrefabField(page, "_radarViewPrefab", "RadarView");
+        PrefabField(page, "_minigameTransition", "MinigameTransition");
+        Minigame minigame = Get<Minigame>(page, "_minigame");
+        minigame.gameObject.SetActive(false);
+        PrefabField(minigame, "_minigameBoosterItem", "MinigameBoosterItem");
+        Get<Button>(minigame, "_enterMinigameButton").onClick.AddListener(minigame.OnClickOpen);
+        MinigameRainbowTokenHolder tokens = Get<MinigameRainbowTokenHolder>(minigame, "_rainbowTokenHolder");
+        Set(tokens, "_sizes", Enumerable.Range(0, (int)SET_COLOR.SET_COLOR_COUNT).Select(n => 120f * n).ToList());
+        List<MinigameRainbowTokenHolder.RainbowButton> buttons = new List<MinigameRainbowTokenHolder.RainbowButton>();
+        for (SET_COLOR colour = SET_COLOR.SET_COLOR_RED; colour <= SET_COLOR.SET_COLOR_RAINBOW; colour++)
+        {
+            GameObject button = Child(tokens.gameObject, colour.ToString(), typeof(RawImage), typeof(Button));
+            button.SetActive(false);
+            buttons.Add(new MinigameRainbowTokenHolder.RainbowButton { color = colour, button = button.GetComponent<Button>(),
+                backgroundProgress = Child(button, "Progress", typeof(Image)).GetComponent<Image>(), ring = Child(button, "Ring", typeof(Image)).GetComponent<Image>(),
+                check = Child(button, "Check", typeof(Image)).GetComponent<Image>(), icon = Child(button, "Icon", typeof(Image)).GetComponent<Image>() });
+        }
+        Set(tokens, "_buttons", buttons);
+
+        GameObject screen = Get<GameObject>(page.GamePage, "_gpsScreen");
+        GpsScreen gps = screen.AddComponent<GpsScreen>();
+        Set(gps, "_gpsChecker", Get<GpsChecker>(page.GamePage, "_gpsChecker"));
+        Set(gps, "_text", Child(screen, "Text", typeof(Text)).GetComponent<Text>());
+        Set(gps, "_subText", Child(screen, "SubText", typeof(Text)).GetComponent<Text>());
+        Set(gps, "_permissionHolder", Child(screen, "Permission"));
+        Set(gps, "_sensorErrorHolder", Child(screen, "SensorError"));
+        Set(gps, "_transformsToRebuild", new List<RectTransform>());
+        Child(screen, "FullExperienceButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(gps.OnFullExperienceButton);
+    }
+
+    /// <summary>
+    /// The radar's 3D scene: the camera orbits the player's figure; the tiles around the player's at
+    /// zoom 16 come from the stand-in server, the map's (roads as lines, primary roads wider,
+    /// buildings raised, land use and water flat) and the points of interest (one kind a label of the
+    /// server's data, one a radar event); one weather effect a WEATHER_TYPS.
+    /// </summary>
+    private static void SetUpRadarView(GameObject go)
+    {
+        RadarView view = go.GetComponent<RadarView>();
+        view.RadarCamera.gameObject.AddComponent<Camera>();
+        Set(view.RadarCamera, "_target", view.Player.transform);
+        MapManager map = Get<MapManager>(view, "_mapManager");
+        Set(map, "_url", "http://127.0.0.1:26080/tiles/{0}/{1}/{2}/{3}.mvt?access_token={4}");
+        Set(map, "_bufferRadiusInTiles", 1);
+        FilterConfigPair primary = new FilterConfigPair { RenderConfig = new RenderConfig { LineWidth = 12f }, Filters = new[] { new MapFilter { Property = "kind", Values = new[] { "primary" } } } };
+        Set(map, "_layers", new[] { MapLayer("roads", false, new RenderConfig { LineWidth = 6f }, primary), MapLayer("buildings", true, new RenderConfig { PolygonHeight = 12f }),
+            MapLayer("landuse", true, new RenderConfig { YOffset = 0.05f }), MapLayer("water", true, new RenderConfig { YOffset = 0.1f }) });
+        PointsOfInterestManager pois = Get<PointsOfInterestManager>(view, "_pointsOfInterestManager");
+        Set(pois, "_url", "http://127.0.0.1:26080/coala?zoom={0}&tile_x={1}&tile_y={2}&format=JSON&api_key={3}&content=poi");
+        Set(pois, "_bufferRadiusInTiles", 1);
+        Set(pois, "_pointsOfInterest", new[] { "fountain", "museum", "park", "monument", "library" }.Select(label => new PoiConfig { Label = label,
+            NameKey = "POI_" + label.ToUpper(), DescriptionKey = "POI_" + label.ToUpper() + "_DESCRIPTION", Icon = Resources.Load<Sprite>("Poi_" + label) }).ToArray());
+        Set(pois, "_renderConfig", new PoiRenderConfig { Prefab = Resources.Load<PointsOfInterestMarker>("PointsOfInterestMarker"), YOffset = 1f });
+        Set(pois, "_eventTypes", new[] { RADAR_SPECIAL_EVENT.DOUBLE_ALL, RADAR_SPECIAL_EVENT.DOUBLE_RESOURCES, RADAR_SPECIAL_EVENT.DOUBLE_CREATURES }.Select(e => new RadarEventConfig
+        {
+            EventType = e, Prefab = Resources.Load<GameObject>("DynamicPointOfInterest"), Sprite = Resources.Load<Sprite>("RadarEvent_" + e),
+            NameKey = "SPECIAL_POI_" + (int)e, DescriptionKey = "SPECIAL_POI_DESCRIPTION_" + (int)e,
+        }).ToArray());
+        GameObject[] weather = new GameObject[(int)WEATHER_TYPS.WEATHER_TYPS_COUNT];
+        for (int i = 1; i < weather.Length; i++)
+        {
+            weather[i] = Child(go, ((WEATHER_TYPS)i).ToString(), typeof(ParticleSystem));
+            weather[i].SetActive(false);
+        }
+        Set(view, "_weatherParticles", weather);
+    }
+
+    private static LayerConfig MapLayer(string name, bool polygons, RenderConfig render, params FilterConfigPair[] configs)
+    {
+        return new LayerConfig { LayerName = name, Lines = !polygons, Polygons = polygons, Default = new FilterConfigPair { RenderConfig = render, Filters = new MapFilter[0] }, Configs = configs };
+    }
+
+    /// <summary>
+    /// The point-of-interest pop-up: header and description, and the countdown only a timed radar
+    /// event shows.
+    /// </summary>
+    private static void SetUpPopUpPoi(GameObject go)
+    {
+        PopUpPOI popup = go.GetComponent<PopUpPOI>();
+        GameObject timed = Child(go, "Timed");
+        Get<Text>(popup, "_timeLeftText").transform.SetParent(timed.transform, false);
+        Get<Image>(popup, "_timeLeftCircle").transform.SetParent(timed.transform, false);
+        Set(popup, "_typeExclusiveElements", new[] { new PopUpPOI.GameObjectType { poiType = PopUpPOI.POIType.Timed, gameObject = timed } });
+    }
+
+    /// <summary>
+    /// A field that references a prefab points at it; the blank child made for the field is put away.
+    /// </summary>
+    private static void PrefabField(Component owner, string field, string prefab)
+    {
+        object blank = Get<object>(owner, field);
+        (blank as GameObject ?? (blank as Component)?.gameObject)?.SetActive(false);
+        Type type = Field(owner, field).FieldType;
+        Set(owner, field, type == typeof(GameObject) ? Resources.Load<GameObject>(prefab) : (object)Resources.Load(prefab, type));
+    }
+
+    /// <summary>
+    /// The world movement tool's scene: the camera, Utility (logging every RPC) and the tool with its
+    /// world connection, pointed at the stand-in server's world port on this machine.
+    /// </summary>
+    private static void BuildWorldMovementTool()
+    {
+        Stage("Main Camera", typeof(Camera));
+        Stage("Utility", typeof(Utility)).GetComponent<Utility>().rpcDebug = true;
+        DEV_TCP_Connection_WS connection = Stage("DEV_FLWorldMovementGUI", typeof(DEV_TCP_Connection_WS), typeof(DEV_FLWorldMovementGUI)).GetComponent<DEV_TCP_Connection_WS>();
+        Set(connection, "_host", "127.0.0.1");
+        Set(connection, "_port", ConnectionManager.getPort(FL_SERVER.FL_SERVER_WORLD, CONNECTION_MODE.LOCALHOST));
+    }
+
+    /// <summary>
+    /// The collection and crafting pages. The deck customisation page: a row of three decks (one a
+    /// set of the shown colour), the colour buttons of the stand-in server's colours, the slider
+    /// they move on, the 4 × 4 grid of recipe tiles (the champion has its own tile), the story and
+    /// crafting buttons (crafting opens the crafting page, state 2). The crafting page shows the
+    /// same grid; the craft page (CraftingCreatures, also on the CraftingResources prefab) has its
+    /// craft buttons in the holder each belongs to, the fusion, info, shop and close buttons, the
+    /// backgrounds a quality and the three minions a first monster brings. The sprite holders the
+    /// pages load by name.
+    /// </summary>
+    private static void SetUpCrafting()
+    {
+        EngineHost.RegisterPrefab("CraftingRecipe", typeof(CraftingRecipe), typeof(Button), typeof(Animation));
+        EngineHost.RegisterPrefabSetup("CraftingRecipe", go =>
+        {
+            CraftingRecipe recipe = go.GetComponent<CraftingRecipe>();
+            recipe.dublicatesBackground.AddComponent<Image>();
+            go.GetComponent<Button>().onClick.AddListener(recipe.OnReceiptClicked);
+        });
+        EngineHost.RegisterPrefab("Deck", typeof(Deck), typeof(Button));
+        EngineHost.RegisterPrefab("ChampionStatsView", typeof(ChampionStatsView), typeof(Image));
+        EngineHost.RegisterPrefab("FlyingXp", typeof(FlyingXp), typeof(Animator));
+        EngineHost.RegisterPrefab("CreatureInfo", typeof(CreatureInfo), typeof(Image));
+        EngineHost.RegisterPrefabSetup("DeckCustomizationPage", go =>
+        {
+            DeckCustomizationPage page = go.GetComponent<DeckCustomizationPage>();
+            GameObject row = Child(go, "Decks", typeof(HorizontalLayoutGroup), typeof(DeckHolder));
+            for (int i = 1; i <= 3; i++)
+            {
+                Deck deck = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Deck"), row.transform).GetComponent<Deck>();
+                deck.name = "Deck" + i;
+                Set(deck, "_id", i);
+                deck.GetComponent<Button>().onClick.AddListener(() => page.SelectedDeck(deck));
+                row.GetComponent<DeckHolder>().decks.Add(deck);
+            }
+            Set(page, "_rowHolder", new List<HorizontalLayoutGroup> { row.GetComponent<HorizontalLayoutGroup>() });
+            Child(go, "Slider", typeof(Slider), typeof(SliderManager));
+            List<SliderElement> colors = new List<SliderElement>();
+            foreach (SET_COLOR color in new[] { SET_COLOR.SET_COLOR_RED, SET_COLOR.SET_COLOR_GREEN, SET_COLOR.SET_COLOR_BLUE })
+            {
+                SliderElement element = Child(go, "Color" + color.ToString().Substring(10), typeof(RawImage), typeof(Button), typeof(SliderElement)).GetComponent<SliderElement>();
+                Set(element, "_id", (int)color);
+                Set(element, "_background", element.GetComponent<RawImage>());
+                element.GetComponent<Button>().onClick.AddListener(element.OnClickColorButton);
+                colors.Add(element);
+            }
+            Set(page, "_colorButtons", colors);
+            Button(go, "SwipeLeft", () => page.OnSwipeChangeViaButton(-1));
+            Button(go, "SwipeRight", () => page.OnSwipeChangeViaButton(1));
+            page.rowHolders = RecipeGrid(go);
+            Image story = Get<Image>(page, "_storyButton");
+            story.gameObject.AddComponent<Button>().onClick.AddListener(page.LoadStoryPage);
+            Button(go, "CraftingButton", () =>
+            {
+                page.OnCraftingButton();
+                ((CraftingMenuManager)SingletonMonobehaviour<BaseManager<CRAFTINGMENUSTATE>>.Instance).ChangeLocalStateTo((int)CRAFTINGMENUSTATE.CRAFTRESOURCEPAGE);
+            });
+        });
+        EngineHost.RegisterPrefab("CraftCreaturePage", typeof(CraftResourcePage));
+        foreach (string name in new[] { "CraftResourcePage", "CraftCreaturePage" })
+        {
+            EngineHost.RegisterPrefabSetup(name, go =>
+            {
+                CraftResourcePage page = go.GetComponent<CraftResourcePage>();
+                page.rowHolders = RecipeGrid(go);
+                Button(go, "BackButton", page.BackToPreviousPage);
+            });
+        }
+        foreach (string name in new[] { "CraftingCreatures", "CraftingResources" })
+        {
+            EngineHost.RegisterPrefab(name, typeof(CraftingCreatures), typeof(Animation));
+            EngineHost.RegisterPrefabSetup(name, SetUpCraftingCreatures);
+        }
+        EngineHost.RegisterPrefabSetup("StoryPage", go => Button(go, "BackButton", go.GetComponent<StoryPage>().LoadPreviousPage));
+        List<string> holders = new List<string> { "CraftingSliderIcons", "CraftingSliderIconsWhite", "CreatureChampionSprites", "DeckCustomizationHeaders" };
+        for (int color = 1; color < (int)SET_COLOR.SET_COLOR_COUNT; color++)
+        {
+            for (int set = 1; set <= 4; set++)
+            {
+                holders.AddRange(new[] { "CreatureSpritesC" + color + "S" + set, "CreatureDetailSpritesC" + color + "S" + set });
+            }
+        }
+        foreach (string holder in holders)
+        {
+            EngineHost.RegisterPrefab(holder, typeof(SpriteHolder));
+        }
+        EngineHost.RegisterScene(50, "UnitTest_FusionMaster", () =>
+        {
+            BuildStart();
+            GameObject.Find("RPCGenerator").AddComponent<UnitTest_FusionMaster>();
+        });
+    }
+
+    /// <summary>
+    /// The craft page's buttons, each in the holder that shows it, wired as the inspector wires them.
+    /// </summary>
+    private static void SetUpCraftingCreatures(GameObject go)
+    {
+        CraftingCreatures page = go.GetComponent<CraftingCreatures>();
+        page.fuseButton.transform.SetParent(Get<GameObject>(page, "_defaultButtonHolder").transform, false);
+        page.fuseButton.onClick.AddListener(() => page.OnFuseButtonPushed(1));
+        Button single = Get<Button>(page, "_craftingButton2"), max = Get<Button>(page, "_fuseMaxButton"), discover = Get<Button>(page, "_discoverButton");
+        single.transform.SetParent(Get<GameObject>(page, "_defaultButtonHolderMax").transform, false);
+        single.onClick.AddListener(() => page.OnFuseButtonPushed(1));
+        max.transform.SetParent(Get<GameObject>(page, "_defaultButtonHolderMax").transform, false);
+        max.onClick.AddListener(page.OnFuseMaxButtonClicked);
+        discover.transform.SetParent(Get<GameObject>(page, "_discoverButtonHolder").transform, false);
+        discover.onClick.AddListener(() => page.OnFuseButtonPushed(1));
+        foreach (string fusion in new[] { "_fusionButton", "_fusionButton2", "_fusionButton3" })
+        {
+            Get<Button>(page, fusion).onClick.AddListener(page.OnClickFusion);
+        }
+        Button(go, "InfoButton", page.OnInfoButtonClicked);
+        Button(Get<GameObject>(page, "_shopButtonHolder"), "ShopButton", page.GoToShop);
+        Get<RectTransform>(page, "_closeButtonTransform").gameObject.AddComponent<Button>().onClick.AddListener(page.LoadPreviousPage);
+        for (int quality = 0; quality < (int)RESSOURCE_RARITY.RESSOURCE_RARITY_COUNT; quality++)
+        {
+            page.craftingBackgrounds.Add(new Texture2D());
+        }
+        MinionsForFirstMonsterHandler minions = Get<MinionsForFirstMonsterHandler>(page, "_minionsForFirstMonster");
+        for (int i = 0; i < 3; i++)
+        {
+            Get<List<Image>>(minions, "_minionList").Add(Child(Get<GameObject>(minions, "_minionHolder"), "Minion" + i, typeof(Image)).GetComponent<Image>());
+        }
+    }
+
+    /// <summary>
+    /// The recipe grid: four rows of four tiles, Recipe0 to Recipe15 by ranking.
+    /// </summary>
+    private static List<HorizontalOrVerticalLayoutGroup> RecipeGrid(GameObject page)
+    {
+        List<HorizontalOrVerticalLayoutGroup> rows = new List<HorizontalOrVerticalLayoutGroup>();
+        for (int r = 0; r < 4; r++)
+        {
+            GameObject row = Child(page, "Row" + r, typeof(HorizontalLayoutGroup), typeof(CraftingRecipeHolder));
+            for (int c = 0; c < 4; c++)
+            {
+                GameObject tile = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("CraftingRecipe"), row.transform);
+                tile.name = "Recipe" + (r * 4 + c);
+                row.GetComponent<CraftingRecipeHolder>().receipts.Add(tile.GetComponent<CraftingRecipe>());
+            }
+            rows.Add(row.GetComponent<HorizontalLayoutGroup>());
+        }
+        return rows;
+    }
+
+    private static void Button(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
+    {
+        Child(parent, name, typeof(Button)).GetComponent<Button>().onClick.AddListener(onClick);
     }
 
     private static GameObject Stage(string name, params Type[] components)
@@ -168,16 +1100,35 @@ public static class GameStart
 
     private static GameObject Child(GameObject parent, string name, params Type[] components)
     {
-        GameObject go = Stage(name, components);
+        GameObject go = new GameObject(name);
         go.transform.SetParent(parent.transform);
+        foreach (Type t in components)
+        {
+            go.AddComponent(t);
+        }
         return go;
     }
 
     /// <summary>
     /// Sets a serialized field, as the engine does from scene data.
     /// </summary>
-    private static void Set(object target, string field, object value)
+    public static void Set(object target, string field, object value)
     {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        Field(target, field).SetValue(target, value);
+    }
+
+    private static T Get<T>(object target, string field)
+    {
+        return (T)Field(target, field).GetValue(target);
+    }
+
+    private static FieldInfo Field(object target, string field)
+    {
+        Type type = target.GetType();
+        while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+        {
+            type = type.BaseType;
+        }
+        return type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
     }
 }

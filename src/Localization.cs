@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 
 /// <summary>
 /// The client's string table. LocalizationManager loads it from a UTF-8 text file with one line
@@ -16,10 +17,24 @@ public static class Localization
     private static List<string> _languages = new List<string>();
     private static Dictionary<string, string[]> _texts = new Dictionary<string, string[]>();
 
+    private static string _language = SettingsManager.Language ?? "English";
+
     /// <summary>
-    /// Starts with the language the player chose in the settings, else English.
+    /// Starts with the language the player chose in the settings, else English. A new language is
+    /// sent to every active object as OnLocalize, so the texts on screen follow it.
     /// </summary>
-    public static string language { get; set; } = SettingsManager.Language ?? "English";
+    public static string language
+    {
+        get { return _language; }
+        set
+        {
+            _language = value;
+            foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
+            {
+                go.SendMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
+            }
+        }
+    }
 
     public static string Get(string key)
     {

@@ -8,8 +8,9 @@ using CodeStage.AntiCheat.ObscuredTypes;
 /// and "..._ANY_SOUL_colour", and "slot_QUEST_TIMER_id" for the time the reward portal opens).
 /// Player server conversation: a finished quest's timer is started with RPC_PS_Quest_Timer_Has_Started,
 /// answered by RPC_PS_SendCollectingTime (the opening time as unix seconds); an opened portal is
-/// collected with RPC_PS_Get_Reward_For_Quest, answered by RPC_PS_Quest_Reward; then the emptied slot
-/// asks for a new quest with RPC_PC_Quest_GetNew, answered by RPC_PS_New_Quest.
+/// collected with RPC_PS_Get_Reward_For_Quest, or the reward is bought with hard currency before
+/// then with RPC_PS_Buy_QuestReward, both answered by RPC_PS_Quest_Reward; then the emptied slot asks for a new
+/// quest with RPC_PC_Quest_GetNew, answered by RPC_PS_New_Quest.
 /// </summary>
 public class QuestManager
 {
@@ -125,6 +126,22 @@ public class QuestManager
     public void CollectReward(uint slotId)
     {
         LIVE_TCP_Connection_PS.instance.SendToPS(new RPC_PS_Get_Reward_For_Quest(RPC_LS_ClientDatabaseInit.instance.playerData.playerId, (ushort)slotId), true);
+    }
+
+    /// <summary>
+    /// Pays as the shop does: the price is taken from the player's hard currency at once, or the
+    /// shop's notice shows when there is too little.
+    /// </summary>
+    public void BuyReward(uint slotId, uint price)
+    {
+        RPC_DATA_Currency hardCurrency = RPC_LS_ClientDatabaseInit.instance.playerData.mPlayerCurrency.getCurrencyByID((int)CURRENCY_LIST.CL_HARDCURRENCY);
+        if (hardCurrency.mCurrent < price)
+        {
+            InfoManager.ShowInfo(Localization.Get("SHOP_OFFERS_INFO_NOT_ENOUGH_CURRENCY_" + (int)CURRENCY_LIST.CL_HARDCURRENCY), Localization.Get("SHOP_OFFERS_NOT_ENOUGH_CURRENCY_HEADER"), null);
+            return;
+        }
+        hardCurrency.AddCount(-(int)price, false);
+        LIVE_TCP_Connection_PS.instance.SendToPS(new RPC_PS_Buy_QuestReward(RPC_LS_ClientDatabaseInit.instance.playerData.playerId, (ushort)slotId, price, (ushort)CURRENCY_LIST.CL_HARDCURRENCY), true);
     }
 
     private void SetQuests(RPC_DATA_Questdata_Collection collection)

@@ -6,7 +6,8 @@ using UnityEngine.UI;
 /// One slot on the quest page. It shows the quest's mode and difficulty, its progress or the time
 /// until its reward portal opens, and always the quest that QuestManager holds for its slot, so a
 /// collected quest leaves and the next one appears. A tap starts the timer of a finished quest or
-/// collects an opened portal.
+/// collects an opened portal; the buy button buys the quest's reward for _rewardPrice hard currency
+/// while its portal is not open yet.
 /// </summary>
 public class QuestSlot : MonoBehaviour
 {
@@ -14,6 +15,7 @@ public class QuestSlot : MonoBehaviour
     [SerializeField] private Image _complexityIcon;
     [SerializeField] private Text _progressText;
     [SerializeField] private QuestInfo _questInfo;
+    [SerializeField] private uint _rewardPrice;
 
     public uint SlotId { get; private set; }
 
@@ -83,6 +85,14 @@ public class QuestSlot : MonoBehaviour
         else if (IsPortalReadyToCollect)
         {
             QuestManager.Instance.CollectReward(SlotId);
+        }
+    }
+
+    public void OnBuyClicked()
+    {
+        if (Quest != null && !IsPortalReadyToCollect)
+        {
+            QuestManager.Instance.BuyReward(SlotId, _rewardPrice);
         }
     }
 }

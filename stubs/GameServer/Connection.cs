@@ -116,13 +116,13 @@ namespace StandInServer
         /// <summary>
         /// RPC_Received_State: u8 state | u8 answered type | u32 value | str8 text.
         /// </summary>
-        public void Ack(RPC_RECEIVE_STATE state, FL_RPCTYPE answered)
+        public void Ack(RPC_RECEIVE_STATE state, FL_RPCTYPE answered, uint value = 0)
         {
             Send(new RPC_Received_State(), b =>
             {
                 b.Write_UINT1((byte)state);
                 b.Write_UINT1((byte)answered);
-                b.Write_UINT4(0);
+                b.Write_UINT4(value);
                 b.Write_STRING(string.Empty);
             }, state.ToString().Replace("RPC_RECEIVE_STATE_", string.Empty) + " for " + Program.Name(answered));
         }

@@ -12,7 +12,7 @@ namespace StandInServer
     {
         public static void Send(Connection c, Account a)
         {
-            c.Send(new RPC_LS_ClientDatabaseInit(), b => Write(b, a), "for account " + a.Id);
+            c.Send(new RPC_LS_ClientDatabaseInit(), b => Write(b, a), "for account " + a.Id + ", friend code " + a.FriendCode);
         }
 
         private static void Write(RPC_Builder b, Account a)
@@ -58,26 +58,9 @@ namespace StandInServer
             b.Write_UINT4(a.Created);
             b.Write_UINT1((byte)p["quests"]["inTutorial"]);
             b.Write_UINT1((byte)p["quests"]["slots"]);
-            GameData.Each(b, p["quests"]["list"], false, q =>
-            {
-                b.Write_UINT2((ushort)q["id"]);
-                b.Write_UINT1(GameData.E<QUEST_DIFFICULTY>((string)q["difficulty"]));
-                b.Write_UINT1(GameData.E<QUEST_TYPE>((string)q["type"]));
-                b.Write_UINT1(GameData.E<QUEST_MODE>((string)q["mode"]));
-                b.Write_UINT4((uint)q["amount"]);
-                b.Write_UINT1(GameData.E<QUEST_PORTAL_TIER>((string)q["portalTier"]));
-                b.Write_UINT2((ushort)q["slot"]);
-            });
+            GameData.Each(b, p["quests"]["list"], false, q => WriteQuest(b, q));
             b.Write_STRING(a.FriendCode);
-            GameData.Each(b, p["friends"], false, f =>
-            {
-                b.Write_UINT4((uint)f["id"]);
-                b.Write_STRING((string)f["name"]);
-                b.Write_UINT1((byte)f["level"]);
-                b.Write_UINT2((ushort)f["maxElo"]);
-                b.Write_UINT2((ushort)f["wins"]);
-                b.Write_UINT4((uint)f["nextGiftAt"]);
-            });
+            GameData.Each(b, p["friends"], false, f => WriteFriend(b, f));
 
             // The player's resources and creatures.
             GameData.Each(b, p["resources"], true, r =>
@@ -155,12 +138,40 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// RPC_DATA_Inbox: every item counts as unread.
+        /// RPC_DATA_Questdata: u16 id | u8 difficulty | u8 type | u8 mode | u32 amount | u8 portal tier | u16 slot.
+        /// </summary>
+        public static void WriteQuest(RPC_Builder b, JsonNode q)
+        {
+            b.Write_UINT2((ushort)q["id"]);
+            b.Write_UINT1(GameData.E<QUEST_DIFFICULTY>((string)q["difficulty"]));
+            b.Write_UINT1(GameData.E<QUEST_TYPE>((string)q["type"]));
+            b.Write_UINT1(GameData.E<QUEST_MODE>((string)q["mode"]));
+            b.Write_UINT4((uint)q["amount"]);
+            b.Write_UINT1(GameData.E<QUEST_PORTAL_TIER>((string)q["portalTier"]));
+            b.Write_UINT2((ushort)q["slot"]);
+        }
+
+        /// <summary>
+        /// RPC_DATA_Friend: u32 id | str8 name | u8 level | u16 max Elo | u16 wins | u32 next gift time.
+        /// </summary>
+        public static void WriteFriend(RPC_Builder b, JsonNode f)
+        {
+            b.Write_UINT4((uint)f["id"]);
+            b.Write_STRING((string)f["name"]);
+            b.Write_UINT1((byte)f["level"]);
+            b.Write_UINT2((ushort)f["maxElo"]);
+            b.Write_UINT2((ushort)f["wins"]);
+            b.Write_UINT4((uint)f["nextGiftAt"]);
+        }
+
+        /// <summary>
+        /// RPC_DATA_Inbox: every item counts as unread; the time is that of the newest item a friend
+        /// sent, else the account's creation.
         /// </summary>
         public static void WriteInbox(RPC_Builder b, Account a)
         {
             JsonNode items = a == null ? new JsonArray() : a.Player["inbox"];
-            b.Write_UINT4(a == null ? GameData.Now() : a.Created);
+            b.Write_UINT4(a == null ? GameData.Now() : (uint?)a.Player["inboxFrom"] ?? a.Created);
             b.Write_UINT2((ushort)items.AsArray().Count);
             GameData.Each(b, items, false, i =>
             {
@@ -203,10 +214,8 @@ namespace StandInServer
 
         /// <summary>
         /// LaborData: resources, creatures (stats, bonuses and abilities from their type), then the
-        /// colours with their sets. Each creature of a set gets a recipe with the creature's id: the
-        /// colour's resource, for a monster the set's first minion, for a champion its first
-        /// monster, and soft currency, as recipeCosts gives for the creature's type; Recipe.AddTo
-        /// writes it.
+        /// colours with their sets. Each creature of a set gets the recipe CraftingServer.Recipe
+        /// builds; Recipe.AddTo writes it.
         /// </summary>
         private static void WriteLaborData(RPC_Builder b, JsonNode cat)
         {
@@ -244,27 +253,9 @@ namespace StandInServer
                     b.Write_UINT2((ushort)set["id"]);
                     b.Write_UINT1((byte)creatures.Length);
                     for (int i = 0; i < creatures.Length; i++)
-                    {
-                        string type = (string)creatures[i]["type"];
-                        JsonNode cost = cat["recipeCosts"][type];
-                        string lower = type == "CHAMPION" ? "MONSTER" : type == "MONSTER" ? "MINION" : null;
-                        JsonNode part = creatures.FirstOrDefault(c => (string)c["type"] == lower);
-                        Recipe recipe = new Recipe { mID = (int)creatures[i]["id"], mRanking = i + 1, mFirstTimeCount = 1 };
-                        recipe.mResult = Ingredient(CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE, recipe.mID, 1);
-                        recipe.mIngredients.Add(Ingredient(CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_RESOURCE, (int)color["resource"], (int)cost["resource"]));
-                        if (part != null && (int)cost["creature"] > 0)
-                            recipe.mIngredients.Add(Ingredient(CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE, (int)part["id"], (int)cost["creature"]));
-                        if ((int)cost["softCurrency"] > 0)
-                            recipe.mIngredients.Add(Ingredient(CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CURRENCY, (int)CURRENCY_LIST.CL_SOFTCURRENCY, (int)cost["softCurrency"]));
-                        recipe.AddTo(b);
-                    }
+                        CraftingServer.Recipe(cat, color, creatures[i], i).AddTo(b);
                 });
             });
-        }
-
-        private static RPC_DATA_RecipeIngredient Ingredient(CRAFTING_INGREDIENT_TYPE type, int id, int count)
-        {
-            return new RPC_DATA_RecipeIngredient { mIngredientType = type, mIdResult = id, mCount = count };
         }
     }
 }

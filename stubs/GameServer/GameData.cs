@@ -18,6 +18,11 @@ namespace StandInServer
         /// The player's own copy of the data file's "player" part.
         /// </summary>
         public JsonNode Player;
+        /// <summary>
+        /// Reward times: the running hourly booster cooldown's start, the last ad reward, the day of the last daily login reward.
+        /// </summary>
+        public DateTime BoosterSince = DateTime.UtcNow, AdAt;
+        public int DailyLoginDay = -1;
     }
 
     /// <summary>
@@ -53,6 +58,7 @@ namespace StandInServer
             for (int c = 0; c < colors.Count; c++)
                 for (int s = 0; s < colors[c]["sets"].AsArray().Count; s++)
                     Bundles.AddRange(new[] { "creaturespritesc" + (c + 1) + "s" + (s + 1) + ".core", "creaturedetailspritesc" + (c + 1) + "s" + (s + 1) + ".core" });
+            Bundles.AddRange(ShopServer.Bundles());
             foreach (JsonNode currency in Data["player"]["currencies"]["list"].AsArray())
                 Bundles.AddRange(new[] { "shoprewardcurrencies" + currency["id"] + ".core", "shoprewardspecificcurrencycap" + currency["id"] + ".core" });
 
@@ -145,6 +151,63 @@ namespace StandInServer
             b.Write_UINT1((byte)pairs.Count);
             foreach (KeyValuePair<string, JsonNode> pair in pairs)
                 write(pair.Key, pair.Value);
+        }
+
+        /// <summary>
+        /// A number node that reads back as any number type, as those parsed from the data file do.
+        /// </summary>
+        public static JsonNode Number(long value)
+        {
+            return JsonNode.Parse(value.ToString());
+        }
+
+        /// <summary>
+        /// A reward of the data file: { "type": REWARD_TYPE name, "subType", "typeValue", "count" }.
+        /// </summary>
+        public static RewardItem Reward(JsonNode r)
+        {
+            return new RewardItem((REWARD_TYPE)E<REWARD_TYPE>((string)r["type"]), (int?)r["subType"] ?? 0, (int?)r["typeValue"] ?? 0, (int)r["count"]);
+        }
+
+        /// <summary>
+        /// Credits a reward to the account as the client's AddRewardsToAccount does: a currency up to
+        /// its cap (0 = none), resources and creatures by id; other kinds are not kept here.
+        /// </summary>
+        public static void Give(Account a, RewardItem r)
+        {
+            lock (Accounts)
+            {
+                JsonNode p = a.Player;
+                if (r.type == REWARD_TYPE.REWARD_TYPE_CURRENCY)
+                {
+                    JsonNode c = p["currencies"]["list"].AsArray().First(x => (int)x["id"] == r.subType);
+                    int current = (int)c["current"], cap = (int)c["cap"];
+                    c["current"] = Number(cap > 0 ? Math.Min(current + r.count, Math.Max(cap, current)) : current + r.count);
+                }
+                else if (r.type == REWARD_TYPE.REWARD_TYPE_RESSOURCE || r.type == REWARD_TYPE.REWARD_TYPE_CREATURE)
+                {
+                    JsonArray list = p[r.type == REWARD_TYPE.REWARD_TYPE_RESSOURCE ? "resources" : "creatures"].AsArray();
+                    JsonNode item = list.FirstOrDefault(x => (int)x["id"] == r.typeValue);
+                    if (item == null)
+                        list.Add(item = JsonNode.Parse("{ \"id\": " + r.typeValue + ", \"count\": 0" + (r.type == REWARD_TYPE.REWARD_TYPE_CREATURE ? ", \"level\": 1 }" : " }")));
+                    item["count"] = Number((int)item["count"] + r.count);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Takes price of the currency; false (nothing taken) when the account has less.
+        /// </summary>
+        public static bool Pay(Account a, int currencyId, uint price)
+        {
+            lock (Accounts)
+            {
+                JsonNode c = a.Player["currencies"]["list"].AsArray().First(x => (int)x["id"] == currencyId);
+                if ((uint)c["current"] < price)
+                    return false;
+                c["current"] = Number((uint)c["current"] - price);
+                return true;
+            }
         }
     }
 }

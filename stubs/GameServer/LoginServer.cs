@@ -31,7 +31,8 @@ namespace StandInServer
             r.Read_UINT1();
             uint id = r.Read_UINT4();
             string hash = r.Read_STRING();
-            Account a = GameData.Find(x => x.Id == id && x.PasswordHash == hash);
+            // The switch code is the account's credential on a device that switched to it.
+            Account a = GameData.Find(x => x.Id == id && (x.PasswordHash == hash || new RPC_LS_Player_Login().generateHashValueForPassword(x.SwitchCode) == hash));
             if (a != null)
                 DatabaseInit.Send(c, a);
             else
@@ -39,7 +40,7 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// 79 (str8 player name | str8 switch code) → that account's 33, or NAME_AND_DEVICECODE.
+        /// 79 (str8 player name | str8 switch code) → SUCCESS and that account's 33, or NAME_AND_DEVICECODE.
         /// The name is the chosen one, or the random one while none is chosen.
         /// </summary>
         public static void DeviceSwitch(Connection c, byte[] frame)
@@ -48,7 +49,10 @@ namespace StandInServer
             string name = r.Read_STRING(), code = r.Read_STRING();
             Account a = GameData.Find(x => x.SwitchCode == code && name == (x.Name.Length > 0 ? x.Name : x.RandomName));
             if (a != null)
+            {
+                c.Ack(RPC_RECEIVE_STATE.RPC_RECEIVE_STATE_EXCECUTED_SUCCESS, FL_RPCTYPE.FL_RPCTYPE_LS_DEVICE_SWITCH);
                 DatabaseInit.Send(c, a);
+            }
             else
                 c.Ack(RPC_RECEIVE_STATE.RPC_RECEIVE_STATE_ERROR_NAME_AND_DEVICECODE, FL_RPCTYPE.FL_RPCTYPE_LS_DEVICE_SWITCH);
         }

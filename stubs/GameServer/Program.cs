@@ -10,12 +10,14 @@ namespace StandInServer
     /// server, and sends each request to the handler of its role and type. A request without a
     /// handler is printed as "unhandled" and acknowledged with SUCCESS, which releases the client's
     /// waiting send.
-    /// Usage: GameServer [--status maintenance|update] [--http-port N]; runs until killed or "quit".
+    /// Usage: GameServer [--status maintenance|update] [--http-port N] [--no-duel-server]; runs until
+    /// killed or "quit". --no-duel-server: matchmaking finds no duel server.
     /// </summary>
     public static class Program
     {
         public static VERSION_STATUS Status = VERSION_STATUS.ACTIVE;
         public static int HttpPort = 26080;
+        public static bool NoDuelServer;
 
         private static readonly Dictionary<(FL_SERVER, FL_RPCTYPE), Action<Connection, byte[]>> Handlers = new Dictionary<(FL_SERVER, FL_RPCTYPE), Action<Connection, byte[]>>
         {
@@ -25,7 +27,33 @@ namespace StandInServer
             [(FL_SERVER.FL_SERVER_LOGIN, FL_RPCTYPE.FL_RPCTYPE_LS_PLAYER_LOGIN)] = LoginServer.Login,
             [(FL_SERVER.FL_SERVER_LOGIN, FL_RPCTYPE.FL_RPCTYPE_LS_DEVICE_SWITCH)] = LoginServer.DeviceSwitch,
             [(FL_SERVER.FL_SERVER_LOGIN, FL_RPCTYPE.FL_RPCTYPE_LS_PLAYER_NAMECHANGE)] = LoginServer.NameChange,
-            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_INBOX_GET)] = ProfileServer.InboxGet,
+            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_INBOX_GET)] = (c, f) => { ProfileServer.InboxGet(c, f); RewardServer.DailyLogin(c, f); },
+            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_HOURLYBOOSTER_COLLECT)] = RewardServer.HourlyBoosterCollect,
+            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_GET_ADVERTISE_REWARD)] = RewardServer.AdvertiseReward,
+            [(FL_SERVER.FL_SERVER_SHOP, FL_RPCTYPE.FL_RPCTYPE_SS_GET)] = ShopServer.Get,
+            [(FL_SERVER.FL_SERVER_SHOP, FL_RPCTYPE.FL_RPCTYPE_SS_BUY)] = ShopServer.Buy,
+            [(FL_SERVER.FL_SERVER_SHOP, FL_RPCTYPE.FL_RPCTYPE_SS_VALIDATERECEIPE)] = ShopServer.ValidateReceipe,
+            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_INBOX_READITEM)] = ProfileServer.InboxReadItem,
+            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_XP_SAVE)] = ProfileServer.XpSave,
+            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_FRIENDLIST_ADD)] = ProfileServer.FriendlistAdd,
+            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_FRIENDLIST_ACTION)] = ProfileServer.FriendlistAction,
+            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_QUEST_TIMER_HAS_STARTED)] = ProfileServer.QuestTimerStarted,
+            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_QUEST_GETREWARD)] = ProfileServer.QuestGetReward,
+            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_BUY_QUESTREWARD)] = ProfileServer.QuestBuyReward,
+            [(FL_SERVER.FL_SERVER_PROFILE, FL_RPCTYPE.FL_RPCTYPE_PS_QUEST_GETNEW)] = ProfileServer.QuestGetNew,
+            [(FL_SERVER.FL_SERVER_WORLD, FL_RPCTYPE.FL_RPCTYPE_WS_SPAWNABLES_GET)] = WorldServer.SpawnablesGet,
+            [(FL_SERVER.FL_SERVER_WORLD, FL_RPCTYPE.FL_RPCTYPE_WS_PLAYER_MOVE)] = WorldServer.PlayerMove,
+            [(FL_SERVER.FL_SERVER_WORLD, FL_RPCTYPE.FL_RPCTYPE_WS_EFFICENCY_USE)] = WorldServer.EfficencyUse,
+            [(FL_SERVER.FL_SERVER_WORLD, FL_RPCTYPE.FL_RPCTYPE_WS_MINIGAME_GET)] = WorldServer.MinigameGet,
+            [(FL_SERVER.FL_SERVER_WORLD, FL_RPCTYPE.FL_RPCTYPE_WS_MINIGAME_STORE)] = WorldServer.MinigameStore,
+            [(FL_SERVER.FL_SERVER_CRAFTING, FL_RPCTYPE.FL_RPCTYPE_CS_CRAFT)] = CraftingServer.Craft,
+            [(FL_SERVER.FL_SERVER_CRAFTING, FL_RPCTYPE.FL_RPCTYPE_CS_FUSION)] = CraftingServer.Fusion,
+            [(FL_SERVER.FL_SERVER_MACHTMAKING, FL_RPCTYPE.FL_RPCTYPE_MMS_CLIENT_CONNECT)] = MatchmakingServer.ClientConnect,
+            [(FL_SERVER.FL_SERVER_DUELL, FL_RPCTYPE.FL_RPCTYPE_DS_CLIENT_CONNECT)] = DuelServer.ClientConnect,
+            [(FL_SERVER.FL_SERVER_DUELL, FL_RPCTYPE.FL_RPCTYPE_DS_ACTION)] = DuelServer.Action,
+            [(FL_SERVER.FL_SERVER_DUELL, FL_RPCTYPE.FL_RPCTYPE_DS_ACTION_TURN_END)] = DuelServer.TurnEnd,
+            [(FL_SERVER.FL_SERVER_DUELL, FL_RPCTYPE.FL_RPCTYPE_DS_ACTION_INPUTRESPONSE)] = DuelServer.InputResponse,
+            [(FL_SERVER.FL_SERVER_DUELL, FL_RPCTYPE.FL_RPCTYPE_DS_ACTION_TIMELEFT_REQUEST)] = DuelServer.TimeLeft,
             [(FL_SERVER.FL_SERVER_TRACKING, FL_RPCTYPE.RPCTYPE_TS_EVENT)] = TrackingServer.Event,
             [(FL_SERVER.FL_SERVER_TRACKING, FL_RPCTYPE.RPCTYPE_TS_CLIENT_EXCEPTION)] = TrackingServer.ClientException,
         };
@@ -43,9 +71,11 @@ namespace StandInServer
                     Status = args[++i] == "maintenance" ? VERSION_STATUS.MAINTENANCE : VERSION_STATUS.UPDATE_NEEDED;
                 else if (args[i] == "--http-port" && i + 1 < args.Length && int.TryParse(args[i + 1], out HttpPort))
                     i++;
+                else if (args[i] == "--no-duel-server")
+                    NoDuelServer = true;
                 else
                 {
-                    Console.Error.WriteLine("usage: GameServer [--status maintenance|update] [--http-port N]");
+                    Console.Error.WriteLine("usage: GameServer [--status maintenance|update] [--http-port N] [--no-duel-server]");
                     Environment.Exit(2);
                 }
             }

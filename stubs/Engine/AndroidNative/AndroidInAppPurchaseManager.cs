@@ -2,6 +2,8 @@
 // unless a test has called SetPaidForTests(true). Results arrive at the next frame, as the store's callbacks do.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
@@ -42,12 +44,13 @@ public class AndroidInAppPurchaseManager : MonoBehaviour
 
     public void Connect() => Later(() => ActionBillingSetupFinished(new BillingResult(BILLING_RESPONSE_RESULT_OK)));
 
-    /// <summary>The inventory lists the products the game has asked for.</summary>
+    /// <summary>The inventory lists the store's products.</summary>
     public void RetrieveProducDetails() => Later(() => ActionRetrieveProducsFinished(new BillingResult(BILLING_RESPONSE_RESULT_OK)));
 
     public void Purchase(string sku)
     {
         Inventory.Ask(sku);
+        Debug.Log("Billing: purchase of " + sku + (_paidForTests ? " paid" : " not paid, cancelled"));
         if (!_paidForTests)
         {
             Later(() => ActionProductPurchased(new BillingResult(BILLING_RESPONSE_USER_CANCELLED)));
@@ -79,14 +82,16 @@ public class AndroidInAppPurchaseManager : MonoBehaviour
 
 public class AndroidInventory
 {
-    public List<GoogleProductTemplate> Products { get; } = new List<GoogleProductTemplate>();
+    // The products the store console lists, iap_1 to iap_5.
+    public List<GoogleProductTemplate> Products { get; } = new[] { 0.99f, 4.99f, 9.99f, 19.99f, 49.99f }.Select((p, i) => new GoogleProductTemplate
+        { SKU = "iap_" + (i + 1), Price = p, PriceCurrencyCode = "EUR", LocalizedPrice = p.ToString("0.00", CultureInfo.InvariantCulture) + " €" }).ToList();
     internal List<GooglePurchaseTemplate> Purchases { get; } = new List<GooglePurchaseTemplate>();
 
     public bool IsProductPurchased(string sku) => Purchases.Exists(p => p.SKU == sku);
 
     public GoogleProductTemplate GetProductDetails(string sku) => Products.Find(p => p.SKU == sku);
 
-    // The store's product list: every product the game has asked for, at one price.
+    // Any other product the game asks for is listed too, at one price.
     internal void Ask(string sku)
     {
         if (GetProductDetails(sku) == null)

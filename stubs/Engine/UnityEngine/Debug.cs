@@ -1,5 +1,6 @@
 // Stand-in for the engine (UnityEngine): Debug logging to standard output, raising Application.logMessageReceivedThreaded.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -10,9 +11,13 @@ namespace UnityEngine
     {
         static void Write(LogType type, string condition, string stackTrace)
         {
+            // As in the engine, a trace holds no frames of the runtime's reflection, which differ from one call of a method
+            // to the next (the game reports an error again when its trace differs).
+            stackTrace = string.Join("\n", (stackTrace ?? (type == LogType.Error ? Environment.StackTrace : "")).Split('\n')
+                .Where(l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_") && !l.Contains("System.RuntimeMethodHandle.")));
             string prefix = type switch { LogType.Error => "ERROR: ", LogType.Exception => "EXCEPTION: ", LogType.Warning => "WARNING: ", LogType.Assert => "ASSERT: ", _ => "" };
             Console.Out.WriteLine(prefix + condition + (type == LogType.Exception && !string.IsNullOrEmpty(stackTrace) ? "\n" + stackTrace : ""));
-            Application.RaiseLog(condition, stackTrace ?? (type == LogType.Error ? Environment.StackTrace : ""), type);
+            Application.RaiseLog(condition, stackTrace, type);
         }
 
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null", null);

@@ -374,7 +374,7 @@ namespace UnityEngine
                 foreach (var e in (IList)v) l.Add(Copy(e, map, depth));
                 return l;
             }
-            if (v is UnityEventBase) return Activator.CreateInstance(t, true);
+            if (v is UnityEventBase ev) return ev.CopyFor(map);
             if (depth > 8 || !(t.Assembly == engineAssembly || PlainSerializable(t))) return v;
             var c = New(t);
             foreach (var f in Fields(t)) f.SetValue(c, Copy(f.GetValue(v), map, depth + 1));
@@ -431,13 +431,21 @@ namespace UnityEngine
             }
             if (f.IsDefined(typeof(HideInInspector), true) || t.IsAbstract || t.IsInterface) return null;
             if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Resources.BlankAsset(t, f.Name);
-            if (depth >= BlankDepth || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
+            if (t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
+            if (t != typeof(GameObject) && Resources.Nested(t) is GameObject nested)
+            {
+                var copy = (GameObject)Instantiate(nested, owner.tr, false, null);
+                copy.name = f.Name;
+                return copy.GetComponent(t);
+            }
+            if (depth >= BlankDepth) return null;
             var child = new GameObject(f.Name);
             child.tr.SetParent(owner.tr, false);
             if (t == typeof(GameObject)) return child;
             if (typeof(Transform).IsAssignableFrom(t)) return child.tr;
             var comp = child.AddComponent(t);
-            if (comp != null) FillBlanks(comp, child, depth + 1);
+            // With the components its RequireComponent attributes added.
+            foreach (var k in child.components.ToArray()) if (!(k is Transform)) FillBlanks(k, child, depth + 1);
             return comp;
         }
 

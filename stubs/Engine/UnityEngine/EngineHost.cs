@@ -29,6 +29,10 @@ namespace UnityEngine
             Engine.scenes.Add(new Engine.Scene { index = buildIndex, name = name, builder = builder });
         }
         public static void RegisterPrefab(string name, params Type[] components) => Resources.prefabs[name] = components;
+        // Inspector values of a prefab: run once on the blank template, so every instance carries them. Setups
+        // registered for the same prefab run in turn.
+        public static void RegisterPrefabSetup(string name, Action<GameObject> setup) =>
+            Resources.setups[name] = Resources.setups.TryGetValue(name, out var earlier) ? earlier + setup : setup;
 
         // Loads scene 0 (or the named one), then runs frames and the commands read from `commands` (standard input
         // by default) until `quit` or the end of the input.
@@ -89,7 +93,7 @@ namespace UnityEngine
             Resources.Reset();
             GUI.Reset();
             Input.location = new LocationService();
-            LocationService.hasFix = false;
+            LocationService.hasFix = LocationService.off = false;
             nextFrame = 0f;
         }
 
@@ -125,6 +129,7 @@ namespace UnityEngine
                     case "tap": Tap(Rest(cmd, 1)); break;
                     case "call": CallMethod(Word(cmd, 1), Args(Rest(cmd, 2))); break;
                     case "text": Text(Word(cmd, 1), Rest(cmd, 2)); break;
+                    case "gps" when Word(cmd, 1) == "off": LocationService.off = true; Say("gps: off"); break;
                     case "gps": LocationService.Set(Float(Word(cmd, 1)), Float(Word(cmd, 2))); Say("gps: " + Word(cmd, 1) + " " + Word(cmd, 2)); break;
                     case "dump": Dump(Rest(cmd, 1)); break;
                     default: Say("unknown command: " + cmd); break;
@@ -134,7 +139,15 @@ namespace UnityEngine
             return true;
         }
 
-        static GameObject Named(string name) => GameObject.Find(name);
+        // NAME#N (from 0) is the Nth active object of that name in hierarchy order, e.g. one of several copies of a
+        // prefab; a path may go on below it.
+        static GameObject Named(string name)
+        {
+            int hash = name.IndexOf('#'), slash = hash < 0 ? -1 : name.IndexOf('/', hash);
+            if (hash < 0 || !int.TryParse(slash < 0 ? name.Substring(hash + 1) : name.Substring(hash + 1, slash - hash - 1), out int n)) return GameObject.Find(name);
+            var go = Engine.SceneObjects().Where(g => g.name == name.Substring(0, hash)).ElementAtOrDefault(n);
+            return go == null || slash < 0 ? go : go.transform.Find(name.Substring(slash + 1))?.gameObject;
+        }
 
         // Pointer down, up and click go to the first object on the way up from NAME that handles each (as the
         // event system sends them); without such an object the GUI button with that label is pressed at the next OnGUI.
@@ -186,11 +199,16 @@ namespace UnityEngine
         // A public method of the first active component of that type, or a public static method of the type.
         static void CallMethod(string target, string[] args)
         {
+            // NAME:TYPE.METHOD calls the component on that object (as an event wired on one of several copies does).
+            int colon = target.LastIndexOf(':');
+            GameObject on = colon < 0 ? null : Named(target.Substring(0, colon));
+            if (colon >= 0 && on == null) { Say("call: no " + target.Substring(0, colon)); return; }
+            target = target.Substring(colon + 1);
             int dot = target.LastIndexOf('.');
             string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
             var types = Engine.TypesNamed(typeName).ToArray();
             if (types.Length == 0) { Say("call: no type " + typeName); return; }
-            object instance = types.Where(t => typeof(Component).IsAssignableFrom(t)).Select(t => Object.FindObjectOfType(t)).FirstOrDefault(o => o != null);
+            object instance = types.Where(t => typeof(Component).IsAssignableFrom(t)).Select(t => on != null ? on.GetComponent(t) : Object.FindObjectOfType(t)).FirstOrDefault(o => o != null);
             var type = instance?.GetType() ?? types[0];
             var flags = BindingFlags.Public | BindingFlags.Static | (instance != null ? BindingFlags.Instance : 0) | BindingFlags.FlattenHierarchy;
             foreach (var m in type.GetMethods(flags).Where(m => m.Name == methodName && m.GetParameters().Length == args.Length))

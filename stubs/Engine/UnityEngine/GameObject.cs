@@ -6,6 +6,7 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed class GameObject : Object
     {
@@ -63,6 +64,13 @@ namespace UnityEngine
             yield return this;
             foreach (var k in tr.kids.ToArray())
                 foreach (var g in k.go.Tree(includeInactive)) yield return g;
+        }
+
+        // Calls the method of that name (of any access, without arguments) on each script of this object that has one.
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            foreach (var c in components.OfType<MonoBehaviour>().ToArray())
+                if (Engine.FindMethod(c.GetType(), methodName, 0) is System.Reflection.MethodInfo m) Engine.Call(m, c, null);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

@@ -1,4 +1,5 @@
-// Stand-in for the engine (UnityEngine): Input — no pointer or touch input; the device position comes from the typed `gps` command.
+// Stand-in for the engine (UnityEngine): Input — no pointer or touch input; the device position comes from the typed `gps` command
+// (`gps off` makes the location service fail).
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -23,7 +24,7 @@ namespace UnityEngine
 
     public class LocationService
     {
-        internal static bool hasFix;
+        internal static bool hasFix, off;
         internal static LocationInfo fix;
         LocationServiceStatus m_status;
         public bool isEnabledByUser => true;
@@ -32,7 +33,8 @@ namespace UnityEngine
             get
             {
                 if (m_status == LocationServiceStatus.Initializing && hasFix) m_status = LocationServiceStatus.Running;
-                return m_status;
+                // `gps off`: a started service fails until the next `gps LAT LON`.
+                return off && m_status != LocationServiceStatus.Stopped ? LocationServiceStatus.Failed : m_status;
             }
         }
         public LocationInfo lastData => fix;
@@ -44,6 +46,7 @@ namespace UnityEngine
         {
             fix = new LocationInfo { latitude = lat, longitude = lon, horizontalAccuracy = 5f, verticalAccuracy = 5f, timestamp = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0 };
             hasFix = true;
+            off = false;
         }
     }
 

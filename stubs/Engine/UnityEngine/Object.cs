@@ -1,5 +1,6 @@
 // Stand-in for the engine (UnityEngine): Object — names, destroyed-is-null comparison, Instantiate, Destroy.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -53,6 +54,7 @@ namespace UnityEngine
             else go.keep = true;
         }
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.SceneObjects().SelectMany(go => go.components.Prepend<Object>(go)).OfType<T>().ToArray();
         public static Object FindObjectOfType(Type type)
         {
             foreach (var go in Engine.SceneObjects())

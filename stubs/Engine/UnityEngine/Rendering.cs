@@ -15,8 +15,8 @@ namespace UnityEngine
     {
         static readonly List<Camera> cameras = new List<Camera>();
         Matrix4x4? m_projection;
-        // The first enabled camera on an active object (the engine takes the one tagged MainCamera).
-        public static Camera main { get { lock (cameras) { cameras.RemoveAll(c => c.destroyed); return cameras.Find(c => c.isActiveAndEnabled); } } }
+        // The first enabled camera on an active scene object, not a prefab's (the engine takes the one tagged MainCamera).
+        public static Camera main { get { lock (cameras) { cameras.RemoveAll(c => c.destroyed); return cameras.Find(c => c.isActiveAndEnabled && c.go.live); } } }
         // Set only while a camera renders; nothing renders here.
         public static Camera current => null;
         public Camera() { lock (cameras) cameras.Add(this); }

@@ -11,6 +11,7 @@ namespace UnityEngine
     public static class Resources
     {
         internal static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>();
+        internal static readonly Dictionary<string, Action<GameObject>> setups = new Dictionary<string, Action<GameObject>>();
         static readonly Dictionary<(Type, string), Object> loaded = new Dictionary<(Type, string), Object>();
 
         public static Object Load(string path) => Load(path, typeof(GameObject));
@@ -36,8 +37,19 @@ namespace UnityEngine
             return go.GetComponent(type) ?? (type.IsAbstract ? null : go.AddComponent(type));
         }
 
+        // The prefab that the start's table or setups name after a component class, for a field of that class
+        // (a nested prefab); null while that prefab is itself being made.
+        static readonly HashSet<string> making = new HashSet<string>();
+        internal static GameObject Nested(Type t) =>
+            (prefabs.ContainsKey(t.Name) || setups.ContainsKey(t.Name)) && !making.Contains(t.Name) ? (GameObject)Asset(t.Name, typeof(GameObject)) : null;
+
         // A prefab: kept out of the scene (not found, not dumped, never awake) until instantiated.
         static GameObject Template(string path, string name)
+        {
+            making.Add(name);
+            try { return MakeTemplate(path, name); } finally { making.Remove(name); }
+        }
+        static GameObject MakeTemplate(string path, string name)
         {
             var go = new GameObject(name, false) { template = true };
             string bare = Path.ChangeExtension(path, null);
@@ -48,6 +60,8 @@ namespace UnityEngine
             }
             foreach (var t in types) go.AddComponent(t);
             foreach (var c in go.components.ToArray()) if (!(c is Transform)) Engine.FillBlanks(c, go, 0);
+            // The start's inspector values for this prefab, set on the template as prefab data would hold them.
+            if (setups.TryGetValue(bare, out var setup) || setups.TryGetValue(name, out setup)) setup(go);
             return go;
         }
 

@@ -40,8 +40,14 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
+        public class OnChangeEvent : UnityEngine.Events.UnityEvent<string> { }
+        public class SubmitEvent : UnityEngine.Events.UnityEvent<string> { }
         string m_text = "";
-        public string text { get => m_text; set => m_text = value ?? ""; }
+        // As in the engine, the text shows in the field's Text and raises onValueChanged.
+        public string text { get => m_text; set { m_text = value ?? ""; if (textComponent != null) textComponent.text = m_text; onValueChanged.Invoke(m_text); } }
+        public Text textComponent { get; set; }
+        public OnChangeEvent onValueChanged { get; } = new OnChangeEvent();
+        public SubmitEvent onEndEdit { get; } = new SubmitEvent();
     }
 
     public class Slider : Selectable

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Threading;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The shop and reward jobs, each run from the start against the stand-in server. The reward page's
+/// animation events (a reward shown, hidden) are its public methods, called as the animations call them.
+/// </summary>
+[Collection("server")]
+public class ShopJobTests
+{
+    const string NextReward = "call RewardsPage.Continue false; call RewardsPage.OnRewardHide; ";
+
+    static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
+
+    [Fact]
+    public void AnOfferBoughtWithCoinsOpensItsRewardsAndWithTooFewCoinsTheNoticeShows()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.Registered(), "wait 4; tap SHOPButton; wait 3; call ShopOffer.OnClickOffer; wait 1; dump PopupCanvas; " +
+            "call InfoManager.OnButtonClicked; wait 3; dump Canvas; " + NextReward + NextReward + NextReward + "wait 3; " +
+            "call ShopOffer.OnClickOffer; wait 1; call InfoManager.OnButtonClicked; wait 1; dump PopupCanvas");
+        Assert.Matches("infoHeader \\[Text \"SHOP_BOOSTER_1\"\\]\\s+infoImage \\[RawImage\\]\\s+infoAdditional \\[Text \"400\"\\]", output);
+        Assert.Matches("Changed to: REWARDS(.|\\n)*RewardsPage\\(Clone\\)(.|\\n)*SHOP_OFFERS_INFO_NOT_ENOUGH_CURRENCY_1", output);
+        Assert.Matches("SS <- RPC_SS_Buy(.|\\n)*SS account 1001 bought offer 11 for 400 SHOP_CURRENCY_SOFT, has 200(.|\\n)*SS -> RPC_SS_Buyed(.|\\n)*SS <- RPC_SS_Get", GameRun.ServerLog);
+        Assert.Equal(1, Count(GameRun.ServerLog, "SS <- RPC_SS_Buy"));
+    }
+
+    /// <summary>
+    /// The game runs in this process, so that the test itself can set the billing stand-in paid after
+    /// the unpaid attempt.
+    /// </summary>
+    [Fact]
+    public void ARealMoneyPackageIsCancelledUnpaidAndWhenPaidItsReceiptIsValidatedAndTheGemsCredited()
+    {
+        GameRun.StartServer();
+        ObscuredPrefs.DeleteKey("accountID");
+        using InProcessGame game = new InProcessGame();
+        game.Send("wait 5; call TutorialManager.OnRegister; wait 8; tap SHOPButton; wait 4; dump _priceView; tap HardCurrencyButton(Clone)/_button; wait 1");
+        game.WaitFor("not paid, cancelled");
+        AndroidInAppPurchaseManager.SetPaidForTests(true);
+        game.Send("tap HardCurrencyButton(Clone)/_button; wait 2; dump PopupCanvas; dump _hardCurrencyView");
+        string output = game.End();
+
+        Assert.Contains("_currencyAmountText [Text \"0.99 €\"]", output);
+        Assert.Matches("Billing: purchase of iap_1 not paid, cancelled(.|\\n)*Billing: purchase of iap_1 paid", output);
+        Assert.Contains("infoHeader [Text \"HC_SUCCESS_POPUP_HEADER\"]", output);
+        Assert.Contains("_amountText [Text \"120\"]", output);
+        Assert.Equal(1, Count(GameRun.ServerLog, "SS <- RPC_SS_ValidateReceipe"));
+        Assert.Matches("SS account 1001 paid order GPA\\.\\w+ for offer 21, has 120 HARD", GameRun.ServerLog);
+    }
+
+    [Fact]
+    public void TheHourlyBoosterAndAWatchedAdGiveTheirRewardsAndStartTheirTimers()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.Registered(), "wait 5; dump HourlyBoosterView; tap HourlyBoosterView/_collectButton; wait 3; " +
+            NextReward + NextReward + "wait 3; dump HourlyBoosterView; tap HourlyBoosterView/_collectButton; wait 3; " +
+            "tap AdButton/_button; wait 3; " + NextReward + "wait 2; dump AdButton; tap AdButton/_button; wait 1");
+        Assert.Matches("_timeText \\[Text \"59:5\\d\"\\]\\s+_notificationImage \\[Image\\]\\s+_notificationText \\[Text \"1\"\\]", output);
+        Assert.Matches("_timeText \\[Text \"5\\d:\\d\\d\"\\]\\s+_notificationImage \\[Image \\(disabled\\)\\]\\s+_notificationText \\[Text \"\"\\]", output);
+        Assert.Matches("Advertisement: ad rewardedVideo watched(.|\\n)*Changed to: REWARDS(.|\\n)*_timeText \\[Text \"00:00:(0[1-9]|1\\d)\"\\]", output);
+        Assert.Equal(1, Count(output, "Advertisement: ad"));
+        Assert.Matches("PS account 1001 collected an hourly booster, 0 left(.|\\n)*PS account 1001 rewarded for an ad", GameRun.ServerLog);
+        Assert.Equal(1, Count(GameRun.ServerLog, "PS <- RPC_PS_HourlyBooster_Collect"));
+    }
+
+    /// <summary>
+    /// The first login after registering is the day's first: its reward page shows each reward in turn
+    /// and then returns to the radar, where the next inbox request brings no second daily reward.
+    /// </summary>
+    [Fact]
+    public void TheDaysFirstLoginShowsItsRewardsInTurnAndContinueReturnsToTheRadar()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.NewDataPath(), "wait 5; call TutorialManager.OnRegister; wait 8; dump _advisorView; " +
+            "call RewardsPage.ShowReward; dump _currenciesView; " + NextReward + "call RewardsPage.ShowReward; dump _currenciesView; " + NextReward +
+            "wait 3; dump Canvas");
+        Assert.Contains("Analytics: TutorialDailyLogin {Day=1}", output);
+        Assert.Contains("_advisorText [Text \"TUTORIAL_SECOND_DAY_LOGIN_01\"]", output);
+        Assert.Matches("_name \\[Text \"COINS\"\\](.|\\n)*_countText \\[Text \"100\"\\](.|\\n)*_name \\[Text \"RED SOULS\"\\](.|\\n)*_countText \\[Text \"5\"\\]" +
+            "(.|\\n)*RadarPage::Init(.|\\n)*Canvas \\[Canvas, CanvasScaler, GraphicRaycaster\\]\\s+RadarPage\\(Clone\\)", output);
+        Assert.Equal(1, Count(GameRun.ServerLog, "PS account 1001 daily login day 1"));
+        Assert.True(Count(GameRun.ServerLog, "PS <- RPC_PS_Inbox_Get") >= 2);
+    }
+
+    /// <summary>
+    /// The game's start in this process: commands are handed to it as they are sent, and its output is
+    /// kept. Ending it quits the game and resets the engine.
+    /// </summary>
+    private sealed class InProcessGame : TextReader, IDisposable
+    {
+        private readonly BlockingCollection<string> _lines = new BlockingCollection<string>();
+        private readonly StringWriter _output = new StringWriter();
+        private readonly TextWriter _writer, _console = Console.Out;
+        private readonly TextReader _input = Console.In;
+        private readonly Thread _thread;
+
+        public InProcessGame()
+        {
+            _writer = TextWriter.Synchronized(_output);
+            Console.SetOut(_writer);
+            Console.SetIn(this);
+            _thread = new Thread(() => GameStart.Main(new string[0]));
+            _thread.Start();
+        }
+
+        public override string ReadLine()
+        {
+            try
+            {
+                return _lines.Take();
+            }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
+        }
+
+        public void Send(string script)
+        {
+            foreach (string line in script.Split("; "))
+                _lines.Add(line);
+        }
+
+        private string Output
+        {
+            get { lock (_writer) return _output.ToString(); }
+        }
+
+        public void WaitFor(string text)
+        {
+            for (int i = 0; i < 600 && !Output.Contains(text); i++)
+                Thread.Sleep(100);
+            Assert.Contains(text, Output);
+        }
+
+        public string End()
+        {
+            if (!_lines.IsAddingCompleted)
+                _lines.CompleteAdding();
+            Assert.True(_thread.Join(TimeSpan.FromSeconds(120)), "the game did not end");
+            return Output;
+        }
+
+        public new void Dispose()
+        {
+            End();
+            AndroidInAppPurchaseManager.SetPaidForTests(false);
+            Console.SetOut(_console);
+            Console.SetIn(_input);
+            EngineHost.Reset();
+        }
+    }
+}
