@@ -134,7 +134,6 @@ public class CombatTutorialMonster : CombatTutorialCreature {
 
     public void PlayUncoverAnimation()
     {
-        Debug.Log("DBG uncover " + ID + " clicked " + (_clickedMonster == null) + " player " + CTutorialManager.IsPlayerTurn);
         // Only the player's flips are guarded; enemy flips may overlap.
         if (CTutorialManager.IsPlayerTurn)
         {
@@ -202,7 +201,6 @@ public class CombatTutorialMonster : CombatTutorialCreature {
     /// </summary>
     public void CTSwitchTextures()
     {
-        Debug.Log("DBG switch " + ID + " tex " + (MonsterTexture == null) + " reset " + CTutorialManager.isResetActiv + " first " + CTutorialManager.FirstCard + " player " + CTutorialManager.IsPlayerTurn);
         if (MonsterTexture == null)
         {
             CTutorialManager.assignTexture(this);

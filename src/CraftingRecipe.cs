@@ -78,7 +78,7 @@ public class CraftingRecipe : MonoBehaviour
 
                 if (RPC_LS_ClientDatabaseInit.instance.hasCollectedCreature(r.mResult.mIdResult))
                 {
-                    dublicatesBackground.GetComponent<Image>().sprite = DeckCustomizationPage.Instance.fusionNormalBackground;
+                    dublicatesBackground.GetComponent<Image>().sprite = DeckCustomizationPage.Instance ? DeckCustomizationPage.Instance.fusionNormalBackground : CraftResourcePage.Instance.fusionNormalBackground;
                     dublicatesBackground.GetComponent<Image>().color = Color.white;
                     dublicatesNeededProgressBar.gameObject.SetActive(true);
                     dublicatesNeededProgressBar.fillAmount = _duplicatesNeededProgressBarValue;
@@ -89,13 +89,13 @@ public class CraftingRecipe : MonoBehaviour
                     // now.
                     if (_duplicatesNeededProgressBarValue >= 1)
                     {
-                        dublicatesBackground.GetComponent<Image>().sprite = DeckCustomizationPage.Instance.fusionGlowBackground;
+                        dublicatesBackground.GetComponent<Image>().sprite = DeckCustomizationPage.Instance ? DeckCustomizationPage.Instance.fusionGlowBackground : CraftResourcePage.Instance.fusionGlowBackground;
                         FusionPossibleArrow.gameObject.SetActive(fusionData.fusionStatus == CREATURE_FUSION_STATUS.FUSABLE);
                         dublicatesNeededProgressBar.material.SetColor("_Color", Utility.Instance.FusionProgressColorTypes[0]);
                     }
                     else
                     {
-                        dublicatesBackground.GetComponent<Image>().sprite = DeckCustomizationPage.Instance.fusionNormalBackground;
+                        dublicatesBackground.GetComponent<Image>().sprite = DeckCustomizationPage.Instance ? DeckCustomizationPage.Instance.fusionNormalBackground : CraftResourcePage.Instance.fusionNormalBackground;
                         FusionPossibleArrow.gameObject.SetActive(false);
                         dublicatesNeededProgressBar.material.SetColor("_Color", Utility.Instance.FusionProgressColorTypes[1]);
                     }
@@ -104,7 +104,7 @@ public class CraftingRecipe : MonoBehaviour
                 {
                     dublicatesNeededProgressBar.gameObject.SetActive(false);
                     FusionPossibleArrow.gameObject.SetActive(false);
-                    dublicatesBackground.GetComponent<Image>().sprite = DeckCustomizationPage.Instance.fusionNoCreatureBackground;
+                    dublicatesBackground.GetComponent<Image>().sprite = DeckCustomizationPage.Instance ? DeckCustomizationPage.Instance.fusionNoCreatureBackground : CraftResourcePage.Instance.fusionNoCreatureBackground;
                     dublicatesBackground.GetComponent<Image>().color = Color.white;
                 }
             }

@@ -63,6 +63,7 @@ public class DeckCustomizationPage : BaseMenuPage<DeckCustomizationPage>, IPage 
 	protected override void Init () {
         previousPage            = new PreviousPageValues("gamemenu.core", "RadarPage");
         SliderElement.eventSelectColorButton += OnSelectColorButton;
+        SliderManager.sliderAnimations.AddRange(_colorButtons);
 
         // Both keys are written together, so a missing one means no saved deck yet and colour 2
         // with deck 18 become the starting choice.
@@ -306,6 +307,9 @@ public class DeckCustomizationPage : BaseMenuPage<DeckCustomizationPage>, IPage 
         activeCraftingType                               = _selectedDeck.ingredientType;
         // The crafting page background reads this colour in its Init.
         activeCraftingColor                              = (SET_COLOR)_activeColorSetID;
+        DeckSelectionPage.activeCraftingType             = activeCraftingType;
+        DeckSelectionPage.activeCraftingColor            = activeCraftingColor;
+        CraftResourcePage.SetActiveSetIdByDeckId(_selectedDeck.deckId);
         CraftResourcePage.previousPageDeckSelection      = true;
     }
 

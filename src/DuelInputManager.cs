@@ -20,7 +20,7 @@ public class DuelInputManager : SingletonMonobehaviour<DuelInputManager>
 
     protected override void Init()
     {
-        DuelManager.GetActionEvent<RPC_DS_Action_BaseReceiver>(RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_TURN_START).ActionEvent += new ActionDelegate<RPC_DS_Action_BaseReceiver>(OnTurnStart);
+        DuelManager.GetActionEvent<RPC_DS_Action_TurnStart>(RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_TURN_START).ActionEvent += new ActionDelegate<RPC_DS_Action_TurnStart>(OnTurnStart);
         DuelManager.GetActionEvent<RPC_DS_Action_TurnEnd>(RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_TURN_END).ActionEvent += new ActionDelegate<RPC_DS_Action_TurnEnd>(OnTurnEnd);
         DuelManager.GetActionEvent<RPC_DS_Action_Request_ActivateGUID>(RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_INPUTREQUEST_ACTIVATEGUID).ActionEvent += new ActionDelegate<RPC_DS_Action_Request_ActivateGUID>(this.OnInputRequest);
         DuelManager.GetActionEvent<RPC_DS_Action_Request_SelectGUIDs>(RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_INPUTREQUEST_SELECTGUIDS).ActionEvent += new ActionDelegate<RPC_DS_Action_Request_SelectGUIDs>(this.OnSelectRequest);
@@ -35,7 +35,7 @@ public class DuelInputManager : SingletonMonobehaviour<DuelInputManager>
     /// </summary>
     protected override void CleanUp()
     {
-        DuelManager.GetActionEvent<RPC_DS_Action_BaseReceiver>(RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_TURN_START).ActionEvent -= new ActionDelegate<RPC_DS_Action_BaseReceiver>(OnTurnStart);
+        DuelManager.GetActionEvent<RPC_DS_Action_TurnStart>(RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_TURN_START).ActionEvent -= new ActionDelegate<RPC_DS_Action_TurnStart>(OnTurnStart);
         DuelManager.GetActionEvent<RPC_DS_Action_TurnEnd>(RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_TURN_END).ActionEvent -= new ActionDelegate<RPC_DS_Action_TurnEnd>(OnTurnEnd);
         DuelManager.GetActionEvent<RPC_DS_Action_Request_ActivateGUID>(RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_INPUTREQUEST_ACTIVATEGUID).ActionEvent -= new ActionDelegate<RPC_DS_Action_Request_ActivateGUID>(this.OnInputRequest);
         DuelManager.GetActionEvent<RPC_DS_Action_Request_SelectGUIDs>(RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_INPUTREQUEST_SELECTGUIDS).ActionEvent -= new ActionDelegate<RPC_DS_Action_Request_SelectGUIDs>(this.OnSelectRequest);

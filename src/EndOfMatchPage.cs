@@ -204,6 +204,7 @@ public class EndOfMatchPage : BaseMenuPage<EndOfMatchPage>, IPage
         // The handler removes itself, so one subscription receives only one end-of-match message.
         DuelManager.GetActionEvent<RPC_DS_Action_EndOfMatch>(RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_ENDOFMATCH).ActionEvent -= OnGettingEndOfMatch;
         MainMenuManager.EndGlowing(MAINMENUBUTTONGLOW.FIGHT);
+        BaseManager<DUEL_MENU_STATE>.ChangeStateTo(DUEL_MENU_STATE.END_OF_MATCH);
     }
 
 

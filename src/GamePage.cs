@@ -159,6 +159,10 @@ public class GamePage : MonoBehaviour
         // InfoManager.Instance is also null.
         var instance = (InfoManager)null;
 
+        // The caller stores this waiter once StartCoroutine returns, so it must not end before its
+        // first yield: it would clear the field before that and leave it set for good.
+        yield return null;
+
         while (!Input.location.isEnabledByUser)
         {
             yield return new WaitForEndOfFrame();

@@ -34,7 +34,7 @@ public static class GameStart
         EngineHost.RegisterPrefabSetup("AssetBundleDownloadError", go =>
         {
             Label(go, "ASSETBUNDLE_DOWNLOAD_ERROR_HEADER");
-            Child(go, "RestartButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(go.GetComponent<AssetBundleDownloadError>().OnRestart);
+            Button(go, "RestartButton", go.GetComponent<AssetBundleDownloadError>().OnRestart);
         });
         Type[] tools = { typeof(NetworkDebugTool), typeof(DEV_TCP_Connection_LS), typeof(DEV_TCP_Connection_MMS), typeof(DEV_TCP_Connection_PS),
             typeof(DEV_TCP_Connection_SS), typeof(DEV_TCP_Connection_VS) };
@@ -160,8 +160,9 @@ public static class GameStart
     }
 
     /// <summary>
-    /// The tutorial: TutorialManager under the Canvas with its step prefabs, Tutorial_Step_01 to 24
-    /// in their TUTORIAL_STATE order, starting at the first.
+    /// The tutorial: the background, the area a dragged creature is played on, TutorialManager under
+    /// the Canvas with the combat tutorial's managers, its step prefabs (Tutorial_Step_01 to 24 in
+    /// their TUTORIAL_STATE order, starting at the first) and its click overlay (`tap ClickOverlay`).
     /// </summary>
     private static void BuildTutorial()
     {
@@ -196,8 +197,8 @@ public static class GameStart
         {
             EngineHost.RegisterPrefab(animated.Name, animated, typeof(Animation));
         }
-        // A board card: its picture flips (the flip's animation event reaches CombatEventForward), a tap
-        // uncovers it.
+        // A board card: a tap uncovers it; the flip's animation event turns its picture (`call
+        // CTMonster(Clone)#N:CombatEventForward.SwitchTexture`).
         EngineHost.RegisterPrefab("CTMonster", typeof(RawImage), typeof(Animation), typeof(Button), typeof(CombatTutorialMonster), typeof(CombatEventForward));
         EngineHost.RegisterPrefabSetup("CTMonster", go =>
         {
@@ -208,10 +209,13 @@ public static class GameStart
             card.statusEffectIcon = Child(go, "Blocked", typeof(Image)).GetComponent<Image>();
             card.statusEffectIconForText = Child(go, "BlockedTurns", typeof(Image)).GetComponent<Image>();
             card.MonsterTexture = null;
-            Unset(card, "CTutorialManager");
-            Unset(go.GetComponent<CombatEventForward>(), "CTMonster");
+            Replace(card, "CTutorialManager", null);
+            Replace(go.GetComponent<CombatEventForward>(), "CTMonster", null);
         });
         EngineHost.RegisterPrefab("CTRow", typeof(HorizontalLayoutGroup));
+        // A minion card of the second duel's hands.
+        EngineHost.RegisterPrefab("CTMinion", typeof(RawImage), typeof(Animation), typeof(CombatTutorialMinion));
+        EngineHost.RegisterPrefabSetup("CTMinion", go => Set(go.GetComponent<CombatTutorialMinion>(), "_visualization", go.GetComponent<RawImage>()));
         for (int i = 1; i < (int)TUTORIAL_STATE.COUNT; i++)
         {
             TUTORIAL_STATE state = (TUTORIAL_STATE)i;
@@ -250,6 +254,18 @@ public static class GameStart
             {
                 f.SetValue(step, new List<Texture2D> { new Texture2D(), new Texture2D() });
             }
+            else if (f.Name == "_advisorData" && value is List<TutorialAdvisorData>)
+            {
+                f.SetValue(step, Advisor(0, key + 0, key + 1, key + 2).advisorData);
+            }
+            else if (f.Name.EndsWith("Particle") && value is GameObject particle)
+            {
+                particle.AddComponent<ParticleSystem>();
+            }
+            else if (f.Name == "_arrowLocation")
+            {
+                f.SetValue(step, ARROW_LOCATION.ARROW_LOCATION_TOP);
+            }
             else if (value is TutorialArrow arrow)
             {
                 arrow.gameObject.SetActive(false);
@@ -286,8 +302,8 @@ public static class GameStart
                 SetUpDuel(s, new[] { 0, 1, 2, 2, 0, 3, 1, 3 }, 7);
                 Set(s, "_enemySecondMonsterIndex", 4);
                 List<TutorialAdvisorDataList> advisor = Get<List<TutorialAdvisorDataList>>(s, "_advisorData");
-                advisor[2] = Advisor(key + 2, 2);
-                advisor[3] = Advisor(key + 3, 6);
+                advisor[2] = Advisor(2, key + 2);
+                advisor[3] = Advisor(6, key + 3);
                 break;
             case Tutorial_Step_06 s:
                 SetUpDecks(s);
@@ -299,23 +315,48 @@ public static class GameStart
                 Replace(s, "EnemyChampion", Get<CombatTutorialChampion>(s, "_enemyChampion").gameObject);
                 break;
             case Tutorial_Step_11 s:
-                Set(s, "_radarViewPrefab", Resources.Load<GameObject>("RadarView"));
+                // The radar at the step's place; the minigame waits hidden for the transition's event.
+                PrefabField(s, "_radarViewPrefab", "RadarView");
                 Set(s, "_radarModel", new TextAsset("{\"Weather\":0,\"Time\":12}"));
                 Set(s, "_maxXP", 100);
-                Set(s, "_advisorData", new List<TutorialAdvisorDataList> { Advisor(key + 0, 0), Advisor(key + 1, 0) });
-                Get<List<TutorialAdvisorDataList>>(s, "_advisorData")[1].advisorData.Add(Advisor(key + 2, 0).advisorData[0]);
-                GameObject transition = Child(s.gameObject, "MinigameTransition");
-                AnimatorEvents events = Child(transition, "Effect", typeof(AnimatorEvents)).GetComponent<AnimatorEvents>();
-                Set(events, "Events", new[] { new AnimatorEvents.EventWrapper { EventName = "EnableNextScreen", Event = new UnityEngine.Events.UnityEvent() } });
-                Set(s, "_minigameTransition", transition);
+                Set(s, "_advisorData", new List<TutorialAdvisorDataList> { Advisor(0, key + 0), Advisor(0, key + 1, key + 2) });
+                PrefabField(s, "_minigameTransition", "MinigameTransition");
                 Get<GameObject>(s, "_minigame").SetActive(false);
-                break;
-            case Tutorial_Step_08 s:
-                Get<GameObject>(s, "_fusionParticle").AddComponent<ParticleSystem>();
-                Get<FlyingXp>(s, "_flyingXp").gameObject.AddComponent<Animator>();
                 break;
             case Tutorial_Step_14 s:
                 SetUpDecks(s);
+                break;
+            case Tutorial_Step_16 s:
+                Tutorial_Step_16.CraftInfo info = new Tutorial_Step_16.CraftInfo { CountText = "0 / 2", Costs = 10 };
+                Set(s, "_craftInfos", new List<Tutorial_Step_16.CraftInfo> { info, info, info });
+                break;
+            case Tutorial_Step_18 s:
+                // Twelve cards; the hands: the player draws creatures 5, 6 and 7, the opponent 2, 6 and 8.
+                SetUpDuel(s, new[] { 2, 3, 2, 3, 4, 4, 5, 5, 1, 1, 0, 0 }, 4);
+                Set(s, "tutorialMonster", Resources.Load<GameObject>("CTMonster"));
+                Set(s, "tutorialMinion", Resources.Load<GameObject>("CTMinion"));
+                Replace(s, "PlayerChampion", Get<CombatTutorialChampion>(s, "_playerChampion").gameObject);
+                Replace(s, "EnemyChampion", Get<CombatTutorialChampion>(s, "_enemyChampion").gameObject);
+                Set(s, "_playerMinionData", new List<CreatureData> { Creature(5, false, null), Creature(6, false, null), Creature(7, false, null) });
+                Set(s, "_playerMinionOrderById", new List<int> { 5, 6, 7 });
+                Set(s, "_enemyMinionData", new List<CreatureData> { Creature(2, true, null), Creature(6, true, null), Creature(8, true, null) });
+                Set(s, "_enemyMinionOrderById", new List<int> { 2, 6, 8 });
+                Set(s, "_enemyMinionPlayOrderById", new List<int> { 2, 6, 8 });
+                foreach (string deck in new[] { "_ownDeck", "_enemyDeck" })
+                {
+                    Get<GameObject>(s, deck).AddComponent<Animation>();
+                    Child(Get<GameObject>(s, deck), "Count", typeof(Text));
+                }
+                break;
+            case Tutorial_Step_20 s:
+                Get<GameObject>(s, "_descriptionContainer").AddComponent<Animation>();
+                Get<GameObject>(s, "_dublicatesBackground").AddComponent<Image>();
+                break;
+            case Tutorial_Step_22 s:
+                Set(s, "_advisorData", new List<TutorialAdvisorDataList> { Advisor(0, key + 0, key + 1) });
+                break;
+            case Tutorial_Step_24 s:
+                Set(s, "_loopImages", new List<Sprite> { Resources.Load<Sprite>("TutorialStory_0"), Resources.Load<Sprite>("TutorialStory_1") });
                 break;
         }
     }
@@ -364,7 +405,7 @@ public static class GameStart
         List<TutorialAdvisorDataList> advisor = new List<TutorialAdvisorDataList>();
         for (int i = 0; i < advisors; i++)
         {
-            advisor.Add(Advisor(duel.GetType().Name.ToUpper() + "_" + i, 0));
+            advisor.Add(Advisor(0, duel.GetType().Name.ToUpper() + "_" + i));
         }
         Set(duel, "_advisorData", advisor);
         foreach (string field in new[] { "_playerChampion", "_enemyChampion" })
@@ -382,16 +423,8 @@ public static class GameStart
     }
 
     /// <summary>
-    /// A reference the prefab leaves empty for the code to fill at run time: the stand-in's blank for
-    /// it is dropped.
-    /// </summary>
-    private static void Unset(object target, string field)
-    {
-        Replace(target, field, null);
-    }
-
-    /// <summary>
-    /// A reference the prefab sets to another of its objects: the stand-in's blank for it is dropped.
+    /// A reference the prefab sets to another of its objects, or leaves empty for the code to fill:
+    /// the stand-in's blank for it is put away.
     /// </summary>
     private static void Replace(object target, string field, UnityEngine.Object value)
     {
@@ -411,9 +444,12 @@ public static class GameStart
             tutorialAbilitiesPositive = abilities, tutorialAbilitiesNegative = new List<TutorialAbility>() };
     }
 
-    private static TutorialAdvisorDataList Advisor(string locaKey, int card)
+    /// <summary>
+    /// Advisor texts to tap through, pointing at a card.
+    /// </summary>
+    private static TutorialAdvisorDataList Advisor(int card, params string[] locaKeys)
     {
-        return new TutorialAdvisorDataList { advisorData = new List<TutorialAdvisorData> { new TutorialAdvisorData { locaKey = locaKey, tabToContinueActive = true, monsterPositionIndex = card } } };
+        return new TutorialAdvisorDataList { advisorData = locaKeys.Select(k => new TutorialAdvisorData { locaKey = k, tabToContinueActive = true, monsterPositionIndex = card }).ToList() };
     }
 
     /// <summary>
@@ -611,13 +647,13 @@ public static class GameStart
         Set(privacy, "_localizationKey2", "PRIVACY_POLICY_2");
         Set(privacy, "_textParent", Child(privacy.gameObject, "Text").transform);
         Set(privacy, "_textPrototype", Resources.Load<GameObject>("PrivacyPolicyText").GetComponent<Text>());
-        Child(views[2], "ShowMoreButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(privacy.OnShowMore);
+        Button(views[2], "ShowMoreButton", privacy.OnShowMore);
 
         Label(views[3], "SETTINGS_LANGUAGE");
         LanguageSelectButton language = Child(views[3], "LanguageSelectButton", typeof(LanguageSelectButton)).GetComponent<LanguageSelectButton>();
         Set(language, "_languageText", Child(language.gameObject, "Language", typeof(Text)).GetComponent<Text>());
-        Child(language.gameObject, "PrevLanguageButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(language.OnPrevLanguageClick);
-        Child(language.gameObject, "NextLanguageButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(language.OnNextLanguageClick);
+        Button(language.gameObject, "PrevLanguageButton", language.OnPrevLanguageClick);
+        Button(language.gameObject, "NextLanguageButton", language.OnNextLanguageClick);
         AudioButton audio = Child(views[3], "AudioButton", typeof(Image), typeof(AudioButton)).GetComponent<AudioButton>();
         audio.GetComponent<Button>().targetGraphic = audio.GetComponent<Image>();
         audio.GetComponent<Button>().onClick.AddListener(audio.OnButtonClick);
@@ -641,19 +677,19 @@ public static class GameStart
     private static void SetUpNoInternetOverlay(GameObject go)
     {
         NoInternetOverlay overlay = go.GetComponent<NoInternetOverlay>();
-        GameObject popUp = go.transform.Find("_popUp").gameObject;
+        GameObject popUp = Get<GameObject>(overlay, "_popUp");
         popUp.SetActive(false);
         Label(popUp, "NO_INTERNET_BODY");
-        Child(popUp, "RetryButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(overlay.OnRetry);
-        Child(popUp, "CancelButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(overlay.OnCancel);
+        Button(popUp, "RetryButton", overlay.OnRetry);
+        Button(popUp, "CancelButton", overlay.OnCancel);
     }
 
     /// <summary>
     /// A developer scene: the camera, Utility (logging every RPC, but for the login loop's tool) and
     /// the tool with the connection component it uses for server. The version server follows
     /// Utility.connectToServer; another server gets the address on this machine that the version
-    /// server's push would give it. The version check self-test reads the player id from the client
-    /// database, which here is an empty one (no player logged in).
+    /// server's push would give it. The version check and some replies' readers read the player's
+    /// client database, which here is an empty one (no player logged in).
     /// </summary>
     private static void BuildDevScene(Type tool, FL_SERVER server)
     {
@@ -661,11 +697,8 @@ public static class GameStart
         Stage("Utility", typeof(Utility)).GetComponent<Utility>().rpcDebug = tool != typeof(NetworkDebugTool);
         GameObject go = Stage(tool.Name, tool == typeof(NetworkDebugTool) ? new[] { typeof(LIVE_TCP_Connection_LS), tool } : new[] { tool });
         TCP_Base connection = go.GetComponent<TCP_Base>();
-        if (server == FL_SERVER.FL_SERVER_VERSION)
-        {
-            RPC_LS_ClientDatabaseInit.instance = new RPC_LS_ClientDatabaseInit();
-        }
-        else
+        RPC_LS_ClientDatabaseInit.instance = new RPC_LS_ClientDatabaseInit();
+        if (server != FL_SERVER.FL_SERVER_VERSION)
         {
             connection.connectionMode = CONNECTION_MODE.AUTO;
             connection.setConnectionData(new RPC_Data_ServerConnection(server, "127.0.0.1", ConnectionManager.getPort(server, CONNECTION_MODE.LOCALHOST)));
@@ -676,7 +709,11 @@ public static class GameStart
     /// The duel's prefabs. The duel page carries the managers the duel finds by Instance (board,
     /// turns, start animation, input, moves, ability states and effects, the drop zone); the board's
     /// hand holders for the hands 3 and 4 are units themselves. The board's row and card prefabs, the
-    /// champions, the colour backgrounds (one a SET_COLOR) and the default ability effect; the deck
+    /// champions, the sprite holders the duel loads, the colour backgrounds (one a SET_COLOR) and the
+    /// default ability effect; the name
+    /// input that matchmaking opens (its closing animation's event calls DestroyPopUp); the
+    /// matchmaking page's close button; the end of match page's result banners, hidden until the
+    /// result shows one; the deck
     /// selection page's four reward milestones with one look a skin.
     /// </summary>
     private static void SetUpDuelPrefabs()
@@ -699,7 +736,7 @@ public static class GameStart
         EngineHost.RegisterPrefabSetup("BoardMonster", go =>
         {
             Monster monster = go.GetComponent<Monster>();
-            monster._visualization = Child(go, "Visualization", typeof(RawImage)).GetComponent<RawImage>();
+            monster._visualization = Child(go, "Visualization", typeof(RawImage), typeof(Animation)).GetComponent<RawImage>();
             monster.statusEffectIcon = Child(go, "Blocked", typeof(Image)).GetComponent<Image>();
             monster.statusEffectIconForText = Child(go, "BlockedTurns", typeof(Image)).GetComponent<Image>();
         });
@@ -707,10 +744,30 @@ public static class GameStart
         EngineHost.RegisterPrefabSetup("BoardMinion", go => Set(go.GetComponent<Minion>(), "_visualization", Child(go, "Visualization", typeof(RawImage)).GetComponent<RawImage>()));
         EngineHost.RegisterPrefab("Champion", typeof(Champion), typeof(Animation));
         EngineHost.RegisterPrefabSetup("Champion", go => go.GetComponent<Champion>().icon = Child(go, "Icon", typeof(RawImage)).GetComponent<RawImage>());
+        foreach (string holder in new[] { "CraftingSliderBackgrounds", "CreatureInfoHeaders", "DuelChampionSkillIcons", "DuelPlayerStatusSprites" })
+        {
+            EngineHost.RegisterPrefab(holder, typeof(SpriteHolder));
+        }
         EngineHost.RegisterPrefab("DuelColorBackgrounds", typeof(SpriteHolder));
         EngineHost.RegisterPrefabSetup("DuelColorBackgrounds", go => go.GetComponent<SpriteHolder>().spriteValues.AddRange(Enum.GetValues(typeof(SET_COLOR)).Cast<int>()
             .Select(color => new SpriteValues(Resources.Load<Sprite>("FL_duel_background_" + color)) { spriteID = color })));
         EngineHost.RegisterPrefab("DuelParticle/DefaultParticle", typeof(ParticleSystem));
+        EngineHost.RegisterPrefabSetup("MatchMakingPage", go =>
+            Get<RectTransform>(go.GetComponent<MatchMakingPage>(), "_closeButtonTransform").gameObject.AddComponent<Button>().onClick.AddListener(go.GetComponent<MatchMakingPage>().BackToDeckSelection));
+        EngineHost.RegisterPrefabSetup("EndOfMatchPage", go =>
+        {
+            foreach (string result in new[] { "_resultDefeatReference", "_resultVictoryReference", "_resultDrawReference" })
+            {
+                Get<Result>(go.GetComponent<EndOfMatchPage>(), result).gameObject.SetActive(false);
+            }
+        });
+        EngineHost.RegisterPrefab("TutorialRegisterPopUp", typeof(TutorialNameInput), typeof(Animator));
+        EngineHost.RegisterPrefabSetup("TutorialRegisterPopUp", go =>
+        {
+            TutorialNameInput input = go.GetComponent<TutorialNameInput>();
+            Get<InputField>(input, "_nameInput").onValueChanged.AddListener(input.OnNameChanged);
+            Get<Button>(input, "_confirmButton").onClick.AddListener(input.OnNameConfirmed);
+        });
         EngineHost.RegisterPrefabSetup("EloRewardViews", go =>
         {
             EloRewardViews views = go.GetComponent<EloRewardViews>();
@@ -754,7 +811,8 @@ public static class GameStart
     /// <summary>
     /// The duel debug controller's scene: Utility (logging every RPC) and the controller on its
     /// connection, which starts at the matchmaking server on this machine and is sent on to the duel
-    /// server by the matchmaking answer; the player id, GUID fields and the log view.
+    /// server by the matchmaking answer; the player id, GUID fields and the log view. The matchmaking
+    /// answer reads the client database, here an empty one (no player logged in).
     /// </summary>
     private static void BuildDuelDebugController()
     {
@@ -769,6 +827,7 @@ public static class GameStart
         controller.InputActivateGUID = DuelInputField(go, "ActivateGUID");
         controller.InputSelectGUIDs = DuelInputField(go, "SelectGUIDs");
         controller.OutputLog = DuelLog(go);
+        RPC_LS_ClientDatabaseInit.instance = new RPC_LS_ClientDatabaseInit();
     }
 
     private static InputField DuelInputField(GameObject parent, string name)
@@ -807,6 +866,17 @@ public static class GameStart
             PrefabField(go.GetComponent<DynamicPointOfInterest>(), "_groundPlane", "CellHighlight");
         });
         EngineHost.RegisterPrefab("CellHighlight", typeof(Animator));
+        // The rewards page's reroll panel, shown when a portal's reward is out, runs its own animation.
+        EngineHost.RegisterPrefabSetup("RewardsPage", go =>
+        {
+            GameObject reroll = Get<GameObject>(go.GetComponent<RewardsPage>(), "_miniGame");
+            reroll.AddComponent<Animator>();
+            reroll.SetActive(false);
+        });
+        // The minigame's creature boosters show their set's picture.
+        EngineHost.RegisterPrefab("MinigameBoosterCreatureSprites", typeof(SpriteHolder));
+        EngineHost.RegisterPrefabSetup("MinigameBoosterCreatureSprites", go => go.GetComponent<SpriteHolder>().spriteValues.AddRange(
+            Enumerable.Range(1, 4).Select(set => new SpriteValues(Resources.Load<Sprite>("MinigameBoosterSet" + set)) { spriteID = set })));
         // The transition's animation raises EnableNextScreen (`call AnimatorEvents.FireEvent EnableNextScreen`).
         EngineHost.RegisterPrefab("MinigameTransition", typeof(AnimatorEvents));
         EngineHost.RegisterPrefabSetup("MinigameTransition", go => Set(go.GetComponent<AnimatorEvents>(), "Events",
@@ -843,6 +913,8 @@ public static class GameStart
         GameObject screen = Get<GameObject>(page.GamePage, "_gpsScreen");
         GpsScreen gps = screen.AddComponent<GpsScreen>();
         Set(gps, "_gpsChecker", Get<GpsChecker>(page.GamePage, "_gpsChecker"));
+        // The checker, first on the game page, reads the permission state before the screen shows it.
+        Get<GpsChecker>(page.GamePage, "_gpsChecker").transform.SetSiblingIndex(0);
         Set(gps, "_text", Child(screen, "Text", typeof(Text)).GetComponent<Text>());
         Set(gps, "_subText", Child(screen, "SubText", typeof(Text)).GetComponent<Text>());
         Set(gps, "_permissionHolder", Child(screen, "Permission"));
@@ -873,6 +945,7 @@ public static class GameStart
         Set(pois, "_bufferRadiusInTiles", 1);
         Set(pois, "_pointsOfInterest", new[] { "fountain", "museum", "park", "monument", "library" }.Select(label => new PoiConfig { Label = label,
             NameKey = "POI_" + label.ToUpper(), DescriptionKey = "POI_" + label.ToUpper() + "_DESCRIPTION", Icon = Resources.Load<Sprite>("Poi_" + label) }).ToArray());
+        Get<PoiRenderConfig>(pois, "_renderConfig").Prefab.gameObject.SetActive(false);
         Set(pois, "_renderConfig", new PoiRenderConfig { Prefab = Resources.Load<PointsOfInterestMarker>("PointsOfInterestMarker"), YOffset = 1f });
         Set(pois, "_eventTypes", new[] { RADAR_SPECIAL_EVENT.DOUBLE_ALL, RADAR_SPECIAL_EVENT.DOUBLE_RESOURCES, RADAR_SPECIAL_EVENT.DOUBLE_CREATURES }.Select(e => new RadarEventConfig
         {
@@ -966,7 +1039,7 @@ public static class GameStart
                 row.GetComponent<DeckHolder>().decks.Add(deck);
             }
             Set(page, "_rowHolder", new List<HorizontalLayoutGroup> { row.GetComponent<HorizontalLayoutGroup>() });
-            Child(go, "Slider", typeof(Slider), typeof(SliderManager));
+            Child(go, "Slider", typeof(Slider), typeof(SliderManager)).GetComponent<SliderManager>().animCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
             List<SliderElement> colors = new List<SliderElement>();
             foreach (SET_COLOR color in new[] { SET_COLOR.SET_COLOR_RED, SET_COLOR.SET_COLOR_GREEN, SET_COLOR.SET_COLOR_BLUE })
             {
@@ -1003,7 +1076,7 @@ public static class GameStart
             EngineHost.RegisterPrefab(name, typeof(CraftingCreatures), typeof(Animation));
             EngineHost.RegisterPrefabSetup(name, SetUpCraftingCreatures);
         }
-        EngineHost.RegisterPrefabSetup("StoryPage", go => Button(go, "BackButton", go.GetComponent<StoryPage>().LoadPreviousPage));
+        EngineHost.RegisterPrefabSetup("StoryPage", go => Get<RectTransform>(go.GetComponent<StoryPage>(), "_closeButtonTransform").gameObject.AddComponent<Button>().onClick.AddListener(go.GetComponent<StoryPage>().LoadPreviousPage));
         List<string> holders = new List<string> { "CraftingSliderIcons", "CraftingSliderIconsWhite", "CreatureChampionSprites", "DeckCustomizationHeaders" };
         for (int color = 1; color < (int)SET_COLOR.SET_COLOR_COUNT; color++)
         {

@@ -179,8 +179,9 @@ public static class MeshGenerator
 
     /// <summary>
     /// Joins the hole into the clockwise polygon along a cut from the hole's right-most point to the
-    /// nearest polygon point it can see (the cut crosses no ring; the nearest point at all when none
-    /// is free); the cut is walked both ways, so both of its ends appear twice.
+    /// nearest polygon point right of it that it can see (so the cut runs clear of the hole; it
+    /// crosses no ring; the nearest point at all when none is free); the cut is walked both ways, so
+    /// both of its ends appear twice.
     /// </summary>
     private static List<Vector2> Bridge(List<Vector2> polygon, List<Vector2> hole, List<List<Vector2>> holes)
     {
@@ -194,7 +195,7 @@ public static class MeshGenerator
         }
 
         List<int> candidates = Enumerable.Range(0, polygon.Count).OrderBy(i => (polygon[i] - hole[m]).sqrMagnitude).ToList();
-        int p = candidates.Where(i => !CrossesRing(hole[m], polygon[i], polygon) && !holes.Any(h => CrossesRing(hole[m], polygon[i], h)))
+        int p = candidates.Where(i => polygon[i].x > hole[m].x && !CrossesRing(hole[m], polygon[i], polygon) && !holes.Any(h => CrossesRing(hole[m], polygon[i], h)))
             .DefaultIfEmpty(candidates[0]).First();
 
         List<Vector2> merged = new List<Vector2>(polygon.Count + hole.Count + 2);

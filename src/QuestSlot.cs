@@ -19,6 +19,8 @@ public class QuestSlot : MonoBehaviour
 
     public uint SlotId { get; private set; }
 
+    private uint _infoQuestId;
+
     private QuestData Quest
     {
         get { return QuestManager.Instance.GetQuestBySlotId(SlotId); }
@@ -55,8 +57,14 @@ public class QuestSlot : MonoBehaviour
         _complexityIcon.enabled = !isTutorialPlaceholder;
         if (!isTutorialPlaceholder)
         {
-            _questInfo.Init(questData.Complexity, (int)questData.ID, QuestPage.Instance.GetInfoComplexityIcon(questData.Complexity));
+            ShowInfo(questData);
         }
+    }
+
+    private void ShowInfo(QuestData quest)
+    {
+        _infoQuestId = quest.ID;
+        _questInfo.Init(quest.Complexity, (int)quest.ID, QuestPage.Instance.GetInfoComplexityIcon(quest.Complexity));
     }
 
     private void Update()
@@ -65,6 +73,10 @@ public class QuestSlot : MonoBehaviour
         if (quest == null)
         {
             _progressText.text = string.Empty;
+        }
+        else if (quest.ID != _infoQuestId)
+        {
+            ShowInfo(quest);
         }
         else if (IsCounting)
         {

@@ -31,7 +31,10 @@ public class RadarView : SingletonMonobehaviour<RadarView>
 
     private RadarControl _control;
     private bool _fixedPosition;
-    private bool _followingGps;
+    /// <summary>
+    /// The provider followed since Start, null while the view is pinned to a place.
+    /// </summary>
+    private IGPSProvider _gps;
     private bool _weatherActive;
 
     public RadarCamera RadarCamera
@@ -75,17 +78,17 @@ public class RadarView : SingletonMonobehaviour<RadarView>
     {
         if (!_fixedPosition)
         {
-            _followingGps = true;
-            RadarManager.gps.EventCoordinatesChanged += OnGpsUpdate;
+            _gps = RadarManager.gps;
+            _gps.EventCoordinatesChanged += OnGpsUpdate;
             LoadCoordinates(RadarManager.PlayerLocation);
         }
     }
 
     protected override void CleanUp()
     {
-        if (_followingGps)
+        if (_gps != null)
         {
-            RadarManager.gps.EventCoordinatesChanged -= OnGpsUpdate;
+            _gps.EventCoordinatesChanged -= OnGpsUpdate;
         }
         if (_control != null)
         {

@@ -206,7 +206,6 @@ public class Tutorial_Step_04 : TutorialDuelBase
     public void CheckForReveal(bool firstCard, bool secondCard, CombatTutorialMonster compareOne, CombatTutorialMonster compareTwo)
     {
 		FirstCard = firstCard;
-		Debug.Log("DBG check " + firstCard + secondCard + " " + (compareOne ? compareOne.MonsterID : -1) + " " + (compareTwo ? compareTwo.MonsterID : -1));
 		SecondCard = secondCard;
 		CompareOne = compareOne;
 		CompareTwo = compareTwo;

@@ -190,7 +190,7 @@ namespace StandInServer
             });
         }
 
-        private static void WriteLeaderboard(RPC_Builder b, JsonNode l)
+        public static void WriteLeaderboard(RPC_Builder b, JsonNode l)
         {
             b.Write_UFLOAT4((float)l["currentElo"]);
             b.Write_UFLOAT4((float)l["bestElo"]);

@@ -75,6 +75,8 @@ namespace StandInServer
         {
             lock (Duels)
             {
+                while (id == 0 && Duels.ContainsKey(_nextId))
+                    _nextId++;
                 Duel d = new Duel { Id = id != 0 ? id : _nextId++ };
                 Place(d, 0, p1);
                 Place(d, 1, p2);
@@ -84,8 +86,8 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// Seats a player with the deck of its set: GUIDs from 10 (p1) or 20 (p2), board ids counted from
-        /// 1 over p1's monsters, then p2's; the board's shuffle is a permutation index below n!.
+        /// Seats a player with the deck of its set: GUIDs from 10 (p1) or 130 (p2), board ids counted
+        /// from 1 over p1's monsters, then p2's; the board's shuffle is a permutation index below n!.
         /// </summary>
         private static void Place(Duel d, int index, Seat s)
         {
@@ -93,7 +95,7 @@ namespace StandInServer
             JsonNode catalogue = GameData.Data["catalogue"];
             JsonNode set = catalogue["colors"].AsArray().SelectMany(c => c["sets"].AsArray()).FirstOrDefault(x => (int)x["id"] == s.SetId)
                 ?? catalogue["colors"][0]["sets"][0];
-            byte guid = (byte)(10 + 10 * index);
+            byte guid = (byte)(10 + 120 * index);
             s.Hp = (int)Rules["championHp"];
             foreach (JsonNode creature in set["creatures"].AsArray().Select(c => catalogue["creatures"].AsArray().First(x => (int)x["id"] == (int)c)))
             {
@@ -126,8 +128,9 @@ namespace StandInServer
 
         /// <summary>
         /// 58 (u32 player | u8 deck type | u8 deck id | u32 duel | u16 elo | u8 level) → 60 to this
-        /// connection. An unknown duel id makes a new duel against the stand-in opponent; a player who
-        /// is not seated takes the stand-in's seat while the match has not begun.
+        /// connection (a player without an account plays as "Player id"). An unknown duel id makes a
+        /// new duel against the stand-in opponent; a player who is not seated takes the stand-in's
+        /// seat while the match has not begun.
         /// 60: u8 seconds a turn | p1 | p2 | u64 shuffle; a player: u32 id | str8 name | champion (u16
         /// creature | u8 level | u8 GUID | u16 ability set | u16 hp | u16 max hp | u8 min minions | u8 0
         /// states) | u8 n × monster pair (u16 creature | u8 level | u16 positive set | u16 negative set
@@ -143,7 +146,7 @@ namespace StandInServer
             uint duelId = r.Read_UINT4();
             int elo = r.Read_UINT2(), level = r.Read_UINT1();
             Account a = GameData.Find(x => x.Id == id);
-            Seat joining = new Seat(id, a == null ? "Player " + id : a.Name, deck, elo, level) { Client = c };
+            Seat joining = new Seat(id, a == null ? "Player " + id : a.Name.Length > 0 ? a.Name : a.RandomName, deck, elo, level) { Client = c };
             Duel d;
             lock (Duels)
             {
@@ -244,7 +247,7 @@ namespace StandInServer
         {
             RPC_Builder r = Program.Body(frame);
             RPC_DATA_DS_ACTION action = (RPC_DATA_DS_ACTION)r.Read_UINT1();
-            OnSeat(r.Read_UINT4(), (d, s) =>
+            OnSeat(c, r.Read_UINT4(), (d, s) =>
             {
                 switch (action)
                 {
@@ -270,7 +273,7 @@ namespace StandInServer
         {
             RPC_Builder r = Program.Body(frame);
             r.Read_UINT1();
-            OnSeat(r.Read_UINT4(), (d, s) => EndTurn(d, s, TurnEndType.USER_SKIP));
+            OnSeat(c, r.Read_UINT4(), (d, s) => EndTurn(d, s, TurnEndType.USER_SKIP));
         }
 
         /// <summary>
@@ -285,7 +288,7 @@ namespace StandInServer
             r.Read_UINT1();
             r.Read_UINT1();
             byte guid = r.Read_UINT1() > 0 ? r.Read_UINT1() : (byte)0;
-            OnSeat(performer, (d, s) =>
+            OnSeat(c, performer, (d, s) =>
             {
                 if (d.Turn > 0 && s == d.Active && !d.Picked && Targets(d, s).Contains(guid))
                     Activate(d, s, guid);
@@ -303,7 +306,7 @@ namespace StandInServer
             RPC_Builder r = Program.Body(frame);
             r.Read_UINT1();
             uint performer = r.Read_UINT4(), turn = r.Read_UINT4();
-            OnSeat(performer, (d, s) =>
+            OnSeat(c, performer, (d, s) =>
             {
                 int left = Math.Max(0, (int)Rules["secondsPerTurn"] - (int)(DateTime.UtcNow - d.TurnStart).TotalSeconds);
                 c.Send(new RPC_DS_Action_TimeLeft_Response(), b =>
@@ -314,11 +317,14 @@ namespace StandInServer
             });
         }
 
-        private static void OnSeat(uint player, Action<Duel, Seat> act)
+        /// <summary>
+        /// The latest running duel in which the player sits on this connection.
+        /// </summary>
+        private static void OnSeat(Connection c, uint player, Action<Duel, Seat> act)
         {
             Duel d;
             lock (Duels)
-                d = Duels.Values.FirstOrDefault(x => x.Seats.Any(s => s.Id == player && s.Client != null));
+                d = Duels.Values.LastOrDefault(x => x.Seats.Any(s => s.Id == player && s.Client == c));
             if (d == null)
             {
                 Program.Print("DS no running duel for " + player);
@@ -347,7 +353,21 @@ namespace StandInServer
             d.TurnStart = DateTime.UtcNow;
             int turn = d.Turn;
             d.Timeout?.Dispose();
-            d.Timeout = new Timer(x => { lock (d) if (!d.Ended && d.Turn == turn) EndTurn(d, d.Active, TurnEndType.TIMEOUT); }, null, (int)Rules["secondsPerTurn"] * 1000, Timeout.Infinite);
+            d.Timeout = new Timer(x =>
+            {
+                lock (d)
+                {
+                    try
+                    {
+                        if (!d.Ended && d.Turn == turn)
+                            EndTurn(d, d.Active, TurnEndType.TIMEOUT);
+                    }
+                    catch (Exception e)
+                    {
+                        Program.Print("DS duel " + d.Id + " error on the time out: " + e.Message);
+                    }
+                }
+            }, null, (int)Rules["secondsPerTurn"] * 1000, Timeout.Infinite);
             Seat s = d.Active;
             Program.Print("DS duel " + d.Id + ": turn " + d.Turn + " for " + s.Name);
             ToAll(d, new RPC_DS_Action_TurnStart(), s.Id, b => b.Write_UINT1((byte)d.Turn));
@@ -467,8 +487,9 @@ namespace StandInServer
 
         /// <summary>
         /// 67 to each player with its result (a forfeit is the loser's SURRENDER; no winner is a
-        /// DRAW) and the data file's elo change and currency reward for it: u8 MATCH_RESULT | u8
-        /// MATCH_RESULT_DESCRIPTION | RewardItem | f32 elo. The player's account keeps both, and a win.
+        /// DRAW) and the data file's elo change and reward for it: u8 MATCH_RESULT | u8
+        /// MATCH_RESULT_DESCRIPTION | RewardItem | f32 elo. The player's account keeps both (and its best
+        /// elos, as the client's AddElo does), and a win.
         /// </summary>
         private static void End(Duel d, Seat winner, MATCH_RESULT_DESCRIPTION description)
         {
@@ -481,26 +502,28 @@ namespace StandInServer
                 MATCH_RESULT result = winner == null ? MATCH_RESULT.DRAW : winner == p ? MATCH_RESULT.WIN
                     : description == MATCH_RESULT_DESCRIPTION.FORFEIT ? MATCH_RESULT.SURRENDER : MATCH_RESULT.LOSE;
                 JsonNode rule = Rules["results"][result.ToString()];
-                int currency = (int)rule["reward"]["currency"], count = (int)rule["reward"]["count"], elo = (int)rule["elo"];
+                RewardItem reward = GameData.Reward(rule["reward"]);
+                int elo = (int)rule["elo"];
                 Program.Print("DS duel " + d.Id + " ends: " + p.Name + " " + result + " (" + description + ")");
                 Send(p.Client, new RPC_DS_Action_EndOfMatch(), null, b =>
                 {
                     b.Write_UINT1((byte)result);
                     b.Write_UINT1((byte)description);
-                    new RewardItem(REWARD_TYPE.REWARD_TYPE_CURRENCY, currency, 0, count).AddTo(b);
+                    reward.AddTo(b);
                     b.Write_UFLOAT4(elo);
                 });
                 Account a = GameData.Find(x => x.Id == p.Id);
                 if (a != null)
                 {
+                    GameData.Give(a, reward);
                     lock (GameData.Accounts)
                     {
-                        JsonNode money = a.Player["currencies"]["list"].AsArray().FirstOrDefault(x => (int)x["id"] == currency);
-                        if (money != null)
-                            money["current"] = (int)money["current"] + count;
-                        a.Player["leaderboard"]["currentElo"] = (int)a.Player["leaderboard"]["currentElo"] + elo;
+                        JsonNode board = a.Player["leaderboard"];
+                        board["currentElo"] = GameData.Number((int)board["currentElo"] + elo);
+                        board["bestElo"] = GameData.Number(Math.Max((int)board["bestElo"], (int)board["currentElo"]));
+                        a.Player["maxElo"] = GameData.Number(Math.Max((int)a.Player["maxElo"], (int)board["currentElo"]));
                         if (result == MATCH_RESULT.WIN)
-                            a.Player["wins"] = (int)a.Player["wins"] + 1;
+                            a.Player["wins"] = GameData.Number((int)a.Player["wins"] + 1);
                     }
                 }
             }

@@ -89,7 +89,7 @@ namespace StandInServer
                 b.Write_UINT1((byte)levels.Count);
                 for (int i = 0; i < levels.Count; i++)
                 {
-                    WriteXp(b, (int)levels[i]["level"], i == levels.Count - 1 ? (uint)xp["current"] : 0, (uint)levels[i]["needed"]);
+                    WriteXp(b, (int)xp["level"] - levels.Count + 1 + i, i == levels.Count - 1 ? (uint)xp["current"] : 0, (uint)levels[i]["needed"]);
                     WriteRewards(b, a, levels[i]["rewards"]);
                 }
             });
@@ -121,9 +121,9 @@ namespace StandInServer
 
         /// <summary>
         /// 141 (u8 RPC_FRIENDLIST_ACTION_TYPE | u32 account id | u32 friend id) → REMOVE: both leave
-        /// each other's list; SEND_GIFT: friendGift comes first in the friend's inbox and the next gift
-        /// waits its cooldown; each answered by 140 with the friend. UPDATE: the friends' names, levels and
-        /// scores are read again, SUCCESS.
+        /// each other's list; SEND_GIFT: friendGift comes first in the friend's inbox and the next
+        /// gift waits its cooldown; each answered by 140 with the friend. UPDATE: the friends' names,
+        /// levels and scores are read again, SUCCESS.
         /// </summary>
         public static void FriendlistAction(Connection c, byte[] frame)
         {
@@ -310,8 +310,8 @@ namespace StandInServer
         {
             return new JsonObject
             {
-                ["id"] = GameData.Number(friend.Id), ["name"] = Name(friend), ["level"] = friend.Player["xp"]["level"].DeepClone(),
-                ["maxElo"] = GameData.Number((long)(float)friend.Player["maxElo"]), ["wins"] = friend.Player["wins"].DeepClone(), ["nextGiftAt"] = GameData.Number(nextGiftAt),
+                ["id"] = GameData.Number(friend.Id), ["name"] = Name(friend), ["level"] = GameData.Number((int)friend.Player["xp"]["level"]),
+                ["maxElo"] = GameData.Number((long)(float)friend.Player["maxElo"]), ["wins"] = GameData.Number((long)friend.Player["wins"]), ["nextGiftAt"] = GameData.Number(nextGiftAt),
             };
         }
 

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace StandInServer
@@ -136,7 +135,7 @@ namespace StandInServer
                 JsonNode p = JsonNode.Parse(receipt);
                 return (string)p["productId"] == product && (int)p["purchaseState"] == 0 && !string.IsNullOrEmpty((string)p["orderId"]) ? (string)p["orderId"] : null;
             }
-            catch (Exception e) when (e is JsonException || e is InvalidOperationException || e is NullReferenceException || e is FormatException)
+            catch (Exception)
             {
                 return null;
             }

@@ -146,22 +146,25 @@ namespace StandInServer
         {
             RPC_Builder r = Program.Body(frame);
             Account a = Player(r);
+            string note = "WS account " + a.Id + " minigame:";
             int used = r.Read_UINT1();
             for (int i = 0; i < used; i++)
             {
                 SHOP_CURRENCY currency = (SHOP_CURRENCY)r.Read_UINT1();
                 ushort count = r.Read_UINT2();
                 GameData.Pay(a, currency == SHOP_CURRENCY.SHOP_CURRENCY_COUNT ? (int)CURRENCY_LIST.CL_FOODTOKEN : (int)currency, count);
+                note += " paid " + count + " " + currency + ",";
             }
             int rewards = r.Read_UINT1();
             for (int i = 0; i < rewards; i++)
             {
                 RewardItem reward = new RewardItem(r);
                 GameData.Give(a, reward);
-                Program.Print("WS account " + a.Id + " got " + reward.getDataForDebugging());
+                note += " got " + reward.count + " of " + reward.type + " " + (reward.type == REWARD_TYPE.REWARD_TYPE_CREATURE ? reward.typeValue : reward.subType) + ",";
             }
             lock (GameData.Accounts)
                 a.Player["minigames"] = GameData.Number((int)a.Player["minigames"] + 1);
+            Program.Print(note + " " + r.Read_UINT1() + " rerolls");
             c.Ack(RPC_RECEIVE_STATE.RPC_RECEIVE_STATE_EXCECUTED_SUCCESS, FL_RPCTYPE.FL_RPCTYPE_WS_MINIGAME_STORE);
         }
 

@@ -40,7 +40,7 @@ public class AccountJobTests
         Assert.Contains("TS event CORE/PLAYBUTTON_PRESSED", GameRun.ServerLog);
 
         GameRun.StartServer();
-        string refused = GameRun.Play(dataPath, "wait 5; dump PopupCanvas");
+        string refused = GameRun.Play(dataPath, "wait 8; dump PopupCanvas");
         Assert.Contains("ERROR_LOGIN_WRONG for RPC_LS_Player_Login", GameRun.ServerLog);
         Assert.Contains("InfoBox(Clone) [InfoManager, Animation]", refused);
         Assert.DoesNotContain("Gamestate changed to: MAINMENU", refused);

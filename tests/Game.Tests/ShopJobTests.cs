@@ -11,7 +11,7 @@ using Xunit;
 /// The shop and reward jobs, each run from the start against the stand-in server. The reward page's
 /// animation events (a reward shown, hidden) are its public methods, called as the animations call them.
 /// </summary>
-[Collection("server")]
+[Collection(InProcessGameLast.Name)]
 public class ShopJobTests
 {
     const string NextReward = "call RewardsPage.Continue false; call RewardsPage.OnRewardHide; ";

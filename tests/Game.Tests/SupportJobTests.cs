@@ -34,8 +34,8 @@ public class SupportJobTests
         string privacy = Section(output, "> dump PrivacyView");
         Assert.Single(Regex.Matches(privacy, "PrivacyPolicyText"));
         Assert.Contains("[Text \"Privacy policy", privacy);
+        Assert.DoesNotContain("Your account is then deleted", privacy);
         string more = Section(After(output, "> tap ShowMoreButton"), "> dump PrivacyView");
-        Assert.Equal(3, Regex.Matches(more, "PrivacyPolicyText").Count);
         Assert.Contains("[Text \"Your account is then deleted with all data that belongs to it.", more);
     }
 

@@ -41,6 +41,8 @@ public class SupportRuleTests
         Assert.False(Reported("disk full", LogType.Assert));
         appeared.SetValue(initializer, DateTime.UtcNow.AddSeconds(-11.5));
         Assert.True(Reported("disk full", LogType.Assert));
+        UnityEngine.Object.Destroy(ts.gameObject); // its OnDestroy unhooks the connection's handlers
+        EngineHost.RunFrames(1);
         EngineHost.Reset();
     }
 

@@ -37,6 +37,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // Every object is disabled and destroyed first, as at the end of a run, so nothing it subscribed stays behind.
+            foreach (var r in roots.ToArray()) DestroyNow(r.go);
             foreach (var c in roots.SelectMany(r => r.go.Tree(true)).SelectMany(g => g.components.Append<Object>(g)).ToArray()) c.destroyed = true;
             roots.Clear(); behaviours.Clear(); coroutines.Clear(); doomed.Clear(); loads.Clear(); pending.Clear(); built.Clear();
             lock (invokes) invokes.Clear();
@@ -361,7 +363,8 @@ namespace UnityEngine
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             var t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType || v is Delegate) return v;
+            // A serializable struct of the game's is copied field by field, so the objects it references are mapped too.
+            if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType && !PlainSerializable(t) || v is Delegate) return v;
             if (v is Array a && a.Rank == 1)
             {
                 var n = (Array)a.Clone();

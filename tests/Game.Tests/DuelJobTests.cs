@@ -1,0 +1,117 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// The duel jobs, each run from the start against the stand-in server: a new player registers,
+/// opens the duel section and (for the duel jobs) names itself when matchmaking asks for a name.
+/// The stand-in opponent passes its turns; both champions start with 24 hp and a champion hits for 12.
+/// </summary>
+[Collection("server")]
+public class DuelJobTests
+{
+    const string DeckSelection = "wait 4; call TutorialManager.OnRegister; wait 4; tap DUELButton; wait 2; ";
+    const string Duel = DeckSelection + "call DeckSelectionPage.StartMatchMaking; wait 1; text _nameInput Hero; tap _confirmButton; wait 1; " +
+        "call TutorialNameInput.DestroyPopUp; wait 6; ";
+
+    [Fact]
+    public void ChoosingADeckFindsAMatchAfterTheNameAndWithoutDuelServerShowsTheNotice()
+    {
+        GameRun.StartServer("--no-duel-server");
+        string refused = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "call DeckSelectionPage.StartMatchMaking; wait 1; dump PopupCanvas");
+        Assert.Contains("ERROR_NO_DS_AVAILABLE for RPC_MMS_Client_Connect", GameRun.ServerLog);
+        Assert.Contains("InfoBox(Clone) [InfoManager, Animation]", refused);
+        Assert.DoesNotContain("Changed to: MATCH_MAKING", refused);
+
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "call DeckSelectionPage.NextClicked; call DeckSelectionPage.PrevClicked; " +
+            "dump _deckSelection; call DeckSelectionPage.StartMatchMaking; wait 1; text _nameInput Hero; tap _confirmButton; wait 1; " +
+            "call TutorialNameInput.DestroyPopUp; wait 2; dump MatchMakingPage(Clone); wait 4; dump DuellPage(Clone)");
+        Assert.Contains("_nameText [Text \"THORNS\"]", output);
+        Assert.Matches("ERROR_NO_PLAYERNAME_SET for RPC_MMS_Client_Connect(.|\\n)*LS <- RPC_LS_Player_NameChange(.|\\n)*MMS -> RPC_MMS_Client_Connect_Response for Hero" +
+            "(.|\\n)*MMS -> RPC_MMS_ConnectionData_DS duel 1(.|\\n)*DS <- RPC_DS_Client_Connect(.|\\n)*DS -> RPC_DS_Loop_Init", GameRun.ServerLog);
+        Assert.Contains("_playerName [Text \"Hero\"]", output);
+        Assert.Contains("_playerName [Text \"Sparring Partner\"]", output);
+        Assert.Contains("StateManager<DUEL_MENU_STATE> Changed to: DUEL", output);
+        Assert.Contains("enemyNameLabel [Text \"Sparring Partner\"]", output);
+    }
+
+    [Fact]
+    public void TapsOnCardsAnswerTheInputRequestsTheTurnEndsAndTheChampionsHealthFollowsTheServer()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.NewDataPath(), Duel + "dump turnText; tap ownChampion; wait 1.5; dump enemyChampion/lifeText; " +
+            "call DuellPage.OnEndTurnButtonClicked; wait 1.5; tap DuellPage(Clone)/BoardRow(Clone)/BoardMonster(Clone); wait 2.5; dump DuellPage(Clone)");
+        Assert.Matches("turnText \\[Text \"[^\"]+\"\\]", output);
+        Assert.Contains("lifeText [Text \"12 / 24\"]", output);
+        Assert.Matches("DS -> RPC_DS_Action_Request_ActivateGUID to 1001(.|\\n)*DS <- RPC_DS_Action_TimeLeft_Request(.|\\n)*DS -> RPC_DS_Action_TimeLeft_Response" +
+            "(.|\\n)*DS <- RPC_DS_Action_InputResponse(.|\\n)*hits Sparring Partner for 12, hp 12(.|\\n)*DS <- RPC_DS_Action_TurnEnd(.|\\n)*turn 2 for Sparring Partner" +
+            "(.|\\n)*turn 3 for Hero(.|\\n)*DS -> RPC_DS_Action_ShowGUID to 1001(.|\\n)*hits (Hero|Sparring Partner) for 8", GameRun.ServerLog);
+        Assert.Matches("lifeText \\[Text \"(16 / 24|4 / 24)\"\\]", output);
+    }
+
+    [Fact]
+    public void SurrenderingAfterTheConfirmationForfeitsEndsTheMatchAndTheEndLeavesToTheDecks()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.NewDataPath(), Duel + "call DuellPage.OnSurrenderButtonClicked; wait 1; dump PopupCanvas; tap _acceptButton; " +
+            "wait 2; dump Canvas; call EndOfMatchPage.BackToDeckSelection; wait 2; dump Canvas");
+        Assert.Contains("QuestionBox(Clone) [InfoManager, Animation]", output);
+        Assert.Contains("DS duel 1 ends: Hero SURRENDER (FORFEIT)", GameRun.ServerLog);
+        Assert.Contains("StateManager<DUEL_MENU_STATE> Changed to: END_OF_MATCH", output);
+        Assert.Contains("_resultDefeatReference [Result]", output);
+        Assert.Contains("_valueText [Text \"-10\"]", output);
+        Assert.Contains("DeckSelectionPage(Clone) [DeckSelectionPage]", output.Substring(output.LastIndexOf("> dump Canvas")));
+    }
+
+    [Fact]
+    public void TheEndOfAWonMatchCreditsTheRewardAndRatingAndStartsARematch()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "dump _currencyController; " + Duel.Substring(DeckSelection.Length) +
+            "tap ownChampion; wait 1.5; call DuellPage.OnEndTurnButtonClicked; wait 1.5; " +
+            "tap ownChampion; wait 3; dump EndOfMatchPage(Clone); call EndOfMatchPage.BackToMatchMaking; wait 6; dump DuellPage(Clone)/ownEloLabel");
+        Assert.Contains("DS duel 1 ends: Hero WIN (DEATH)", GameRun.ServerLog);
+        Assert.Contains("_resultVictoryReference [Result]", output);
+        Assert.Contains("_countText [Text \"50\"]", output);
+        Assert.Contains("_valueText [Text \"+12\"]", output);
+        Assert.Matches("_xpBadge \\[XpBadge\\]\\n *_valueText \\[Text \"\\+[1-9]", output);
+        // The coins before the match (deck selection page) and after the reward.
+        MatchCollection coins = Regex.Matches(output, "_softCurrencyView \\[CurrencyView, Button\\]\\n.*\\n.*\\n *_amountText \\[Text \"(\\d+)\"");
+        Assert.Equal(int.Parse(coins[0].Groups[1].Value) + 50, int.Parse(coins[coins.Count - 1].Groups[1].Value));
+        // The rematch's duel shows the rating the server kept.
+        Assert.Matches("MMS -> RPC_MMS_ConnectionData_DS duel 2(.|\\n)*DS duel 2: Hero \\(1001\\) joins", GameRun.ServerLog);
+        Assert.Contains("ownEloLabel [Text \"1012\"]", output);
+    }
+
+    [Fact]
+    public void TheSeasonViewSwitchesToTheLastSeasonAndBackFetchingTheLeaderboard()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "dump _eloRewardViews; call DeckSelectionPage.SwitchSeasonView; wait 1; " +
+            "dump _seasonView; call DeckSelectionPage.SwitchSeasonView; wait 2; dump _seasonView");
+        Assert.Contains("_elo [Text \"1400\"]", output);
+        Assert.Matches("_durationUntilSeasonEnds \\[Text \"[^\"0-9]+\"\\]", output);
+        Assert.Contains("PS -> RPC_PS_Leaderboard_Update for account 1001", GameRun.ServerLog);
+        Assert.Matches("_durationUntilSeasonEnds \\[Text \"[^\"]* \\d+:\\d\\d:\\d\\d\"\\]", output);
+        Assert.Contains("_listPlayerName [Text \"Ayla\"]", output);
+    }
+
+    [Fact]
+    public void TheDeveloperDuelToolsPlayAStandInMatchToItsEnd()
+    {
+        GameRun.StartServer();
+        string gui = GameRun.Play(GameRun.NewDataPath(), "text #1 5; wait 0.2; text DuelId 7; tap connectP2; wait 1; tap finishMapLoadP2; wait 1; " +
+            "call FLDuellDebugGUI.sendRPC_EndTurn_P2; wait 0.5; call FLDuellDebugGUI.sendRPC_EndTurn_P2; wait 0.5; call FLDuellDebugGUI.sendRPC_EndTurn_P2; " +
+            "wait 1; dump Log", "FLDuellDebugGUI");
+        Assert.Contains("DS duel 7: Player 5 (5) joins against Sparring Partner", GameRun.ServerLog);
+        Assert.Contains("DS duel 7 ends: Player 5 DRAW (BOARD_FINISHED)", GameRun.ServerLog);
+        Assert.Contains("RPC_DS_Action_EndOfMatch", gui);
+
+        GameRun.StartServer();
+        string controller = GameRun.Play(GameRun.NewDataPath(), "text PlayerID 7; call FLDuelDebugController.OnConnectClicked; wait 3; " +
+            "call FLDuelDebugController.OnMapInitFinishedClicked; wait 1; call FLDuelDebugController.OnEndTurnClicked; wait 0.5; " +
+            "call FLDuelDebugController.OnEndTurnClicked; wait 0.5; call FLDuelDebugController.OnEndTurnClicked; wait 1; dump Log", "FLDuelDebugController");
+        Assert.Matches("MMS -> RPC_MMS_ConnectionData_DS duel 1(.|\\n)*DS duel 1: Player 7 \\(7\\) joins(.|\\n)*DS duel 1 ends: Player 7 DRAW", GameRun.ServerLog);
+        Assert.Contains("result=DRAW", controller);
+    }
+}

@@ -1,0 +1,85 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// The map jobs, each run from the start against the stand-in server: walking the radar map, the
+/// location permission and GPS, points of interest, the portal minigame and the world movement tool.
+/// </summary>
+[Collection("server")]
+public class MapJobTests
+{
+    private const string Radar = "wait 4; call GpsScreen.OnFullExperienceButton; gps 52.5212 13.4060; wait 4; ";
+
+    [Fact]
+    public void WalkingLoadsTheTilesPointsOfInterestAndCellAroundEachPlaceAndReportsTheMoves()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.Registered(), Radar + "wait 2; gps 52.5213 13.4062; wait 2; gps 52.5228 13.4102; wait 3; dump RadarView(Clone)");
+        string log = GameRun.ServerLog;
+        Assert.Matches("Spawnables_Respond for player \\d+, cell 3351/21008(.|\\n)*RadarEvent_Create DOUBLE_ALL(.|\\n)*WS <- FL_RPCTYPE_WS_PLAYER_MOVE(.|\\n)*" +
+            "WS -> RPC_WS_Efficency_Update account \\d+: 10500(.|\\n)*Spawnables_Respond for player \\d+, cell 3352/21009", log);
+        Assert.Contains("HTTP /tiles/all/16/35208/21492.mvt 200", log);
+        Assert.Contains("HTTP /tiles/all/16/35210/21492.mvt 200", log);
+        string weather = Regex.Match(log, "cell 3352/21009, (\\w+)").Groups[1].Value;
+        Assert.Contains("  WEATHER_TYPS_" + weather + " [ParticleSystem]", output);
+        Assert.Matches("35208/21492 \\[MapTile\\]\\n(       \\[MeshFilter, MeshRenderer\\]\\n){7}", output);
+        Assert.Contains("35210/21492 [MapTile]", output);
+        Assert.Matches("35208/21492 \\[PointsOfInterestTile\\]\\n.*DynamicPointOfInterest\\(Clone\\)(.|\\n)*CellHighlight(.|\\n)*PointsOfInterestMarker\\(Clone\\)", output);
+    }
+
+    [Fact]
+    public void TheGpsScreenAsksForThePermissionAndGoesAndAFailedLocationShowsTheGpsError()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.Registered(), "wait 4; dump _gpsScreen; call GpsScreen.OnFullExperienceButton; gps 52.5212 13.4060; wait 2; " +
+            "dump _gpsScreen; gps off; call GamePage.OnCheck; wait 6; dump PopupCanvas");
+        Assert.Contains("_gpsScreen [GpsScreen]", output);
+        Assert.Contains("OnPermissionRequestComplete()GRANTED", output);
+        Assert.Contains("dump: no _gpsScreen", output);
+        Assert.Contains("GPS_TAP_FULL_EXPERIENCE", GameRun.ServerLog);
+        Assert.Contains("WS <- RPC_WS_Spawnables_Get", GameRun.ServerLog);
+        Assert.Equal(4, Regex.Matches(output, "3 Failed").Count);
+        Assert.Contains("infoHeader [Text \"No location\"]", output);
+    }
+
+    [Fact]
+    public void TappingARadarEventOrAPointOfInterestShowsItsPopUp()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.Registered(), Radar + "tap DynamicPointOfInterest(Clone); tap PointsOfInterestMarker(Clone); wait 1; dump PopupCanvas");
+        Assert.Matches("_headerText \\[Text \"Double everything\"\\]\\n.*_descriptionText \\[Text \"Portals in this cell give twice the rewards while the event runs.\"\\]" +
+            "(.|\\n)*_timeLeftText \\[Text \"00:[0-2]\\d:\\d\\d\"\\]", output);
+        Assert.Matches("_headerText \\[Text \"Fountain\"\\]\\n.*_descriptionText \\[Text \"Creatures gather where the water springs.\"\\]\\n.*_animatorController \\[Animator\\]\\n>", output);
+    }
+
+    [Fact]
+    public void APortalRollsARewardThatIsRerolledAndCollectedAndWithoutEnergyTheNextOneIsRefused()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.Registered(), Radar + "call RadarPage.OpenPortal; wait 1; call AnimatorEvents.FireEvent EnableNextScreen; wait 1; " +
+            "call MinigameRainbowTokenHolder.OnClickColorButton 1; dump _itemList; call Minigame.OnClickOpen; wait 2; " +
+            "call RewardsPage.ShowReward; call RewardsPage.OnPortalCloseFinished; dump _rerollCosts; call RewardsPage.OnRerollButton; call RewardsPage.OnRerollStartFinished; " +
+            "call RewardsPage.OnRewardHide; call RewardsPage.ShowReward; call RewardsPage.OnPortalCloseFinished; call RewardsPage.OnCollectButton; call RewardsPage.OnRewardHide; wait 3; " +
+            "call RadarPage.OpenPortal; wait 1; call AnimatorEvents.FireEvent EnableNextScreen; wait 1; call Minigame.OnClickOpen; wait 2; dump PopupCanvas");
+        string log = GameRun.ServerLog;
+        Assert.Matches("_name \\[Text \"Green souls\"\\]\\n.*_percentage \\[Text \"0%\"\\]", output);
+        Assert.Contains("_rerollCosts [Text \"50\"]", output);
+        Assert.Matches("WS -> RPC_WS_Minigame_Response special event DOUBLE_ALL(.|\\n)*RPC_WS_Efficency_Update account \\d+: 5000(.|\\n)*" +
+            "minigame: paid 50 SHOP_CURRENCY_SOFT, paid 1 SHOP_CURRENCY_COUNT, got \\d+ of REWARD_TYPE_\\w+ \\d+, 1 rerolls(.|\\n)*" +
+            "ERROR_NOT_ENOUGH_PORTAL_ENERGY for RPC_WS_Efficency_Use", log);
+        Assert.Contains("infoText [Text \"Something went wrong (code 16,", output);
+    }
+
+    [Fact]
+    public void TheWorldMovementToolMovesASimulatedPlayerThroughTheWorldServer()
+    {
+        GameRun.StartServer();
+        string output = GameRun.Play(GameRun.NewDataPath(), "wait 2; text #3 7; text #0 13.4060; text #1 52.5212; wait 1; tap RIGHT; wait 2; " +
+            "tap start BOT_SPIRAL_MOVING; wait 4; dump", "DEV_FLWorldMovementGUI");
+        Assert.Matches("WS -> RPC_WS_Spawnables_Respond for player 7, cell 3351/21008(.|\\n)*Spawnables_Respond for player 7, cell 3351/21008", GameRun.ServerLog);
+        Assert.Contains("DEV_FLWorldMovementGUI RPC_WS_Spawnables_Respond", output);
+        Assert.Contains("pos_lon=13.4065", output);
+        Assert.Contains("Current Bot state: BOT_SPIRAL_MOVING", output);
+        Assert.Contains("SERVER_STATE=", output);
+    }
+}
