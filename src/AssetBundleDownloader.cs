@@ -115,9 +115,24 @@ public static class AssetBundleDownloader
     private static void Register()
     {
         TutorialManager.EventTutorialFinished -= Register;
+        NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent -= OnRegistrationRefused;
+        NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent += OnRegistrationRefused;
         _newPassword = Guid.NewGuid().ToString("N");
         ChangeAccount(new RPC_LS_Player_Registration(Utility.deviceId, SystemInfo.deviceModel, SystemInfo.operatingSystem,
             System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName, _newPassword));
+    }
+
+    /// <summary>
+    /// InfoManager leaves the registration's refusals (e.g. REGISTRATION_TAKEN) to the registration:
+    /// they show in a notification with the state's own text, and no account is kept.
+    /// </summary>
+    private static void OnRegistrationRefused(RPC_Received_State rpc)
+    {
+        if (rpc.received_rpc == FL_RPCTYPE.FL_RPCTYPE_LS_PLAYER_REGISTRATION)
+        {
+            NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent -= OnRegistrationRefused;
+            InfoManager.ShowNotification(Localization.Get(rpc.receive_state.ToString()), Localization.Get("REGISTRATION_ERROR_HEADER"));
+        }
     }
 
     private static void SwitchDevice(string accountName, string switchCode)

@@ -339,7 +339,11 @@ public class CreatureInfo : MonoBehaviour
                 activePopup.creatureDescriptionOne.text = FusionMaster.FormatLoca(creatureFusionData, (int)creatureFusionData.creature.abilityPos.setId, false, false, null);
                 break;
         }
-        activePopup.creatureColor.sprite = CreatureManager.Instance.InfoHeaders.GetSpriteWithID((int)RPC_LS_ClientDatabaseInit.instance.GetResourceWithID(cCreature.id, CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE).idSetColor);
+        // Outside a duel there is no CreatureManager: the headers come from their bundle, as CreatureManager loads them.
+        SingletonMonobehaviour<GameInitializer>.Instance.StartCoroutine(AssetBundleDownloader.GetObject<GameObject>("craftresources.core", "CreatureInfoHeaders", delegate (GameObject result)
+        {
+            activePopup.creatureColor.sprite = result.GetComponent<SpriteHolder>().GetSpriteWithID((int)RPC_LS_ClientDatabaseInit.instance.GetResourceWithID(cCreature.id, CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE).idSetColor);
+        }));
 
         duelPopup = false;
 

@@ -708,13 +708,13 @@ public static class GameStart
     /// <summary>
     /// The duel's prefabs. The duel page carries the managers the duel finds by Instance (board,
     /// turns, start animation, input, moves, ability states and effects, the drop zone); the board's
-    /// hand holders for the hands 3 and 4 are units themselves. The board's row and card prefabs, the
+    /// hand holders for the hands 3 and 4 are units themselves; its buttons and the deck selection's
+    /// fight button are wired as the inspector wires them. The board's row and card prefabs, the
     /// champions, the sprite holders the duel loads, the colour backgrounds (one a SET_COLOR) and the
-    /// default ability effect; the name
-    /// input that matchmaking opens (its closing animation's event calls DestroyPopUp); the
-    /// matchmaking page's close button; the end of match page's result banners, hidden until the
-    /// result shows one; the deck
-    /// selection page's four reward milestones with one look a skin.
+    /// default ability effect; the name input that matchmaking opens (its closing animation's event
+    /// calls DestroyPopUp); the matchmaking page's close button; the end of match page's result
+    /// banners, hidden until the result shows one; the deck selection page's four reward milestones
+    /// with one look a skin.
     /// </summary>
     private static void SetUpDuelPrefabs()
     {
@@ -730,7 +730,12 @@ public static class GameStart
             wrapper.enemyHandHolderLeft.gameObject.AddComponent<GeneralUnit>();
             go.GetComponent<AnimationManager>().animValues.Add(new AnimationManager.AnimValues { animationType = AnimationManager.ANIMATIONS.DUELSTART, animClip = new AnimationClip() });
             go.GetComponent<DuelAbilityManager>().defaultParticleTime.AddRange(Enumerable.Repeat(0.3f, (int)DUEL_PARTICEL_EFFECT.PARTIKEL_COUNT));
+            wrapper.endTurn.onClick.AddListener(go.GetComponent<DuellPage>().OnEndTurnButtonClicked);
+            wrapper.surrender.onClick.AddListener(go.GetComponent<DuellPage>().OnSurrenderButtonClicked);
+            wrapper.selectCheck.onClick.AddListener(go.GetComponent<DuelInputManager>().LocalCheckForResponse);
         });
+        EngineHost.RegisterPrefabSetup("DeckSelectionPage", go =>
+            Get<FightButton>(go.GetComponent<DeckSelectionPage>(), "_fightButton").GetComponent<Button>().onClick.AddListener(go.GetComponent<DeckSelectionPage>().StartMatchMaking));
         EngineHost.RegisterPrefab("BoardRow", typeof(HorizontalLayoutGroup));
         EngineHost.RegisterPrefab("BoardMonster", typeof(Monster), typeof(Animation));
         EngineHost.RegisterPrefabSetup("BoardMonster", go =>
@@ -1011,7 +1016,8 @@ public static class GameStart
     /// same grid; the craft page (CraftingCreatures, also on the CraftingResources prefab) has its
     /// craft buttons in the holder each belongs to, the fusion, info, shop and close buttons, the
     /// backgrounds a quality and the three minions a first monster brings. The sprite holders the
-    /// pages load by name.
+    /// pages load by name (a set's creature sprites from the client database); the board creatures
+    /// and champion picture the details popup copies.
     /// </summary>
     private static void SetUpCrafting()
     {
@@ -1026,6 +1032,11 @@ public static class GameStart
         EngineHost.RegisterPrefab("ChampionStatsView", typeof(ChampionStatsView), typeof(Image));
         EngineHost.RegisterPrefab("FlyingXp", typeof(FlyingXp), typeof(Animator));
         EngineHost.RegisterPrefab("CreatureInfo", typeof(CreatureInfo), typeof(Image));
+        // The details popup copies a board creature's first child, its visualization.
+        foreach (string board in new[] { "BoardMonster", "BoardMinion" })
+        {
+            EngineHost.RegisterPrefabSetup(board, go => go.transform.Find("Visualization").SetSiblingIndex(0));
+        }
         EngineHost.RegisterPrefabSetup("DeckCustomizationPage", go =>
         {
             DeckCustomizationPage page = go.GetComponent<DeckCustomizationPage>();
@@ -1089,6 +1100,15 @@ public static class GameStart
         {
             EngineHost.RegisterPrefab(holder, typeof(SpriteHolder));
         }
+        // A set's sprite holders carry a sprite for each creature of that set in the client database.
+        foreach (string holder in holders.Where(h => h.Contains("SpritesC")))
+        {
+            EngineHost.RegisterPrefabSetup(holder, go => go.GetComponent<SpriteHolder>().spriteValues.AddRange(RPC_LS_ClientDatabaseInit.instance.laborData.craftingSetsCreatures
+                .SelectMany(c => c.craftingSets).SelectMany(s => s.receipts).Select(r => r.mResult.mIdResult)
+                .Where(id => holder.EndsWith("C" + RPC_LS_ClientDatabaseInit.instance.GetColorAndTierLevelForCreature(id).Key + "S" + RPC_LS_ClientDatabaseInit.instance.GetColorAndTierLevelForCreature(id).Value))
+                .Select(id => new SpriteValues(Resources.Load<Sprite>("Creature" + id)) { spriteID = id })));
+        }
+        EngineHost.RegisterPrefab("BoardChampion", typeof(RawImage));
         EngineHost.RegisterScene(50, "UnitTest_FusionMaster", () =>
         {
             BuildStart();

@@ -8,7 +8,7 @@ namespace StandInServer
     {
         /// <summary>
         /// 34 (str8 device id | str8 model | str8 OS | str8 country | str8 password hash) → a new
-        /// account and its 33.
+        /// account and its 33, or REGISTRATION_TAKEN when the device already has an account.
         /// </summary>
         public static void Registration(Connection c, byte[] frame)
         {
@@ -17,6 +17,11 @@ namespace StandInServer
             r.Read_STRING();
             r.Read_STRING();
             r.Read_STRING();
+            if (GameData.Find(x => x.DeviceId == deviceId) != null)
+            {
+                c.Ack(RPC_RECEIVE_STATE.RPC_RECEIVE_STATE_ERROR_REGISTRATION_TAKEN, FL_RPCTYPE.FL_RPCTYPE_LS_PLAYER_REGISTRATION);
+                return;
+            }
             Account a = GameData.Register(deviceId, r.Read_STRING());
             Program.Print("LS account " + a.Id + " registered as " + a.RandomName + ", switch code " + a.SwitchCode);
             DatabaseInit.Send(c, a);

@@ -78,9 +78,12 @@ public class CraftingJobTests
     [Fact]
     public void TheInfoButtonShowsTheCreaturesAbilities()
     {
-        string output = Crafting("tap ColorRED; wait 1; tap Recipe0; wait 1; tap InfoButton; wait 1; dump creatureDescriptionOne");
+        string output = Crafting("tap ColorRED; wait 1; tap Recipe0; wait 1; tap InfoButton; wait 1; dump CreatureInfo(Clone)");
         Assert.Contains("Heals your champion by 10.", output);
         Assert.Contains("Deals 8 damage to the rival champion.", output);
+        // The popup finishes outside a duel: the monster's picture is copied in, its texture and header arrive from their bundles.
+        Assert.Contains("Visualization(Clone) [RawImage", output);
+        Assert.DoesNotContain("at CreatureInfo.", output);
     }
 
     [Fact]
@@ -91,6 +94,22 @@ public class CraftingJobTests
         Assert.Contains("_storyText [Text \"Long ago the Clan of Thorns guarded the old forest.\"]", output);
         // The red set is not complete: its story button does nothing.
         Assert.Equal(1, Count("Changed to: STORY", output));
+    }
+
+    [Fact]
+    public void ACraftKeptWhenTheGameQuitsBeforeConnectingIsSentAtTheNextMainMenu()
+    {
+        GameRun.StartServer();
+        string dataPath = GameRun.Registered();
+        // The game quits one frame after the tap: the keeper has stored the craft, its sender has not connected yet.
+        string first = GameRun.Play(dataPath, "wait 5; tap CRAFTINGButton; wait 1.5; tap ColorBLUE; wait 1; tap Recipe0; wait 1; tap _discoverButton");
+        Assert.Contains("Analytics: Crafting {Creature=1}", first);
+        Assert.DoesNotContain("CS <- RPC_CS_Craft", GameRun.ServerLog);
+        string output = GameRun.Play(dataPath, "wait 5; tap CRAFTINGButton; wait 1.5; tap ColorBLUE; wait 1; tap Recipe0; wait 1; dump resourceCount");
+        Assert.Contains("CS account 1001 crafted 1 x creature 301 for 10 of currency 6", GameRun.ServerLog);
+        Assert.Equal(1, Count("CS <- RPC_CS_Craft", GameRun.ServerLog));
+        // The login's data predates the craft; the keeper's sender adds it once the server has it.
+        Assert.Contains("resourceCount [Text \"1/1\"]", output);
     }
 
     [Fact]

@@ -10,22 +10,23 @@ using Xunit;
 public class DuelJobTests
 {
     const string DeckSelection = "wait 4; call TutorialManager.OnRegister; wait 4; tap DUELButton; wait 2; ";
-    const string Duel = DeckSelection + "call DeckSelectionPage.StartMatchMaking; wait 1; text _nameInput Hero; tap _confirmButton; wait 1; " +
+    const string Duel = DeckSelection + "tap _fightButton; wait 1; text _nameInput Hero; tap _confirmButton; wait 1; " +
         "call TutorialNameInput.DestroyPopUp; wait 6; ";
 
     [Fact]
     public void ChoosingADeckFindsAMatchAfterTheNameAndWithoutDuelServerShowsTheNotice()
     {
         GameRun.StartServer("--no-duel-server");
-        string refused = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "call DeckSelectionPage.StartMatchMaking; wait 1; dump PopupCanvas");
+        string refused = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "tap _fightButton; wait 1; dump PopupCanvas");
         Assert.Contains("ERROR_NO_DS_AVAILABLE for RPC_MMS_Client_Connect", GameRun.ServerLog);
         Assert.Contains("InfoBox(Clone) [InfoManager, Animation]", refused);
         Assert.DoesNotContain("Changed to: MATCH_MAKING", refused);
 
         GameRun.StartServer();
         string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "call DeckSelectionPage.NextClicked; call DeckSelectionPage.PrevClicked; " +
-            "dump _deckSelection; call DeckSelectionPage.StartMatchMaking; wait 1; text _nameInput Hero; tap _confirmButton; wait 1; " +
+            "dump _deckSelection; tap _fightButton; wait 1; text _nameInput admin; tap _confirmButton; wait 1; text _nameInput Hero; tap _confirmButton; wait 1; " +
             "call TutorialNameInput.DestroyPopUp; wait 2; dump MatchMakingPage(Clone); wait 4; dump DuellPage(Clone)");
+        Assert.Matches("ERROR_NAME_IS_FORBIDDEN for RPC_LS_Player_NameChange(.|\\n)*EXCECUTED_SUCCESS for RPC_LS_Player_NameChange", GameRun.ServerLog);
         Assert.Contains("_nameText [Text \"THORNS\"]", output);
         Assert.Matches("ERROR_NO_PLAYERNAME_SET for RPC_MMS_Client_Connect(.|\\n)*LS <- RPC_LS_Player_NameChange(.|\\n)*MMS -> RPC_MMS_Client_Connect_Response for Hero" +
             "(.|\\n)*MMS -> RPC_MMS_ConnectionData_DS duel 1(.|\\n)*DS <- RPC_DS_Client_Connect(.|\\n)*DS -> RPC_DS_Loop_Init", GameRun.ServerLog);
@@ -39,21 +40,23 @@ public class DuelJobTests
     public void TapsOnCardsAnswerTheInputRequestsTheTurnEndsAndTheChampionsHealthFollowsTheServer()
     {
         GameRun.StartServer();
-        string output = GameRun.Play(GameRun.NewDataPath(), Duel + "dump turnText; tap ownChampion; wait 1.5; dump enemyChampion/lifeText; " +
-            "call DuellPage.OnEndTurnButtonClicked; wait 1.5; tap DuellPage(Clone)/BoardRow(Clone)/BoardMonster(Clone); wait 2.5; dump DuellPage(Clone)");
+        string output = GameRun.Play(GameRun.NewDataPath(), Duel + "dump turnText; tap endTurn; wait 0.5; tap ownChampion; wait 2.5; " +
+            "dump enemyChampion/lifeText; tap endTurn; wait 1.5; tap DuellPage(Clone)/BoardRow(Clone)/BoardMonster(Clone); wait 2.5; dump DuellPage(Clone)");
         Assert.Matches("turnText \\[Text \"[^\"]+\"\\]", output);
         Assert.Contains("lifeText [Text \"12 / 24\"]", output);
         Assert.Matches("DS -> RPC_DS_Action_Request_ActivateGUID to 1001(.|\\n)*DS <- RPC_DS_Action_TimeLeft_Request(.|\\n)*DS -> RPC_DS_Action_TimeLeft_Response" +
             "(.|\\n)*DS <- RPC_DS_Action_InputResponse(.|\\n)*hits Sparring Partner for 12, hp 12(.|\\n)*DS <- RPC_DS_Action_TurnEnd(.|\\n)*turn 2 for Sparring Partner" +
             "(.|\\n)*turn 3 for Hero(.|\\n)*DS -> RPC_DS_Action_ShowGUID to 1001(.|\\n)*hits (Hero|Sparring Partner) for 8", GameRun.ServerLog);
         Assert.Matches("lifeText \\[Text \"(16 / 24|4 / 24)\"\\]", output);
+        // The end of the turn waits for the turn's pick.
+        Assert.Single(Regex.Matches(GameRun.ServerLog, "DS <- RPC_DS_Action_TurnEnd"));
     }
 
     [Fact]
     public void SurrenderingAfterTheConfirmationForfeitsEndsTheMatchAndTheEndLeavesToTheDecks()
     {
         GameRun.StartServer();
-        string output = GameRun.Play(GameRun.NewDataPath(), Duel + "call DuellPage.OnSurrenderButtonClicked; wait 1; dump PopupCanvas; tap _acceptButton; " +
+        string output = GameRun.Play(GameRun.NewDataPath(), Duel + "tap surrender; wait 1; dump PopupCanvas; tap _acceptButton; " +
             "wait 2; dump Canvas; call EndOfMatchPage.BackToDeckSelection; wait 2; dump Canvas");
         Assert.Contains("QuestionBox(Clone) [InfoManager, Animation]", output);
         Assert.Contains("DS duel 1 ends: Hero SURRENDER (FORFEIT)", GameRun.ServerLog);
@@ -68,7 +71,7 @@ public class DuelJobTests
     {
         GameRun.StartServer();
         string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "dump _currencyController; " + Duel.Substring(DeckSelection.Length) +
-            "tap ownChampion; wait 1.5; call DuellPage.OnEndTurnButtonClicked; wait 1.5; " +
+            "tap ownChampion; wait 2.5; tap endTurn; wait 1.5; " +
             "tap ownChampion; wait 3; dump EndOfMatchPage(Clone); call EndOfMatchPage.BackToMatchMaking; wait 6; dump DuellPage(Clone)/ownEloLabel");
         Assert.Contains("DS duel 1 ends: Hero WIN (DEATH)", GameRun.ServerLog);
         Assert.Contains("_resultVictoryReference [Result]", output);
@@ -87,9 +90,10 @@ public class DuelJobTests
     public void TheSeasonViewSwitchesToTheLastSeasonAndBackFetchingTheLeaderboard()
     {
         GameRun.StartServer();
-        string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "dump _eloRewardViews; call DeckSelectionPage.SwitchSeasonView; wait 1; " +
+        string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "dump _eloRewardViews; dump _leaderBoardStatsView; call DeckSelectionPage.SwitchSeasonView; wait 1; " +
             "dump _seasonView; call DeckSelectionPage.SwitchSeasonView; wait 2; dump _seasonView");
         Assert.Contains("_elo [Text \"1400\"]", output);
+        Assert.Contains("_valueWins [Text \"4\"]", output);
         Assert.Matches("_durationUntilSeasonEnds \\[Text \"[^\"0-9]+\"\\]", output);
         Assert.Contains("PS -> RPC_PS_Leaderboard_Update for account 1001", GameRun.ServerLog);
         Assert.Matches("_durationUntilSeasonEnds \\[Text \"[^\"]* \\d+:\\d\\d:\\d\\d\"\\]", output);

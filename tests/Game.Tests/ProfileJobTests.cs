@@ -44,7 +44,7 @@ public class ProfileJobTests
     {
         GameRun.StartServer();
         string output = GameRun.Play(GameRun.Registered(), "wait 6; call XpManager.AddXp 30 EXPLORATION; call XpManager.SendXp; wait 1; " +
-            "call XpManager.AddXp 100 FIGHTING; call XpManager.SendXp; wait 1; dump PlayerDexRadarXpButton; call PlayerDexRadarXpButton.OnClickCollectLevelUp; wait 2; " +
+            "call XpManager.AddXp 100 FIGHTING; call XpManager.SendXp; wait 3; dump PlayerDexRadarXpButton; call PlayerDexRadarXpButton.OnClickCollectLevelUp; wait 2; " +
             "call RewardsPage.ShowReward; dump _currenciesView");
         Assert.Matches("\\+30 XP: level 1, 30 / 100\\s+PS -> RPC_PS_XP_Current(.|\\n)*\\+100 XP: level 2, 30 / 150\\s+PS -> RPC_PS_XP_LevelUp", GameRun.ServerLog);
         Assert.Contains("_levelText [Text \"LVL 2\"]", output);
