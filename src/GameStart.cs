@@ -798,12 +798,13 @@ public static class GameStart
     /// <summary>
     /// The manual duel client's scene: Utility (logging every RPC) and the tool on its duel server
     /// connection, aimed at the duel server on this machine, with the input fields whose texts it
-    /// reads (duel id, input response) and its log view.
+    /// reads (duel id, input response) and its log view; the turns its input responses read.
     /// </summary>
     private static void BuildDuelDebugGUI()
     {
         Stage("Main Camera", typeof(Camera));
         Stage("Utility", typeof(Utility)).GetComponent<Utility>().rpcDebug = true;
+        DuelDebugTurns();
         GameObject go = Stage("FLDuellDebugGUI", typeof(DEV_TCP_Connection_DS), typeof(FLDuellDebugGUI));
         go.GetComponent<DEV_TCP_Connection_DS>().autoConnectTo = new RPC_Data_ServerConnection(FL_SERVER.FL_SERVER_DUELL, "127.0.0.1",
             ConnectionManager.getPort(FL_SERVER.FL_SERVER_DUELL, CONNECTION_MODE.LOCALHOST));
@@ -817,12 +818,14 @@ public static class GameStart
     /// The duel debug controller's scene: Utility (logging every RPC) and the controller on its
     /// connection, which starts at the matchmaking server on this machine and is sent on to the duel
     /// server by the matchmaking answer; the player id, GUID fields and the log view. The matchmaking
-    /// answer reads the client database, here an empty one (no player logged in).
+    /// answer reads the client database, here an empty one (no player logged in); the turns its
+    /// input responses read.
     /// </summary>
     private static void BuildDuelDebugController()
     {
         Stage("Main Camera", typeof(Camera));
         Stage("Utility", typeof(Utility)).GetComponent<Utility>().rpcDebug = true;
+        DuelDebugTurns();
         GameObject go = Stage("FLDuelDebugController", typeof(Debug_TCP_Connection_DS), typeof(FLDuelDebugController));
         FLDuelDebugController controller = go.GetComponent<FLDuelDebugController>();
         controller.mConnection = go.GetComponent<Debug_TCP_Connection_DS>();
@@ -833,6 +836,17 @@ public static class GameStart
         controller.InputSelectGUIDs = DuelInputField(go, "SelectGUIDs");
         controller.OutputLog = DuelLog(go);
         RPC_LS_ClientDatabaseInit.instance = new RPC_LS_ClientDatabaseInit();
+    }
+
+    /// <summary>
+    /// A developer duel scene's TurnManager: an input response takes its turn from the TurnManager's
+    /// last turn start. The duel page's TurnManager gets it through DuelManager's queue with the
+    /// board, which these scenes lack, so here it gets each turn start as it arrives.
+    /// </summary>
+    private static void DuelDebugTurns()
+    {
+        TurnManager turns = Stage("TurnManager", typeof(TurnManager)).GetComponent<TurnManager>();
+        NetworkResponseManager.GetRPCEvent<RPC_DS_Action_TurnStart>(FL_RPCTYPE.FL_RPCTYPE_DS_ACTION_TURN_START).GenericRPCEvent += rpc => turns.turnStartRPC = rpc;
     }
 
     private static InputField DuelInputField(GameObject parent, string name)

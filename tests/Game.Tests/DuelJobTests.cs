@@ -105,17 +105,22 @@ public class DuelJobTests
     {
         GameRun.StartServer();
         string gui = GameRun.Play(GameRun.NewDataPath(), "text #1 5; wait 0.2; text DuelId 7; tap connectP2; wait 1; tap finishMapLoadP2; wait 1; " +
+            "text InputResponse 10; call FLDuellDebugGUI.sendRPC_InputResponse_P2; wait 0.5; " +
             "call FLDuellDebugGUI.sendRPC_EndTurn_P2; wait 0.5; call FLDuellDebugGUI.sendRPC_EndTurn_P2; wait 0.5; call FLDuellDebugGUI.sendRPC_EndTurn_P2; " +
             "wait 1; dump Log", "FLDuellDebugGUI");
         Assert.Contains("DS duel 7: Player 5 (5) joins against Sparring Partner", GameRun.ServerLog);
-        Assert.Contains("DS duel 7 ends: Player 5 DRAW (BOARD_FINISHED)", GameRun.ServerLog);
+        Assert.Matches("DS <- RPC_DS_Action_InputResponse\\n(.|\\n)*DS duel 7: 10 hits Sparring Partner for 8", GameRun.ServerLog);
+        Assert.Contains("DS duel 7 ends: Player 5 WIN (BOARD_FINISHED)", GameRun.ServerLog);
         Assert.Contains("RPC_DS_Action_EndOfMatch", gui);
 
         GameRun.StartServer();
         string controller = GameRun.Play(GameRun.NewDataPath(), "text PlayerID 7; call FLDuelDebugController.OnConnectClicked; wait 3; " +
-            "call FLDuelDebugController.OnMapInitFinishedClicked; wait 1; call FLDuelDebugController.OnEndTurnClicked; wait 0.5; " +
+            "call FLDuelDebugController.OnMapInitFinishedClicked; wait 1; text ActivateGUID 10; call FLDuelDebugController.OnSendActivateClicked; wait 0.5; " +
+            "call FLDuelDebugController.OnEndTurnClicked; wait 0.5; text SelectGUIDs 16; call FLDuelDebugController.OnSendSelectClicked; wait 0.5; " +
             "call FLDuelDebugController.OnEndTurnClicked; wait 0.5; call FLDuelDebugController.OnEndTurnClicked; wait 1; dump Log", "FLDuelDebugController");
-        Assert.Matches("MMS -> RPC_MMS_ConnectionData_DS duel 1(.|\\n)*DS duel 1: Player 7 \\(7\\) joins(.|\\n)*DS duel 1 ends: Player 7 DRAW", GameRun.ServerLog);
-        Assert.Contains("result=DRAW", controller);
+        Assert.Matches("MMS -> RPC_MMS_ConnectionData_DS duel 1(.|\\n)*DS duel 1: Player 7 \\(7\\) joins(.|\\n)*" +
+            "DS <- RPC_DS_Action_InputResponse\\n(.|\\n)*DS duel 1: 10 hits(.|\\n)*DS <- RPC_DS_Action_InputResponse\\n(.|\\n)*DS duel 1: 16 hits" +
+            "(.|\\n)*DS duel 1 ends: Player 7 WIN", GameRun.ServerLog);
+        Assert.Contains("result=WIN", controller);
     }
 }
