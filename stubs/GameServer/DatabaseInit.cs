@@ -10,6 +10,20 @@ namespace StandInServer
     /// </summary>
     public static class DatabaseInit
     {
+        /// <summary>
+        /// ShopBase: u32 id | u8 offer style | u8 promotion | str8 banderole | u16 package | u16 content | u16 loca.
+        /// </summary>
+        public static void WriteShopBase(RPC_Builder b, JsonNode o)
+        {
+            b.Write_UINT4((uint)o["id"]);
+            b.Write_UINT1(GameData.E<OFFER_STYLE>((string)o["style"]));
+            b.Write_UINT1(GameData.E<PROMOTION_TYPE>((string)o["promotion"]));
+            b.Write_STRING((string)o["banderole"]);
+            b.Write_UINT2((ushort)o["idPackage"]);
+            b.Write_UINT2((ushort)o["idContent"]);
+            b.Write_UINT2((ushort)o["idLoca"]);
+        }
+
         public static void Send(Connection c, Account a)
         {
             c.Send(new RPC_LS_ClientDatabaseInit(), b => Write(b, a), "for account " + a.Id + ", friend code " + a.FriendCode);
@@ -80,13 +94,7 @@ namespace StandInServer
             // RPC_Data_StaticShopOffers: the only offer type it reads is BOOSTER (BoosterData).
             JsonNode o = d["staticOffer"];
             b.Write_UINT1((byte)SHOP_OFFER_TYPE.SHOP_OFFER_TYPE_BOOSTER);
-            b.Write_UINT4((uint)o["id"]);
-            b.Write_UINT1(GameData.E<OFFER_STYLE>((string)o["style"]));
-            b.Write_UINT1(GameData.E<PROMOTION_TYPE>((string)o["promotion"]));
-            b.Write_STRING((string)o["banderole"]);
-            b.Write_UINT2((ushort)o["idPackage"]);
-            b.Write_UINT2((ushort)o["idContent"]);
-            b.Write_UINT2((ushort)o["idLoca"]);
+            WriteShopBase(b, o);
             b.Write_UINT1(GameData.E<OFFER_RUNTIME_TYPE>((string)o["runtimeType"]));
             b.Write_UINT4((uint)o["runtimeValue"]);
             b.Write_UINT1(GameData.E<SHOP_CURRENCY>((string)o["currency"]));

@@ -47,13 +47,7 @@ namespace StandInServer
                     {
                         bool package = IsPackage(o);
                         b.Write_UINT1((byte)(package ? SHOP_OFFER_TYPE.SHOP_OFFER_TYPE_HARDCURRENCY_PACKAGE : SHOP_OFFER_TYPE.SHOP_OFFER_TYPE_BOOSTER));
-                        b.Write_UINT4((uint)o["id"]);
-                        b.Write_UINT1(GameData.E<OFFER_STYLE>((string)o["style"]));
-                        b.Write_UINT1(GameData.E<PROMOTION_TYPE>((string)o["promotion"]));
-                        b.Write_STRING((string)o["banderole"]);
-                        b.Write_UINT2((ushort)o["idPackage"]);
-                        b.Write_UINT2((ushort)o["idContent"]);
-                        b.Write_UINT2((ushort)o["idLoca"]);
+                        DatabaseInit.WriteShopBase(b, o);
                         if (package)
                         {
                             b.Write_UINT1((byte)o["iapId"]);
