@@ -197,8 +197,7 @@ public static class GameStart
         {
             EngineHost.RegisterPrefab(animated.Name, animated, typeof(Animation));
         }
-        // A board card: a tap uncovers it; the flip's animation event turns its picture (`call
-        // CTMonster(Clone)#N:CombatEventForward.SwitchTexture`).
+        // A board card: a tap uncovers it; half way through the flip, its animation event turns the picture.
         EngineHost.RegisterPrefab("CTMonster", typeof(RawImage), typeof(Animation), typeof(Button), typeof(CombatTutorialMonster), typeof(CombatEventForward));
         EngineHost.RegisterPrefabSetup("CTMonster", go =>
         {
@@ -211,6 +210,9 @@ public static class GameStart
             card.MonsterTexture = null;
             Replace(card, "CTutorialManager", null);
             Replace(go.GetComponent<CombatEventForward>(), "CTMonster", null);
+            AnimationClip flip = new AnimationClip { length = 0.5f };
+            flip.AddEvent(new AnimationEvent { functionName = "SwitchTexture", time = 0.25f });
+            go.GetComponent<Animation>().AddClip(flip, "CTMonsterBoardFlip");
         });
         EngineHost.RegisterPrefab("CTRow", typeof(HorizontalLayoutGroup));
         // A minion card of the second duel's hands.
@@ -315,13 +317,15 @@ public static class GameStart
                 Replace(s, "EnemyChampion", Get<CombatTutorialChampion>(s, "_enemyChampion").gameObject);
                 break;
             case Tutorial_Step_11 s:
-                // The radar at the step's place; the minigame waits hidden for the transition's event.
+                // The radar at the step's place; the minigame waits hidden for the transition's event, and
+                // its button's picture takes taps once the advisor unlocks it.
                 PrefabField(s, "_radarViewPrefab", "RadarView");
                 Set(s, "_radarModel", new TextAsset("{\"Weather\":0,\"Time\":12}"));
                 Set(s, "_maxXP", 100);
                 Set(s, "_advisorData", new List<TutorialAdvisorDataList> { Advisor(0, key + 0), Advisor(0, key + 1, key + 2) });
                 PrefabField(s, "_minigameTransition", "MinigameTransition");
                 Get<GameObject>(s, "_minigame").SetActive(false);
+                Get<Button>(s, "_minigameOpenButton").gameObject.AddComponent<Image>();
                 break;
             case Tutorial_Step_14 s:
                 SetUpDecks(s);
@@ -375,7 +379,7 @@ public static class GameStart
     }
 
     /// <summary>
-    /// A duel step: the board's card and row prefabs, the turn badge, both champions, one creature a
+    /// A duel step: the board's card and row prefabs, the turn badge (shown 1.5 s), both champions, one creature a
     /// card (the ids in the order the cards are uncovered; on a pair creature 0, the opponent's, deals
     /// the player's champion its health, creature 1 the opponent's) and an advisor text for each
     /// script index.
@@ -386,6 +390,7 @@ public static class GameStart
         Set(duel, "tutorialCreature", Resources.Load<GameObject>("CTMonster"));
         Set(duel, "rowHolder", Resources.Load<GameObject>("CTRow"));
         GameObject badge = Child(go, "TurnBadge", typeof(Animation));
+        badge.GetComponent<Animation>().clip = new AnimationClip { length = 1.5f };
         Child(badge, "Text", typeof(Text));
         Set(duel, "turnBadge", badge);
         List<CreatureData> creatures = new List<CreatureData>();

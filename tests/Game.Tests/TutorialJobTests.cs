@@ -1,57 +1,64 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
 /// The first-run tutorial, walked from a fresh start to the registration. Taps on the click overlay
-/// only where the step turns it on; a step's own buttons and the animation events the stand-in does
-/// not fire (a card's flip, a rewards page's reveals, the end of a duel) are reached with `call`.
+/// only where the step turns it on, taps on the duels' cards and a drag of a minion; a step's own
+/// buttons and the animation events the stand-in does not fire (a rewards page's reveals, the end
+/// of a duel) are reached with `call`.
 /// </summary>
 [Collection("server")]
 public class TutorialJobTests
 {
-    private static readonly string[] Walk =
+    private static readonly string[] Walk = new[]
     {
         // 01 two pictures, 02 location permission, 03 first booster.
         "wait 4", "tap ClickOverlay", "tap ClickOverlay", "wait 0.2", "call Tutorial_Step_02.OnFullExperienceButton", "wait 4",
         "call TutorialRewardsPage.ShowReward", "call TutorialRewardsPage.Continue", "call TutorialRewardsPage.OnRewardHide",
         // 04 first duel: two advisor texts, the opponent uncovers cards 0 and 4 (no pair), the player is
         // led to 2 and 6 (a pair), then uncovers 1 and 3 (no pair); the opponent pairs 0 and 1 and wins.
-        "wait 5", "tap ClickOverlay", "tap ClickOverlay", "wait 3", Flip(0), Flip(4), "wait 4.5",
-        "tap CTMonster(Clone)#2", "wait 0.1", Flip(2), "tap CTMonster(Clone)#6", "wait 0.1", Flip(6), "wait 5.5",
-        "tap CTMonster(Clone)#1", Flip(1), "tap CTMonster(Clone)#3", Flip(3), "wait 3.5", Flip(0), Flip(1), "wait 3.5",
+        "wait 5", "tap ClickOverlay", "tap ClickOverlay", "wait 10", "tap CTMonster(Clone)#2", "wait 0.5", "tap CTMonster(Clone)#6",
+        "wait 7", "tap CTMonster(Clone)#1", "wait 0.5", "tap CTMonster(Clone)#3", "wait 10",
         "dump _playerChampion", "call Tutorial_Step_04.NextState", "tap ClickOverlay", "wait 0.2",
         // 05 second booster, 06 and 07 the clan, 08 the fusion.
         "call TutorialRewardsPage.ShowReward", "call TutorialRewardsPage.Continue", "call TutorialRewardsPage.OnRewardHide", "wait 0.2",
         "call Tutorial_Step_06.NextState", "wait 0.2", "call Tutorial_Step_07.NextState", "wait 0.2",
         "call Tutorial_Step_08.UpdateCreature", "tap ClickOverlay",
         // 09 second duel: the player's first pair beats the opponent.
-        "wait 9", "tap CTMonster(Clone)#0", Flip(0), "tap CTMonster(Clone)#1", Flip(1), "wait 5",
+        "wait 10", "tap CTMonster(Clone)#0", "wait 0.5", "tap CTMonster(Clone)#1", "wait 6",
         "dump _enemyChampion", "call Tutorial_Step_09.NextState", "tap ClickOverlay", "wait 0.2",
         // 10 third booster, 11 the radar and the minigame's transition, 12 to 15 texts, decks, overview.
         "call TutorialRewardsPage.ShowReward", "call TutorialRewardsPage.Continue", "call TutorialRewardsPage.OnRewardHide", "wait 0.5",
         "call Tutorial_Step_11.OnClickMinigame", "wait 0.5", "call AnimatorEvents.FireEvent EnableNextScreen", "tap ClickOverlay",
-        "call Tutorial_Step_11.NextState", "wait 0.2", "call Tutorial_Step_12.IncreaseIndex", "call Tutorial_Step_13.IncreaseIndex",
+        "tap ClickOverlay", "call Tutorial_Step_11.NextState", "wait 0.2", "call Tutorial_Step_12.IncreaseIndex", "call Tutorial_Step_13.IncreaseIndex",
         "call Tutorial_Step_13.IncreaseIndex", "wait 0.2", "call Tutorial_Step_14.NextState", "wait 0.2", "call Tutorial_Step_15.NextState",
         // 16 two summons, 17 two texts.
         "wait 0.2", "call Tutorial_Step_16.CraftCreature", "wait 2", "call Tutorial_Step_16.CraftCreature", "wait 2.5", "tap ClickOverlay",
         "wait 0.2", "tap ClickOverlay", "tap ClickOverlay",
-        // 18 third duel: the board is laid and the opponent uncovers a card it picks at random, which a
-        // script cannot follow; the step is left through its end-of-duel continue.
-        "wait 6.5", "dump BoardHolder", "call Tutorial_Step_18.Continue", "wait 0.2",
+        // 18 third duel: the opponent uncovers two cards it picks at random; the player taps the advisor's
+        // text, plays the minion it points at and taps the covered cards; the opponent's pair of creature 0
+        // then beats the player.
+        "wait 20", "tap ClickOverlay", "wait 0.5", "drag CTMinion(Clone)#0 CreatureActivator", "wait 4",
+    }.Concat(TapEveryCard()).Concat(new[]
+    {
+        "wait 10", "dump _playerChampion", "call Tutorial_Step_18.NextState", "tap ClickOverlay", "wait 0.2",
         // 19 fourth booster, 20 summon, 21 resource craft, 22 minigame booster, 24 the story, 23 register.
         "call TutorialRewardsPage.ShowReward", "call TutorialRewardsPage.Continue", "call TutorialRewardsPage.OnRewardHide", "wait 0.2",
         "call Tutorial_Step_20.CraftCreature", "wait 3.5", "tap ClickOverlay", "wait 0.2", "call Tutorial_Step_21.CraftResource", "wait 5.5",
         "call Tutorial_Step_21.NextState", "wait 0.2", "call Tutorial_Step_22.OnMinigameEnterFinished", "tap ClickOverlay",
         "call TutorialRewardsPage.ShowReward", "call TutorialRewardsPage.Continue", "call TutorialRewardsPage.OnRewardHide", "wait 0.2",
         "call Tutorial_Step_24.NextClicked", "call Tutorial_Step_24.NextState", "wait 6",
-    };
+    }).ToArray();
 
     /// <summary>
-    /// The flip animation's event on card N, which turns its picture and counts it for a pair.
+    /// Three rounds of taps over the twelve cards: a covered card the player may pick turns; the others
+    /// take no tap. Where the cards make a pair, the board opens again and a later round goes on.
     /// </summary>
-    private static string Flip(int card)
+    private static IEnumerable<string> TapEveryCard()
     {
-        return "call CTMonster(Clone)#" + card + ":CombatEventForward.SwitchTexture";
+        return Enumerable.Range(0, 36).SelectMany(i => new[] { "tap CTMonster(Clone)#" + i % 12, "wait 0.5" });
     }
 
     [Fact]
@@ -64,6 +71,7 @@ public class TutorialJobTests
         // Every step is shown in order (24, the story, before 23, the registration) and tracked.
         Assert.Matches(string.Join("(.|\\n)*", new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 24, 23 }
             .Select(n => "Step=Step_TUTORIAL_STATE_" + n.ToString("00"))), output);
+        Assert.DoesNotContain("EXCEPTION", output);
         string log = GameRun.ServerLog;
         foreach (int step in Enumerable.Range(1, 24))
         {
@@ -72,11 +80,12 @@ public class TutorialJobTests
         Assert.Contains("TUTORIAL/GPS player 0", log);
         Assert.Contains("TUTORIAL_COMBAT: 1; TUTORIAL_COMBAT_TURN: 1", log);
         Assert.Contains("TUTORIAL_COMBAT: 2; TUTORIAL_COMBAT_TURN: 1", log);
+        Assert.Contains("TUTORIAL_COMBAT: 3; TUTORIAL_COMBAT_TURN: 1", log);
+        Assert.Contains("drag: CTMinion(Clone)#0 -> DragHandler onto CreatureActivator", output);
 
-        // Duel 1 is lost (the opponent's pair), duel 2 won; in duel 3 the opponent has uncovered a card.
-        Assert.Matches("_playerChampion \\[CombatTutorialChampion\\]\\r?\\n(  .*\\n)*?  lifeText \\[Text \"0 / 100\"\\]", output);
+        // Duel 1 is lost (the opponent's pair), duel 2 won, duel 3 lost to the opponent's pair of creature 0.
+        Assert.Equal(2, Regex.Matches(output, "_playerChampion \\[CombatTutorialChampion\\]\\r?\\n(  .*\\n)*?  lifeText \\[Text \"0 / 100\"\\]").Count);
         Assert.Matches("_enemyChampion \\[CombatTutorialChampion\\]\\r?\\n(  .*\\n)*?  lifeText \\[Text \"0 / 100\"\\]", output);
-        Assert.Matches("BoardHolder \\[\\]\\r?\\n(  .*\\n)*?.*CombatEventForward, CombatTutorialCreatureInfoActivator\\]", output);
 
         // The core bundles come with the first step, before the second; the end registers the player, and the game
         // starts again and logs in.

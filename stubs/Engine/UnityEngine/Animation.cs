@@ -1,4 +1,5 @@
-// Stand-in for the engine (UnityEngine): legacy Animation, Animator and clips; they keep the values set on them and play nothing (never playing, clips 0.1 s long).
+// Stand-in for the engine (UnityEngine): legacy Animation, Animator and clips; they keep the values set on them and move
+// nothing (never playing). A played clip runs for its length (0.1 s for the blank asset's clips) and sends its events.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -6,9 +7,18 @@ namespace UnityEngine
 {
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 
+    public class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+    }
+
     public class AnimationClip : Object
     {
-        public float length => 0.1f;
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        // Set only by a prefab setup, where the game's asset has a clip of another length.
+        public float length { get; set; } = 0.1f;
+        public void AddEvent(AnimationEvent evt) => events.Add(evt);
         public void SampleAnimation(GameObject go, float time) { }
     }
 
@@ -24,24 +34,51 @@ namespace UnityEngine
     {
         // Runtime state, kept beside the component so that a copy made by Instantiate starts afresh.
         static readonly ConditionalWeakTable<Animation, Dictionary<string, AnimationState>> states = new ConditionalWeakTable<Animation, Dictionary<string, AnimationState>>();
+        // A clip being played: when it started and how many of its events were sent.
+        sealed class Run { internal Animation anim; internal AnimationClip clip; internal float start; internal int sent; }
+        static readonly List<Run> playing = new List<Run>();
         AnimationClip m_clip;
+        // The clips added by a prefab setup; copies share them, as they share an asset.
+        Dictionary<string, AnimationClip> m_clips = new Dictionary<string, AnimationClip>();
         public AnimationClip clip { get => m_clip ??= new AnimationClip(); set => m_clip = value; }
         public bool isPlaying => false;
-        // The clips come from the blank asset: each name answers one blank clip of that name.
+        // The clips come from the blank asset: each other name answers one blank clip of that name.
         public AnimationState this[string name]
         {
             get
             {
                 var d = states.GetOrCreateValue(this);
-                if (!d.TryGetValue(name, out var s)) d[name] = s = new AnimationState { clip = new AnimationClip { name = name } };
+                if (!d.TryGetValue(name, out var s)) d[name] = s = new AnimationState { clip = m_clips.TryGetValue(name, out var c) ? c : new AnimationClip { name = name } };
                 return s;
             }
         }
+        public void AddClip(AnimationClip clip, string newName) => m_clips[newName] = clip;
         public AnimationClip GetClip(string name) => this[name].clip;
-        public bool Play() => false;
-        public bool Play(string animation) => false;
+        public bool Play() => Start(clip);
+        public bool Play(string animation) => Start(this[animation].clip);
         public AnimationState PlayQueued(string animation) => this[animation];
-        public void Stop() { }
+        public void Stop() => playing.RemoveAll(r => r.anim == this);
+
+        bool Start(AnimationClip c)
+        {
+            Stop();
+            playing.Add(new Run { anim = this, clip = c, start = Time.time });
+            return true;
+        }
+
+        // Once a frame: sends each due event of the playing clips (in time order) to the scripts on the animation's
+        // object, as the engine does; a clip ends after its length, or when its object is inactive or gone.
+        internal static void Advance()
+        {
+            foreach (var r in playing.ToArray())
+            {
+                if (r.anim.destroyed || !r.anim.isActiveAndEnabled) { playing.Remove(r); continue; }
+                float t = Time.time - r.start;
+                if (t >= r.clip.length) playing.Remove(r);
+                while (r.sent < r.clip.events.Count && r.clip.events[r.sent].time <= t)
+                    r.anim.gameObject.SendMessage(r.clip.events[r.sent++].functionName, SendMessageOptions.DontRequireReceiver);
+            }
+        }
     }
 
     public class RuntimeAnimatorController : Object { }

@@ -132,6 +132,7 @@ namespace UnityEngine
                 }
             foreach (var b in bs) if (b.started && b.enabledState) Send(b, "Update");
             RunInvokes();
+            Animation.Advance();
             Resume(0);
             foreach (var b in bs) if (b.started && b.enabledState) Send(b, "LateUpdate");
             GUI.BeginPass();

@@ -127,6 +127,7 @@ namespace UnityEngine
                     case "quit": return false;
                     case "wait": RunFor(Float(Word(cmd, 1))); break;
                     case "tap": Tap(Rest(cmd, 1)); break;
+                    case "drag": Drag(Word(cmd, 1), Word(cmd, 2)); break;
                     case "call": CallMethod(Word(cmd, 1), Args(Rest(cmd, 2))); break;
                     case "text": Text(Word(cmd, 1), Rest(cmd, 2)); break;
                     case "gps" when Word(cmd, 1) == "off": LocationService.off = true; Say("gps: off"); break;
@@ -166,6 +167,20 @@ namespace UnityEngine
             hit = Send<IPointerUpHandler>(go, h => h.OnPointerUp(data)) ?? hit;
             hit = Send<IPointerClickHandler>(go, h => h.OnPointerClick(data)) ?? hit;
             Say(hit == null ? "tap: " + name + " (no handler)" : "tap: " + name + " -> " + hit);
+        }
+
+        // A touch that drags NAME onto TARGET: the drag and its end go to the first object on the way up from NAME
+        // that handles them, with the pointer at TARGET's place on the screen.
+        static void Drag(string name, string target)
+        {
+            GameObject go = Named(name), to = Named(target);
+            if (go == null || to == null) { Say("drag: no " + (go == null ? name : target)); return; }
+            var at = Camera.main.WorldToScreenPoint(to.transform.position);
+            var data = new PointerEventData(EventSystem.current) { position = new Vector2(at.x, at.y) };
+            string hit = Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
+            hit = Send<IDragHandler>(go, h => h.OnDrag(data)) ?? hit;
+            hit = Send<IEndDragHandler>(go, h => h.OnEndDrag(data)) ?? hit;
+            Say(hit == null ? "drag: " + name + " (no handler)" : "drag: " + name + " -> " + hit + " onto " + target);
         }
         static string Send<T>(GameObject go, Action<T> call)
         {

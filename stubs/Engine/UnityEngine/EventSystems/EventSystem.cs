@@ -1,5 +1,8 @@
-// Stand-in for the engine (UnityEngine.EventSystems): pointer event types and ExecuteEvents; the event system finds nothing under the pointer.
+// Stand-in for the engine (UnityEngine.EventSystems): pointer event types and ExecuteEvents; a raycast hits the UI graphics
+// whose rectangle holds the point, and the pointer (which only the typed commands move) is over none.
 using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -42,10 +45,23 @@ namespace UnityEngine.EventSystems
         public static EventSystem current => s_current ??= new EventSystem();
         void OnEnable() => s_current = this;
         void OnDisable() { if (s_current == this) s_current = null; }
-        // No screen: the pointer is never over a UI object and a raycast hits nothing.
         public bool IsPointerOverGameObject() => false;
         public bool IsPointerOverGameObject(int pointerId) => false;
-        public void RaycastAll(PointerEventData eventDataCurrent, List<RaycastResult> raycastResults) => raycastResults.Clear();
+        // Every active graphic that takes raycasts and whose rectangle, centred on its place on the screen, holds the point.
+        public void RaycastAll(PointerEventData eventDataCurrent, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            if (Camera.main == null) return;
+            foreach (var g in Engine.SceneObjects().Reverse())
+            {
+                var graphic = g.GetComponent<Graphic>();
+                if (graphic == null || !graphic.isActiveAndEnabled || !graphic.raycastTarget) continue;
+                Vector3 at = Camera.main.WorldToScreenPoint(g.transform.position);
+                Vector2 size = ((RectTransform)g.transform).sizeDelta;
+                if (Mathf.Abs(eventDataCurrent.position.x - at.x) <= size.x / 2f && Mathf.Abs(eventDataCurrent.position.y - at.y) <= size.y / 2f)
+                    raycastResults.Add(new RaycastResult { gameObject = g });
+            }
+        }
     }
 
     public static class ExecuteEvents
