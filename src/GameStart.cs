@@ -890,12 +890,14 @@ public static class GameStart
             PrefabField(go.GetComponent<DynamicPointOfInterest>(), "_groundPlane", "CellHighlight");
         });
         EngineHost.RegisterPrefab("CellHighlight", typeof(Animator));
-        // The rewards page's reroll panel, shown when a portal's reward is out, runs its own animation.
+        // The rewards page's reroll panel, shown when a portal's reward is out, runs its own animation; a
+        // creature's duplicates show on a picture.
         EngineHost.RegisterPrefabSetup("RewardsPage", go =>
         {
             GameObject reroll = Get<GameObject>(go.GetComponent<RewardsPage>(), "_miniGame");
             reroll.AddComponent<Animator>();
             reroll.SetActive(false);
+            Get<GameObject>(Get<RewardCreatureView>(go.GetComponent<RewardsPage>(), "_creatureView").FusionView, "_dublicatesBackground").AddComponent<Image>();
         });
         // The minigame's creature boosters show their set's picture.
         EngineHost.RegisterPrefab("MinigameBoosterCreatureSprites", typeof(SpriteHolder));
