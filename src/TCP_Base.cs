@@ -314,6 +314,8 @@ public class TCP_Base : AsyncComponent {
 
 	private class ResultWrapper {
 		public object Result;
+		// Set once the callback has stored Result; the async result completes before its callback runs.
+		public volatile bool Done;
 	}
 
 	private IEnumerator resolveMultibleAddresses( string multibleAddresse , List<IPAddress> addressHolder ) {
@@ -333,7 +335,7 @@ public class TCP_Base : AsyncComponent {
 
 		int resultsCount = 0;
 		while ( resultsCount < addresses.Length ) {
-			if ( results[resultsCount].IsCompleted == false ) {
+			if ( ( (ResultWrapper)results[resultsCount].AsyncState ).Done == false ) {
 				yield return null;
 			} else {
 				resultsCount++;
@@ -350,11 +352,14 @@ public class TCP_Base : AsyncComponent {
 	}
 
 	private void GetHostAddressesCallback( IAsyncResult result ) {
-		IPAddress[] adds = Dns.EndGetHostAddresses( result );
-
 		ResultWrapper wrap = (ResultWrapper)result.AsyncState;
+		try {
+			IPAddress[] adds = Dns.EndGetHostAddresses( result );
 
-		wrap.Result = adds;
+			wrap.Result = adds;
+		} finally {
+			wrap.Done = true;
+		}
 	}
 
 	private IPAddress[] filterAddresses( List<IPAddress> src, AddressFamily filterBy ) {
