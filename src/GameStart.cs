@@ -891,13 +891,15 @@ public static class GameStart
         });
         EngineHost.RegisterPrefab("CellHighlight", typeof(Animator));
         // The rewards page's reroll panel, shown when a portal's reward is out, runs its own animation; a
-        // creature's duplicates show on a picture.
+        // creature's duplicates and fusion progress show on pictures.
         EngineHost.RegisterPrefabSetup("RewardsPage", go =>
         {
             GameObject reroll = Get<GameObject>(go.GetComponent<RewardsPage>(), "_miniGame");
             reroll.AddComponent<Animator>();
             reroll.SetActive(false);
-            Get<GameObject>(Get<RewardCreatureView>(go.GetComponent<RewardsPage>(), "_creatureView").FusionView, "_dublicatesBackground").AddComponent<Image>();
+            RewardCreatureView creature = Get<RewardCreatureView>(go.GetComponent<RewardsPage>(), "_creatureView");
+            Get<GameObject>(creature.FusionView, "_dublicatesBackground").AddComponent<Image>();
+            Get<GameObject>(creature, "FusionProgressBarBackground").AddComponent<Image>();
         });
         // The minigame's creature boosters show their set's picture.
         EngineHost.RegisterPrefab("MinigameBoosterCreatureSprites", typeof(SpriteHolder));
