@@ -1,5 +1,5 @@
 // Stand-in for the engine (UnityEngine): legacy Animation, Animator and clips; they keep the values set on them and move
-// nothing (never playing). A played clip runs for its length (0.1 s for the blank asset's clips) and sends its events.
+// nothing (isPlaying stays false), but a played clip still sends its events at their time (blank clips last 0.1 s).
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
