@@ -295,7 +295,7 @@ public class Base_TCP_Connection : TCP_Base
 
                 // Cleared before restarting so the new coroutine passes the single-sender check.
                 sendDataFromKeeper = false;
-                StartCoroutine(SenderForKeeper(waitForResponse));
+                StartCoroutine(SenderForKeeper(sendSavedRPCs));
                 yield break;
             }
         }
@@ -332,7 +332,7 @@ public class Base_TCP_Connection : TCP_Base
             }
             // On failure the same first entry is retried, keeping the order.
             sendDataFromKeeper = false;
-            StartCoroutine(SenderForKeeper(waitForResponse));
+            StartCoroutine(SenderForKeeper(sendSavedRPCs));
             yield break;
         }
 

@@ -55,18 +55,18 @@ public class CurrencyViewController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Sets the buttons interactivable Attribute to false
+	/// Sets the buttons interactivable Attribute to value
 	/// </summary>
 	/// <param name="value">If set to <c>true</c> value.</param>
 	public void SetButtonInteractability(bool value) {
 		if (_softCurrencyView != null) {
-			_softCurrencyView.GetComponent<Button>().interactable = false;
+			_softCurrencyView.GetComponent<Button>().interactable = value;
 		}
 		if (_hardCurrencyView != null) {
-			_hardCurrencyView.GetComponent<Button>().interactable = false;
+			_hardCurrencyView.GetComponent<Button>().interactable = value;
 		}
 		if (_resourceCurrencyView != null) {
-			_resourceCurrencyView.GetComponent<Button>().interactable = false;
+			_resourceCurrencyView.GetComponent<Button>().interactable = value;
 		}
 	}
 

@@ -117,8 +117,8 @@ public class DEV_FLWorldMovementGUI : AsyncComponent {
 		System.Random r = new System.Random();
 
 		// The loop ends once current_state changes, so "stop BOT" or starting another bot ends
-		// this one at its next check. While botResendPosition is set, the same position is sent
-		// again and no new random point is drawn.
+		// this one at its next check. After a disconnect (botResendPosition) the same position is
+		// sent once more before a new random point is drawn.
 		while (current_state == WORKING_STATE.BOT_BBOX_RANDOM) {
 
 			if (! botResendPosition) {
@@ -128,7 +128,9 @@ public class DEV_FLWorldMovementGUI : AsyncComponent {
 				// the direction of the interval.
 				playerXAsLon = (r.NextDouble () * (toLonAsX - fromLonAsX) + fromLonAsX);
 				playerYAsLat = (r.NextDouble () * (toLatAsY - fromLatAsY) + fromLatAsY);
-			} 
+			} else {
+				botResendPosition = false;
+			}
 
 			UnityEngine.Debug.Log ("sendCurrentPosition");
 			sendCurrentPosition ();

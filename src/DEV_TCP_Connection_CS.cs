@@ -13,12 +13,12 @@ public class DEV_TCP_Connection_CS : Base_TCP_Connection_CS
     {
         base.Awake();
         instance = this;
-        NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.FL_RPCTYPE_WS_SPAWNABLES_RESPOND).GenericRPCEvent += this.OnRpcReceived;
+        NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent += this.OnRpcReceived;
     }
 
     private void OnDestroy()
     {
-        NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.FL_RPCTYPE_WS_SPAWNABLES_RESPOND).GenericRPCEvent -= this.OnRpcReceived;
+        NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent -= this.OnRpcReceived;
         base.OnDestroy();
     }
 

@@ -13,13 +13,13 @@ public class DEV_TCP_Connection_LS : Base_TCP_Connection_LS
     {
         base.Awake();
         instance = this;
-        NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.FL_RPCTYPE_WS_SPAWNABLES_RESPOND).GenericRPCEvent += this.OnRpcReceived;
+        NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent += this.OnRpcReceived;
         NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent += this.OnRpcReceived;
     }
 
     private void OnDestroy()
     {
-        NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.FL_RPCTYPE_WS_SPAWNABLES_RESPOND).GenericRPCEvent -= this.OnRpcReceived;
+        NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent -= this.OnRpcReceived;
         NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent -= this.OnRpcReceived;
         base.OnDestroy();
     }

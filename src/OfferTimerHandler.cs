@@ -32,8 +32,7 @@ public class OfferTimerHandler : MonoBehaviour {
 
 	public void DecreaseTime() {
 		_time--;
-		// The formatted result is discarded, so the text is not updated here.
-		Utility.FormatTime(_time, true);
+		_timerText.text = Utility.FormatTime(_time, true);
 	}
 
 	private void UpdateHeaderStyle()
@@ -63,7 +62,7 @@ public class OfferTimerHandler : MonoBehaviour {
 		set
 		{
 			_time = value;
-			Utility.FormatTime(_time, true);
+			_timerText.text = Utility.FormatTime(_time, true);
 		}
 	}
 

@@ -253,15 +253,15 @@ public static class RPCKeeper
     #endregion
     //#####################################################################################################
     #region  unitTest 
-    private static void _unitTestHEAD(bool excecuteCheckForLazyProgrammers)
+    private static bool _unitTestHEAD(bool excecuteCheckForLazyProgrammers)
     {
         Debug.Log("RPC_Keeper: Warning, all current stored Data will be lost ...");
-        // Only logs; the tests below still run even when the flag is false.
         if( ! excecuteCheckForLazyProgrammers )
         {
             Debug.Log("RPC_Keeper: Lazy programmer detected\nThink befor you push!\nThis will delete all current Data in PlayerPrefs for entry \"RPCKeeper_data\"!\nMusst be explizite allowed by excecuteCheckForLazyProgrammers=true !");
-            return;
+            return false;
         }
+        return true;
     }
 
     private static bool _unitTestBODY_RPCBuilder()
@@ -480,7 +480,10 @@ public static class RPCKeeper
     public static void ExcecuteUnitTest(bool excecuteCheckForLazyProgrammers = false)
     {
         Debug.Log("-----------------------\nRPC_Keeper: ExcecuteUnitTest ...");
-        RPCKeeper._unitTestHEAD(excecuteCheckForLazyProgrammers);
+        if (!RPCKeeper._unitTestHEAD(excecuteCheckForLazyProgrammers))
+        {
+            return;
+        }
         ObscuredPrefs.DeleteKey("RPCKeeper_data");
         // Only the builder test runs here; the message-data test is not called.
         bool checkBody1 = RPCKeeper._unitTestBODY_RPCBuilder();

@@ -650,9 +650,9 @@ public class RewardsPage : BaseMenuPage<RewardsPage>
         var maxBorder = 0;
         var isLowerThanLastReroll = false;
         var scoreRatio = 0.0f;
-        // A roll below the previous band keeps its original ratio for the amount. It is moved into
+        // A roll at or below the previous band's lower border keeps its original ratio for the amount. It is moved into
         // the previous band so the loadout never gets worse.
-        if (roll < LastRollMinBorder)
+        if (roll <= LastRollMinBorder)
         {
             isLowerThanLastReroll = true;
             scoreRatio = (float)roll / (float)maxRoll;

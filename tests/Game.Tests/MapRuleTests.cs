@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Mapbox.VectorTile.Geometry;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// The rules the map jobs rest on: the tile maths of Coordinates as MapTile places and bounds its
-/// tiles, MeshGenerator's polygons, and the radar's cell grid.
+/// tiles, MeshGenerator's polygons, the radar's cell grid, and the portal's reroll.
 /// </summary>
 public class MapRuleTests
 {
@@ -115,5 +116,40 @@ public class MapRuleTests
             area -= cross / 2f;
         }
         return area;
+    }
+    /// <summary>
+    /// Loadout 1 holds the rolls 1-3, loadout 2 the rolls 4-5. After a first roll in loadout 2, a reroll
+    /// (a new roll of 1-4, efficiency 100 %, no bonus) stays there, the roll of 3 at its border too.
+    /// </summary>
+    [Fact]
+    public void APortalRerollNeverGivesALoadoutBelowTheOneRolledBefore()
+    {
+        RPC_LS_ClientDatabaseInit.instance = new RPC_LS_ClientDatabaseInit();
+        RPC_LS_ClientDatabaseInit.instance.playerData.mEfficency = 10000;
+        var booster = new RPC_DATA_Minigame_Booster();
+        booster.mLoadouts[1] = new List<RPC_DATA_MinigameRewardItem> { Item(1, 3) };
+        booster.mLoadouts[2] = new List<RPC_DATA_MinigameRewardItem> { Item(2, 2) };
+        MethodInfo reroll = typeof(RewardsPage).GetMethod("SetMinigameReward", BindingFlags.NonPublic | BindingFlags.Static);
+        int rerolls = 0;
+        for (int i = 0; i < 1000 && rerolls < 40; i++)
+        {
+            RewardsPage.SetRewardByBooster(booster, false);
+            if (RewardsPage.RewardData[0].typeValue == 2)
+            {
+                RewardsPage.RerollCount = 1;
+                reroll.Invoke(null, null);
+                Assert.Equal(2, RewardsPage.RewardData[0].typeValue);
+                rerolls++;
+            }
+        }
+        Assert.Equal(40, rerolls);
+    }
+
+    private static RPC_DATA_MinigameRewardItem Item(int value, int weight)
+    {
+        var b = new RPC_Builder();
+        b.Write_UINT1((byte)REWARD_TYPE.REWARD_TYPE_CURRENCY); b.Write_UINT2(1); b.Write_UINT2((ushort)value); b.Write_UINT2(0); b.Write_UINT4(0);
+        b.Write_UINT2(1); b.Write_UINT2(1); b.Write_UINT1((byte)weight);
+        return new RPC_DATA_MinigameRewardItem(new RPC_Builder(b.GetStream(), b.GetStream().Length, RPC_BUILDER_STATE.READ));
     }
 }

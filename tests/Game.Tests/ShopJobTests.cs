@@ -22,9 +22,11 @@ public class ShopJobTests
     public void AnOfferBoughtWithCoinsOpensItsRewardsAndWithTooFewCoinsTheNoticeShows()
     {
         GameRun.StartServer();
-        string output = GameRun.Play(GameRun.Registered(), "wait 4; tap SHOPButton; wait 3; call ShopOffer.OnClickOffer; wait 1; dump PopupCanvas; " +
+        string output = GameRun.Play(GameRun.Registered(), "wait 4; tap SHOPButton; wait 3; dump _timerViewHandler; call ShopOffer.OnClickOffer; wait 1; dump PopupCanvas; " +
             "call InfoManager.OnButtonClicked; wait 3; dump Canvas; " + NextReward + NextReward + NextReward + "wait 3; " +
             "call ShopOffer.OnClickOffer; wait 1; call InfoManager.OnButtonClicked; wait 1; dump PopupCanvas");
+        // The limited-time offer counts down.
+        Assert.Matches("_timerText \\[Text \"23:5\\d:\\d\\d\"\\]", output);
         Assert.Matches("infoHeader \\[Text \"SHOP_BOOSTER_1\"\\]\\s+infoImage \\[RawImage\\]\\s+infoAdditional \\[Text \"400\"\\]", output);
         Assert.Matches("Changed to: REWARDS(.|\\n)*RewardsPage\\(Clone\\)(.|\\n)*SHOP_OFFERS_INFO_NOT_ENOUGH_CURRENCY_1", output);
         Assert.Matches("SS <- RPC_SS_Buy(.|\\n)*SS account 1001 bought offer 11 for 400 SHOP_CURRENCY_SOFT, has 200(.|\\n)*SS -> RPC_SS_Buyed(.|\\n)*SS <- RPC_SS_Get", GameRun.ServerLog);
@@ -61,11 +63,13 @@ public class ShopJobTests
         GameRun.StartServer();
         string output = GameRun.Play(GameRun.Registered(), "wait 5; dump HourlyBoosterView; tap HourlyBoosterView/_collectButton; wait 3; " +
             NextReward + NextReward + "wait 3; dump HourlyBoosterView; tap HourlyBoosterView/_collectButton; wait 3; " +
-            "tap AdButton/_button; wait 3; " + NextReward + "wait 2; dump AdButton; tap AdButton/_button; wait 1");
+            "tap AdButton/_button; wait 3; " + NextReward + "wait 2; dump AdButton; call _softCurrencyView:Button.get_interactable; tap AdButton/_button; wait 1");
         Assert.Matches("_timeText \\[Text \"59:5\\d\"\\]\\s+_notificationImage \\[Image\\]\\s+_notificationText \\[Text \"1\"\\]", output);
         Assert.Matches("_timeText \\[Text \"5\\d:\\d\\d\"\\]\\s+_notificationImage \\[Image \\(disabled\\)\\]\\s+_notificationText \\[Text \"\"\\]", output);
         Assert.Matches("Advertisement: ad rewardedVideo watched(.|\\n)*Changed to: REWARDS(.|\\n)*_timeText \\[Text \"00:00:(0[1-9]|1\\d)\"\\]", output);
         Assert.Equal(1, Count(output, "Advertisement: ad"));
+        // After the ad the page's currency buttons are on again.
+        Assert.Contains("call: Button.get_interactable = True", output);
         Assert.Matches("PS account 1001 collected an hourly booster, 0 left(.|\\n)*PS account 1001 rewarded for an ad", GameRun.ServerLog);
         Assert.Equal(1, Count(GameRun.ServerLog, "PS <- RPC_PS_HourlyBooster_Collect"));
     }

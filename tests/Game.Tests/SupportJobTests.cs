@@ -135,12 +135,12 @@ public class SupportJobTests
     {
         GameRun.StartServer();
         string loop = GameRun.Play(GameRun.NewDataPath(), "wait 1; tap start; wait 1; tap stop; wait 0.5; dump; call RPCKeeper.ExcecuteUnitTest false; "
-            + "call RPCFabrik.PrintAllToDebug", "NetworkDebugTool");
+            + "call RPCKeeper.ExcecuteUnitTest true; call RPCFabrik.PrintAllToDebug", "NetworkDebugTool");
         Assert.Contains("tap: GUI button start", loop);
         Assert.Contains(") DATAS_RECEIVED\n", loop);
         Assert.Contains(") DISCONNECTED\n", loop);
         Assert.True(Regex.Matches(GameRun.ServerLog, "LS -> RPC_LS_ClientDatabaseInit for account 2").Count > 1);
-        Assert.Contains("RPCKeeper: _unitTestBODY_RPCBuilder success.", loop);
+        Assert.Single(Regex.Matches(loop, "RPCKeeper: _unitTestBODY_RPCBuilder success."));
         Assert.Contains("RPCTYPE_TS_CLIENT_EXCEPTION=RPC_TS_Client_Exception", loop);
 
         foreach (string[] test in new[]
@@ -154,14 +154,17 @@ public class SupportJobTests
             Assert.Contains("TCP_Base " + test[1] + ": _Send", output);
             Assert.Contains("TCP_Base " + test[1] + ": rcv", output);
             Assert.Contains(test[0] + " <- " + test[2] + "\n", GameRun.ServerLog.Replace("\r", string.Empty));
+            // The login tool shows the received state it got back, besides the connection's own log of it.
+            Assert.True(test[0] != "LS" || Regex.Matches(output, "\nRPC_Received_State:").Count == 2);
         }
 
+        // The saved data holds another mode, as a start in ONLINE_DEV_SERVER leaves it; the next start switches back.
         string dataPath = GameRun.NewDataPath();
         string check = "wait 0.5; call ObscuredPrefs.GetInt Pipeline_Switch_Check 0";
-        Assert.Contains("call: ObscuredPrefs.GetInt = 2", GameRun.Play(dataPath, check));
-        string dev = GameRun.Play(dataPath, check, "start ONLINE_DEV_SERVER");
-        Assert.Contains("ConnectionMode for LIVE_TCP_Connection_VS = ONLINE_DEV_SERVER", dev);
-        Assert.Contains("call: ObscuredPrefs.GetInt = 3", dev);
+        Assert.Contains("call: ObscuredPrefs.GetInt = 2", GameRun.Play(dataPath, check + "; call ObscuredPrefs.SetInt Pipeline_Switch_Check 3"));
+        string next = GameRun.Play(dataPath, check);
+        Assert.Contains("ConnectionMode for LIVE_TCP_Connection_VS = LOCALHOST", next);
+        Assert.Contains("call: ObscuredPrefs.GetInt = 2", next);
     }
 
     /// <summary>
