@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -110,6 +111,34 @@ public class CraftingJobTests
         Assert.Equal(1, Count("CS <- RPC_CS_Craft", GameRun.ServerLog));
         // The login's data predates the craft; the keeper's sender adds it once the server has it.
         Assert.Contains("resourceCount [Text \"1/1\"]", output);
+    }
+
+    /// <summary>
+    /// A kept craft whose first try at the main menu finds the crafting server offline goes out again
+    /// once the server is back, and then counts on the client.
+    /// </summary>
+    [Fact]
+    public void AKeptCraftSentAgainAfterTheServerWasOfflineCountsOnTheClient()
+    {
+        GameRun.StopServer();
+        EngineHost.Reset();
+        RPCKeeper.Clear();
+        RPC_LS_ClientDatabaseInit db = RPC_LS_ClientDatabaseInit.instance = new RPC_LS_ClientDatabaseInit();
+        Recipe recipe = new Recipe { mID = 301, mResult = new RPC_DATA_RecipeIngredient { mIdResult = 301, mIngredientType = CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE } };
+        recipe.mIngredients.Add(new RPC_DATA_RecipeIngredient { mIdResult = 6, mCount = 10 });
+        RPCKeeper.Store(FL_SERVER.FL_SERVER_CRAFTING, new RPC_CS_Craft(1000, RPC_CRAFTING_TYPE.CRAFTING_TYPE_RESOURCE, 1, recipe));
+        new GameObject("Utility").AddComponent<Utility>();
+        LIVE_TCP_Connection_CS cs = new GameObject("cs").AddComponent<LIVE_TCP_Connection_CS>();
+        cs.setConnectionData(new RPC_Data_ServerConnection(FL_SERVER.FL_SERVER_CRAFTING, "127.0.0.1",
+            ConnectionManager.getPort(FL_SERVER.FL_SERVER_CRAFTING, CONNECTION_MODE.LOCALHOST)));
+        GamestateManager.ChangeGamestateTo(GAMESTATE.MAINMENU);
+        EngineHost.RunFor(1f);
+        GameRun.StartServer();
+        for (int i = 0; i < 100 && !db.collectedCreatures.ContainsKey(301); i++)
+            EngineHost.RunFor(0.1f);
+        EngineHost.Reset();
+        Assert.Contains("CS account 1000 crafted 1 x creature 301", GameRun.ServerLog);
+        Assert.Equal(1, db.collectedCreatures[301].count);
     }
 
     [Fact]
