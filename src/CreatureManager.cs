@@ -112,8 +112,8 @@ public class CreatureManager : SingletonMonobehaviour<CreatureManager> {
 
 		yield return StartCoroutine(InitializeSprites(DuelManager.init));
 		
-		// Despite its name, this only loads creatureBackgrounds. InstantiateBoard,
-		// InstantiateChampions and InitializeMinion all read that holder.
+		// Loads creatureBackgrounds first: InstantiateBoard, InstantiateChampions and
+		// InitializeMinion all read that holder.
 		yield return StartCoroutine(InstantiateMinions(DuelManager.init));
 
 		InstantiateBackgrounds(DuelManager.init);	
@@ -280,6 +280,14 @@ public class CreatureManager : SingletonMonobehaviour<CreatureManager> {
 		}));
 
 		DuellPage.Instance.AddAssetbundleToUnloadList("craftresources.core");
+
+		for(int i = 0; i < init.p1.minions.Count; i++) {
+			InitializeMinion(init.p1.minions[i]);
+		}
+
+		for(int i = 0; i < init.p2.minions.Count; i++) {
+			InitializeMinion(init.p2.minions[i]);
+		}
 	}
 
 	/// <summary>

@@ -712,7 +712,7 @@ public static class GameStart
 
     /// <summary>
     /// The duel's prefabs. The duel page carries the managers the duel finds by Instance (board,
-    /// turns, start animation, input, moves, ability states and effects, the drop zone); the board's
+    /// turns, start animation, input, moves, ability states and effects, the drop zone with its picture); the board's
     /// hand holders for the hands 3 and 4 are units themselves; its buttons and the deck selection's
     /// fight button are wired as the inspector wires them. The board's row and card prefabs, the
     /// champions, the sprite holders the duel loads, the colour backgrounds (one a SET_COLOR) and the
@@ -724,7 +724,7 @@ public static class GameStart
     private static void SetUpDuelPrefabs()
     {
         EngineHost.RegisterPrefab("DuellPage", typeof(DuellPage), typeof(CreatureManager), typeof(VerticalLayoutGroup), typeof(GeneralUnit), typeof(AnimationManager),
-            typeof(TurnManager), typeof(DuelInputManager), typeof(DuelMoveGUIDManager), typeof(AbilityStatusManager), typeof(DuelAbilityManager), typeof(CreatureActivator));
+            typeof(TurnManager), typeof(DuelInputManager), typeof(DuelMoveGUIDManager), typeof(AbilityStatusManager), typeof(DuelAbilityManager), typeof(CreatureActivator), typeof(Image));
         EngineHost.RegisterPrefabSetup("DuellPage", go =>
         {
             BoardWrapper wrapper = go.GetComponent<CreatureManager>().wrapper;
@@ -733,7 +733,10 @@ public static class GameStart
             wrapper.minion = Resources.Load<GameObject>("BoardMinion");
             wrapper.ownHandHolderLeft.gameObject.AddComponent<GeneralUnit>();
             wrapper.enemyHandHolderLeft.gameObject.AddComponent<GeneralUnit>();
-            go.GetComponent<AnimationManager>().animValues.Add(new AnimationManager.AnimValues { animationType = AnimationManager.ANIMATIONS.DUELSTART, animClip = new AnimationClip() });
+            // The start clip's event has the board built up.
+            AnimationClip start = new AnimationClip();
+            start.AddEvent(new AnimationEvent { functionName = "SendAnimationMessage", stringParameter = "BoardBuildup" });
+            go.GetComponent<AnimationManager>().animValues.Add(new AnimationManager.AnimValues { animationType = AnimationManager.ANIMATIONS.DUELSTART, animClip = start });
             go.GetComponent<DuelAbilityManager>().defaultParticleTime.AddRange(Enumerable.Repeat(0.3f, (int)DUEL_PARTICEL_EFFECT.PARTIKEL_COUNT));
             wrapper.endTurn.onClick.AddListener(go.GetComponent<DuellPage>().OnEndTurnButtonClicked);
             wrapper.surrender.onClick.AddListener(go.GetComponent<DuellPage>().OnSurrenderButtonClicked);

@@ -10,12 +10,14 @@ namespace StandInServer
     /// <summary>
     /// A plain match of two seats, p1 (the player who matched or joined first, who begins) and p2.
     /// Each seat's deck is a set of the catalogue (the first set for an unknown id): the champion, two
-    /// board monsters a monster creature and one minion a minion creature. Each turn the server asks
-    /// the seat on turn to activate one unit: its champion or any monster still hidden on the board.
-    /// An activated monster is shown and fights for its owner; the champion fights for its seat; the
-    /// other champion loses the unit's DMG. A champion at 0 ends the match, as do the turn limit and a
-    /// fully played board (by health), and a forfeit. The stand-in opponent passes its turns; a turn
-    /// not ended within secondsPerTurn times out.
+    /// board monsters a monster creature and one minion a minion creature (up to handMinions); the
+    /// minions are dealt from the deck into the hand when the match begins. Each turn the server asks the seat on turn to
+    /// activate one unit: its champion or any monster still hidden on the board, and besides one
+    /// minion of its hand. An activated monster is shown and fights for its owner; the champion and a
+    /// minion fight for their seat (a played minion goes to the graveyard); the other champion loses
+    /// the unit's DMG. A champion at 0 ends the match, as do the turn limit and a fully played board
+    /// (by health), and a forfeit. The stand-in opponent plays a minion of its hand, if any, and
+    /// passes; a turn not ended within secondsPerTurn times out.
     /// </summary>
     public static class DuelServer
     {
@@ -48,7 +50,7 @@ namespace StandInServer
             public uint Id;
             public readonly Seat[] Seats = new Seat[2];
             public int Turn;
-            public bool Picked, Ended;
+            public bool Picked, MinionPlayed, Ended;
             public ulong Shuffle;
             public DateTime TurnStart;
             public Timer Timeout;
@@ -58,7 +60,11 @@ namespace StandInServer
 
             public Seat Active { get { return Seats[(Turn - 1) % 2]; } }
             public Seat Other(Seat s) { return Seats[0] == s ? Seats[1] : Seats[0]; }
-            public Seat Owner(byte guid) { return Seats.First(s => s.Champion == guid || s.Monsters.Contains(guid)); }
+            public Seat Owner(byte guid) { return Seats.First(s => s.Champion == guid || s.Monsters.Contains(guid) || s.Minions.Contains(guid)); }
+            /// <summary>
+            /// The seat's place of the kind given by p1's (DECK_P1, HAND_P1, ...).
+            /// </summary>
+            public FIELD_ELEMENTS Side(Seat s, FIELD_ELEMENTS p1) { return p1 + Array.IndexOf(Seats, s); }
             public IEnumerable<Seat> Players { get { return Seats.Where(s => s.Client != null); } }
         }
 
@@ -114,8 +120,11 @@ namespace StandInServer
                         }
                         break;
                     default:
-                        s.Minions.Add(guid);
-                        d.Creatures[guid++] = creature;
+                        if (s.Minions.Count < (int)Rules["handMinions"])
+                        {
+                            s.Minions.Add(guid);
+                            d.Creatures[guid++] = creature;
+                        }
                         break;
                 }
             }
@@ -241,7 +250,7 @@ namespace StandInServer
 
         /// <summary>
         /// 61 (u8 RPC_DATA_DS_ACTION | u32 performer): LOOP_READY (the match begins once every
-        /// player is ready), TURN_END, FORFEIT.
+        /// player is ready: 65 deals each seat's minions from its deck to its hand), TURN_END, FORFEIT.
         /// </summary>
         public static void Action(Connection c, byte[] frame)
         {
@@ -254,7 +263,12 @@ namespace StandInServer
                     case RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_LOOP_READY:
                         s.Ready = true;
                         if (d.Turn == 0 && d.Players.All(x => x.Ready))
+                        {
+                            foreach (Seat x in d.Seats)
+                                foreach (byte minion in x.Minions)
+                                    Move(d, minion, d.Side(x, FIELD_ELEMENTS.DECK_P1), (byte)d.Side(x, FIELD_ELEMENTS.HAND_P1));
                             BeginTurn(d);
+                        }
                         break;
                     case RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_TURN_END:
                         EndTurn(d, s, TurnEndType.USER_SKIP);
@@ -278,7 +292,7 @@ namespace StandInServer
 
         /// <summary>
         /// 68 (u8 action | u32 performer | u8 turn | u8 CLIENT_RESPONSE_TYPE | u8 n × u8 GUID): the
-        /// first GUID is the activated unit, if the seat is on turn and has not activated one yet.
+        /// first GUID is the activated unit, if the seat is on turn and may still activate it.
         /// </summary>
         public static void InputResponse(Connection c, byte[] frame)
         {
@@ -290,7 +304,7 @@ namespace StandInServer
             byte guid = r.Read_UINT1() > 0 ? r.Read_UINT1() : (byte)0;
             OnSeat(c, performer, (d, s) =>
             {
-                if (d.Turn > 0 && s == d.Active && !d.Picked && Targets(d, s).Contains(guid))
+                if (d.Turn > 0 && s == d.Active && Targets(d, s).Contains(guid))
                     Activate(d, s, guid);
                 else
                     Program.Print("DS duel " + d.Id + ": " + guid + " cannot be activated by " + s.Id + " now");
@@ -337,19 +351,30 @@ namespace StandInServer
             }
         }
 
+        /// <summary>
+        /// The champion and the hidden monsters until the turn's pick, and the hand's minions until
+        /// the turn's minion.
+        /// </summary>
         private static List<byte> Targets(Duel d, Seat s)
         {
-            return d.Seats.SelectMany(x => x.Monsters).Where(g => !d.Played.Contains(g)).Prepend(s.Champion).ToList();
+            List<byte> targets = d.Picked ? new List<byte>() : d.Seats.SelectMany(x => x.Monsters).Where(g => !d.Played.Contains(g)).Prepend(s.Champion).ToList();
+            if (!d.MinionPlayed)
+                targets.AddRange(Hand(d, s));
+            return targets;
+        }
+
+        private static IEnumerable<byte> Hand(Duel d, Seat s)
+        {
+            return s.Minions.Where(g => !d.Played.Contains(g));
         }
 
         /// <summary>
-        /// 74 to all, then the stand-in passes at once (75); a player gets 82 (0 minions, 1 monster to
-        /// pick) and 63 with its champion and the hidden monsters.
+        /// 74 to all, then the stand-in plays a minion and passes (75); a player is offered its targets.
         /// </summary>
         private static void BeginTurn(Duel d)
         {
             d.Turn++;
-            d.Picked = false;
+            d.Picked = d.MinionPlayed = false;
             d.TurnStart = DateTime.UtcNow;
             int turn = d.Turn;
             d.Timeout?.Dispose();
@@ -373,43 +398,55 @@ namespace StandInServer
             ToAll(d, new RPC_DS_Action_TurnStart(), s.Id, b => b.Write_UINT1((byte)d.Turn));
             if (s.Client == null)
             {
-                EndTurn(d, s, TurnEndType.USER_SKIP);
+                if (Hand(d, s).Any())
+                    Activate(d, s, Hand(d, s).First());
+                if (!d.Ended)
+                    EndTurn(d, s, TurnEndType.USER_SKIP);
                 return;
             }
-            Pickable(d, s, 1);
-            List<byte> targets = Targets(d, s);
-            ToAll(d, new RPC_DS_Action_Request_ActivateGUID(), s.Id, b =>
-            {
-                b.Write_UINT1((byte)targets.Count);
-                foreach (byte g in targets)
-                    b.Write_UINT1(g);
-            });
-        }
-
-        private static void Pickable(Duel d, Seat s, int monsters)
-        {
-            ToAll(d, new RPC_DS_Action_PickableCreatures(), s.Id, b =>
-            {
-                b.Write_UINT1(0);
-                b.Write_UINT1((byte)monsters);
-            });
+            Offer(d, s);
         }
 
         /// <summary>
-        /// A monster: 66 (shown, to each player), 65 to the battleground; the champion: 65 to its
-        /// seat's activation position. Then 69 (the hit champion's hp), 71 (its change), 65 back to the
-        /// unit's own place and 82 (nothing left to pick).
+        /// 82 (u8 minions | u8 monsters still to pick) and, while there is any, 63 with the targets.
+        /// </summary>
+        private static void Offer(Duel d, Seat s)
+        {
+            ToAll(d, new RPC_DS_Action_PickableCreatures(), s.Id, b =>
+            {
+                b.Write_UINT1((byte)(!d.MinionPlayed && Hand(d, s).Any() ? 1 : 0));
+                b.Write_UINT1((byte)(d.Picked ? 0 : 1));
+            });
+            List<byte> targets = Targets(d, s);
+            if (targets.Count > 0)
+            {
+                ToAll(d, new RPC_DS_Action_Request_ActivateGUID(), s.Id, b =>
+                {
+                    b.Write_UINT1((byte)targets.Count);
+                    foreach (byte g in targets)
+                        b.Write_UINT1(g);
+                });
+            }
+        }
+
+        /// <summary>
+        /// A monster: 66 (shown, to each player), 65 to the battleground; a minion: 65 from the hand to
+        /// the battleground; the champion: 65 to its seat's activation position. Then 69 (the hit
+        /// champion's hp), 71 (its change), 65 back to the unit's own place (a minion's graveyard) and
+        /// what is left to pick.
         /// </summary>
         private static void Activate(Duel d, Seat s, byte guid)
         {
-            d.Picked = true;
-            bool champion = guid == s.Champion;
+            bool champion = guid == s.Champion, minion = s.Minions.Contains(guid);
+            d.Picked |= !minion;
+            d.MinionPlayed |= minion;
             Seat victim = d.Other(champion ? s : d.Owner(guid));
             int damage = Damage(d, guid);
-            FIELD_ELEMENTS place = champion ? (s == d.Seats[0] ? FIELD_ELEMENTS.ACTIVATION_P1 : FIELD_ELEMENTS.ACTIVATION_P2) : FIELD_ELEMENTS.BATTLEGROUND;
+            FIELD_ELEMENTS place = champion ? d.Side(s, FIELD_ELEMENTS.ACTIVATION_P1) : FIELD_ELEMENTS.BATTLEGROUND;
             if (!champion)
-            {
                 d.Played.Add(guid);
+            if (!champion && !minion)
+            {
                 foreach (Seat p in d.Players)
                 {
                     Send(p.Client, new RPC_DS_Action_ShowGUID(), p.Id, b =>
@@ -421,7 +458,7 @@ namespace StandInServer
                     });
                 }
             }
-            Move(d, guid, FIELD_ELEMENTS.FIELD, (byte)place);
+            Move(d, guid, minion ? d.Side(s, FIELD_ELEMENTS.HAND_P1) : FIELD_ELEMENTS.FIELD, (byte)place);
             victim.Hp = Math.Max(0, victim.Hp - damage);
             Program.Print("DS duel " + d.Id + ": " + guid + " hits " + victim.Name + " for " + damage + ", hp " + victim.Hp);
             ToAll(d, new RPC_DS_Action_UpdateChampion(), null, b =>
@@ -438,12 +475,13 @@ namespace StandInServer
                 b.Write_UINT4(unchecked((uint)-damage));
                 b.Write_UINT1(0);
             });
-            Move(d, guid, place, guid);
-            Pickable(d, s, 0);
+            Move(d, guid, place, minion ? (byte)d.Side(s, FIELD_ELEMENTS.GRAVEYARD_P1) : guid);
             if (victim.Hp == 0)
                 End(d, d.Other(victim), MATCH_RESULT_DESCRIPTION.DEATH);
             else if (d.Seats.All(x => x.Monsters.All(d.Played.Contains)))
                 EndByHealth(d);
+            else if (s.Client != null)
+                Offer(d, s);
         }
 
         private static void Move(Duel d, byte guid, FIELD_ELEMENTS from, byte to)

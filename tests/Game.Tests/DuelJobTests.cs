@@ -4,7 +4,8 @@ using Xunit;
 /// <summary>
 /// The duel jobs, each run from the start against the stand-in server: a new player registers,
 /// opens the duel section and (for the duel jobs) names itself when matchmaking asks for a name.
-/// The stand-in opponent passes its turns; both champions start with 24 hp and a champion hits for 12.
+/// The stand-in opponent plays a minion of its hand and passes; both champions start with 24 hp, a
+/// champion hits for 12 and a minion for 4.
 /// </summary>
 [Collection("server")]
 public class DuelJobTests
@@ -34,6 +35,11 @@ public class DuelJobTests
         Assert.Contains("_playerName [Text \"Sparring Partner\"]", output);
         Assert.Contains("StateManager<DUEL_MENU_STATE> Changed to: DUEL", output);
         Assert.Contains("enemyNameLabel [Text \"Sparring Partner\"]", output);
+        // Both hands are dealt their minions; the start clip has the board built up.
+        Assert.Matches("ownHandHolderLeft \\[[^\\]]*\\]\\n *BoardMinion\\(Clone\\) \\[Button, Minion", output);
+        Assert.Matches("enemyHandHolderLeft \\[[^\\]]*\\]\\n *BoardMinion\\(Clone\\) \\[Button, Minion", output);
+        Assert.Equal(6, Regex.Matches(output, "BoardMinion\\(Clone\\) \\[").Count);
+        Assert.Equal(12, Regex.Matches(output, "BoardMonster\\(Clone\\) [^\\n]*\\n *Visualization ").Count);
     }
 
     [Fact]
@@ -47,7 +53,7 @@ public class DuelJobTests
         Assert.Matches("DS -> RPC_DS_Action_Request_ActivateGUID to 1001(.|\\n)*DS <- RPC_DS_Action_TimeLeft_Request(.|\\n)*DS -> RPC_DS_Action_TimeLeft_Response" +
             "(.|\\n)*DS <- RPC_DS_Action_InputResponse(.|\\n)*hits Sparring Partner for 12, hp 12(.|\\n)*DS <- RPC_DS_Action_TurnEnd(.|\\n)*turn 2 for Sparring Partner" +
             "(.|\\n)*turn 3 for Hero(.|\\n)*DS -> RPC_DS_Action_ShowGUID to 1001(.|\\n)*hits (Hero|Sparring Partner) for 8", GameRun.ServerLog);
-        Assert.Matches("lifeText \\[Text \"(16 / 24|4 / 24)\"\\]", output);
+        Assert.Matches("lifeText \\[Text \"(12 / 24|4 / 24)\"\\]", output);
         // The end of the turn waits for the turn's pick.
         Assert.Single(Regex.Matches(GameRun.ServerLog, "DS <- RPC_DS_Action_TurnEnd"));
     }
@@ -71,8 +77,13 @@ public class DuelJobTests
     {
         GameRun.StartServer();
         string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "dump _currencyController; " + Duel.Substring(DeckSelection.Length) +
-            "tap ownChampion; wait 2.5; tap endTurn; wait 1.5; " +
-            "tap ownChampion; wait 3; dump EndOfMatchPage(Clone); call EndOfMatchPage.BackToMatchMaking; wait 6; dump DuellPage(Clone)/ownEloLabel");
+            "drag ownHandHolderLeft/BoardMinion(Clone)/Visualization DuellPage(Clone); wait 2.5; tap ownChampion; wait 2.5; tap endTurn; wait 3; dump DuellPage(Clone); " +
+            "drag ownChampion/Icon DuellPage(Clone); wait 3; dump EndOfMatchPage(Clone); call EndOfMatchPage.BackToMatchMaking; wait 6; dump DuellPage(Clone)/ownEloLabel");
+        // A minion played by the drag hits for 4, the opponent's minion too; each hand has one less.
+        Assert.Matches("DS <- RPC_DS_Action_InputResponse\\n(.|\\n)*DS duel 1: \\d+ hits Sparring Partner for 4, hp 20(.|\\n)*hits Sparring Partner for 12" +
+            "(.|\\n)*DS duel 1: \\d+ hits Hero for 4, hp 20", GameRun.ServerLog);
+        Assert.Contains("lifeText [Text \"8 / 24\"]", output);
+        Assert.Equal(4, Regex.Matches(output, "BoardMinion\\(Clone\\) \\[").Count);
         Assert.Contains("DS duel 1 ends: Hero WIN (DEATH)", GameRun.ServerLog);
         Assert.Contains("_resultVictoryReference [Result]", output);
         Assert.Contains("_countText [Text \"50\"]", output);
@@ -110,7 +121,7 @@ public class DuelJobTests
             "wait 1; dump Log", "FLDuellDebugGUI");
         Assert.Contains("DS duel 7: Player 5 (5) joins against Sparring Partner", GameRun.ServerLog);
         Assert.Matches("DS <- RPC_DS_Action_InputResponse\\n(.|\\n)*DS duel 7: 10 hits Sparring Partner for 8", GameRun.ServerLog);
-        Assert.Contains("DS duel 7 ends: Player 5 WIN (BOARD_FINISHED)", GameRun.ServerLog);
+        Assert.Contains("DS duel 7 ends: Player 5 DRAW (BOARD_FINISHED)", GameRun.ServerLog);
         Assert.Contains("RPC_DS_Action_EndOfMatch", gui);
 
         GameRun.StartServer();

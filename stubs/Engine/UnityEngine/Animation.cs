@@ -10,6 +10,7 @@ namespace UnityEngine
     public class AnimationEvent
     {
         public string functionName { get; set; }
+        public string stringParameter { get; set; }
         public float time { get; set; }
     }
 
@@ -76,7 +77,10 @@ namespace UnityEngine
                 float t = Time.time - r.start;
                 if (t >= r.clip.length) playing.Remove(r);
                 while (r.sent < r.clip.events.Count && r.clip.events[r.sent].time <= t)
-                    r.anim.gameObject.SendMessage(r.clip.events[r.sent++].functionName, SendMessageOptions.DontRequireReceiver);
+                {
+                    var e = r.clip.events[r.sent++];
+                    r.anim.gameObject.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver);
+                }
             }
         }
     }

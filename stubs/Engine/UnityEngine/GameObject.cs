@@ -66,11 +66,14 @@ namespace UnityEngine
                 foreach (var g in k.go.Tree(includeInactive)) yield return g;
         }
 
-        // Calls the method of that name (of any access, without arguments) on each script of this object that has one.
-        public void SendMessage(string methodName, SendMessageOptions options)
+        // Calls the method of that name (of any access, without arguments, or taking the value where one is given) on each
+        // script of this object that has one.
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
+            object[] args = value == null ? null : new[] { value };
             foreach (var c in components.OfType<MonoBehaviour>().ToArray())
-                if (Engine.FindMethod(c.GetType(), methodName, 0) is System.Reflection.MethodInfo m) Engine.Call(m, c, null);
+                if (Engine.FindMethod(c.GetType(), methodName, args?.Length ?? 0) is System.Reflection.MethodInfo m) Engine.Call(m, c, args);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
