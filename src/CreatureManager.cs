@@ -112,8 +112,8 @@ public class CreatureManager : SingletonMonobehaviour<CreatureManager> {
 
 		yield return StartCoroutine(InitializeSprites(DuelManager.init));
 		
-		// Loads creatureBackgrounds first: InstantiateBoard, InstantiateChampions and
-		// InitializeMinion all read that holder.
+		// Loads creatureBackgrounds, which InstantiateBoard, InstantiateChampions and
+		// InitializeMinion all read, then creates the init's minions in the hands.
 		yield return StartCoroutine(InstantiateMinions(DuelManager.init));
 
 		InstantiateBackgrounds(DuelManager.init);	

@@ -712,8 +712,9 @@ public static class GameStart
 
     /// <summary>
     /// The duel's prefabs. The duel page carries the managers the duel finds by Instance (board,
-    /// turns, start animation, input, moves, ability states and effects, the drop zone with its picture); the board's
-    /// hand holders for the hands 3 and 4 are units themselves; its buttons and the deck selection's
+    /// turns, start animation, input, moves, ability states and effects, the drop zone with its
+    /// picture); its start clip's event builds the board up; the board's hand holders for the hands 3
+    /// and 4 are units themselves; its buttons and the deck selection's
     /// fight button are wired as the inspector wires them. The board's row and card prefabs, the
     /// champions, the sprite holders the duel loads, the colour backgrounds (one a SET_COLOR) and the
     /// default ability effect; the name input that matchmaking opens (its closing animation's event
@@ -733,7 +734,6 @@ public static class GameStart
             wrapper.minion = Resources.Load<GameObject>("BoardMinion");
             wrapper.ownHandHolderLeft.gameObject.AddComponent<GeneralUnit>();
             wrapper.enemyHandHolderLeft.gameObject.AddComponent<GeneralUnit>();
-            // The start clip's event has the board built up.
             AnimationClip start = new AnimationClip();
             start.AddEvent(new AnimationEvent { functionName = "SendAnimationMessage", stringParameter = "BoardBuildup" });
             go.GetComponent<AnimationManager>().animValues.Add(new AnimationManager.AnimValues { animationType = AnimationManager.ANIMATIONS.DUELSTART, animClip = start });
