@@ -21,6 +21,11 @@ public class AdManager : SingletonMonobehaviour<AdManager>
 		Advertisement.Initialize(_androidGameId, Advertisement.testMode);
 		NetworkResponseManager.GetRPCEvent<RPC_SS_Buyed>(FL_RPCTYPE.FL_RPCTYPE_SS_BUYED).GenericRPCEvent += OnAdvertisementReward;
 	}
+
+	protected override void CleanUp()
+	{
+		NetworkResponseManager.GetRPCEvent<RPC_SS_Buyed>(FL_RPCTYPE.FL_RPCTYPE_SS_BUYED).GenericRPCEvent -= OnAdvertisementReward;
+	}
 	#endregion initialisation
 
 	#region methods

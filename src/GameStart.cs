@@ -493,7 +493,35 @@ public static class GameStart
             EngineHost.RegisterPrefab("ShopOfferThumbsPackage" + i, typeof(SpriteHolderOffers));
             EngineHost.RegisterPrefabSetup("ShopOfferThumbsPackage" + i, go => go.GetComponent<SpriteHolderOffers>().shopOffersBoosterSprites.Add(new ShopOfferSpriteValues(Resources.Load<Sprite>(go.name))));
         }
-        EngineHost.RegisterPrefabSetup("RewardsPage", go => Set(go.GetComponent<RewardsPage>(), "_effects", new[] { 0, 1, 2, 3 }.Select(tier => Resources.Load<GameObject>("RewardEffect" + tier)).ToArray()));
+        EngineHost.RegisterPrefabSetup("RewardsPage", go =>
+        {
+            RewardsPage page = go.GetComponent<RewardsPage>();
+            Set(page, "_effects", new[] { 0, 1, 2, 3 }.Select(tier => Resources.Load<GameObject>("RewardEffect" + tier)).ToArray());
+            // The reward views sit on one object, whose animator is the page's reward animator; each view keeps its
+            // texts and pictures where they are.
+            GameObject views = Get<RewardCreatureView>(page, "_creatureView").gameObject;
+            foreach (string field in new[] { "_specificCurrencyCapView", "_allCurrencyCapView", "_currenciesView", "_currenciesCappedView", "_experienceView", "_portalView", "_creatureSetView" })
+            {
+                MonoBehaviour blank = Get<MonoBehaviour>(page, field), view = (MonoBehaviour)views.AddComponent(blank.GetType());
+                for (Type t = blank.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        f.SetValue(view, f.GetValue(blank));
+                    }
+                }
+                Set(page, field, view);
+            }
+            // Shown (Visible), its clip sends the count's start and end; hidden, the hide, on which the shown view credits its reward.
+            Animator animator = views.GetComponent<Animator>();
+            Replace(page, "_rewardAnimatorController", animator);
+            AnimationClip show = new AnimationClip { length = 0.6f }, hide = new AnimationClip { length = 0.2f };
+            show.AddEvent(new AnimationEvent { functionName = "OnStartAdd", time = 0f });
+            show.AddEvent(new AnimationEvent { functionName = "OnEndAdd", time = 0.5f });
+            hide.AddEvent(new AnimationEvent { functionName = "OnHide", time = 0f });
+            animator.AddClip(show, "Visible", true);
+            animator.AddClip(hide, "Visible", false);
+        });
         List<string> holders = new List<string> { "ShopRewardAllCurrencyCap", "ShopRewardPlayerXpHolder", "ShopRewardCreatureSetHolder" };
         foreach (CURRENCY_LIST currency in Enum.GetValues(typeof(CURRENCY_LIST)))
         {

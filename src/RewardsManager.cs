@@ -30,13 +30,12 @@ public class RewardsManager : MonoBehaviour
     {
         switch (rpc.dayliLoginType)
         {
-          // A tutorial login credits the rewards at once and records them in RewardsPage for the
-          // rewards screen to display.
+          // A tutorial login records the rewards in RewardsPage; the rewards screen credits each as it
+          // hides it.
           case DAILYLOGIN_TYPE.TUTORIAL:
             var name = "TutorialDailyLogin";
             var properties = new Dictionary<string, object> { { "Day", rpc.day } };
             Analytics.CustomEvent(name, properties);
-            RPC_LS_ClientDatabaseInit.instance.AddRewardsToAccount(rpc.rewards);
             RewardsPage.IsMinigame = false;
             RewardsPage.RewardData = rpc.rewards;
             RewardsPage.LocaKey = "TUTORIAL_SECOND_DAY_LOGIN_01";

@@ -81,7 +81,7 @@ public class ProfileJobTests
         GameRun.StartServer();
         // The offer's three rewards are shown in turn (their animation events called as the animations call them).
         string output = GameRun.Play(GameRun.Registered(), "wait 6; tap SHOPButton; wait 3; call ShopOffer.OnClickOffer; wait 1; call InfoManager.OnButtonClicked; wait 2; " +
-            string.Concat(Enumerable.Repeat("call RewardsPage.Continue false; call RewardsPage.OnRewardHide; ", 3)) + "wait 2; tap GAMEButton; wait 3; " +
+            string.Concat(Enumerable.Repeat("call RewardsPage.Continue false; call RewardsPage.HideReward; wait 0.2; call RewardsPage.OnRewardHide; ", 3)) + "wait 2; tap GAMEButton; wait 3; " +
             "call GamePage.GoToQuestPage; wait 2; dump _slotListTransform; call QuestSlot.OnSlotClicked; wait 4; call QuestSlot.OnSlotClicked; wait 1; " +
             "call QuestSlot.OnBuyClicked; wait 1; dump _slotListTransform");
         Assert.Matches("_progressText \\[Text \"1 / 1\"\\]\\s+_questInfo \\[QuestInfo\\]\\s+_difficultyHeader \\[Text \"Easy\"\\]", output);

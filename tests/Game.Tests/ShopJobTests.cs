@@ -9,12 +9,14 @@ using Xunit;
 
 /// <summary>
 /// The shop and reward jobs, each run from the start against the stand-in server. The reward page's
-/// animation events (a reward shown, hidden) are its public methods, called as the animations call them.
+/// animation events (a reward shown, hidden, the page moving on) are its public methods, called as the
+/// animations call them; the hide clip's event credits the reward.
 /// </summary>
 [Collection(InProcessGameLast.Name)]
 public class ShopJobTests
 {
-    const string NextReward = "call RewardsPage.Continue false; call RewardsPage.OnRewardHide; ";
+    const string NextReward = "call RewardsPage.Continue false; call RewardsPage.HideReward; wait 0.2; call RewardsPage.OnRewardHide; ";
+    const string Reward = "call RewardsPage.ShowReward; " + NextReward;
 
     static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
@@ -23,7 +25,7 @@ public class ShopJobTests
     {
         GameRun.StartServer();
         string output = GameRun.Play(GameRun.Registered(), "wait 4; tap SHOPButton; wait 3; call ShopOffer.OnClickOffer; wait 1; dump PopupCanvas; " +
-            "call InfoManager.OnButtonClicked; wait 3; dump Canvas; " + NextReward + NextReward + NextReward + "wait 3; " +
+            "call InfoManager.OnButtonClicked; wait 3; dump Canvas; " + Reward + Reward + Reward + "wait 3; " +
             "call ShopOffer.OnClickOffer; wait 1; call InfoManager.OnButtonClicked; wait 1; dump PopupCanvas");
         Assert.Matches("infoHeader \\[Text \"SHOP_BOOSTER_1\"\\]\\s+infoImage \\[RawImage\\]\\s+infoAdditional \\[Text \"400\"\\]", output);
         Assert.Matches("Changed to: REWARDS(.|\\n)*RewardsPage\\(Clone\\)(.|\\n)*SHOP_OFFERS_INFO_NOT_ENOUGH_CURRENCY_1", output);
@@ -60,19 +62,23 @@ public class ShopJobTests
     {
         GameRun.StartServer();
         string output = GameRun.Play(GameRun.Registered(), "wait 5; dump HourlyBoosterView; tap HourlyBoosterView/_collectButton; wait 3; " +
-            NextReward + NextReward + "wait 3; dump HourlyBoosterView; tap HourlyBoosterView/_collectButton; wait 3; " +
-            "tap AdButton/_button; wait 3; " + NextReward + "wait 2; dump AdButton; tap AdButton/_button; wait 1");
+            Reward + Reward + "wait 3; dump HourlyBoosterView; tap HourlyBoosterView/_collectButton; wait 3; " +
+            "tap AdButton/_button; wait 3; " + Reward + "wait 2; dump AdButton; tap AdButton/_button; wait 1; dump _currencyController");
         Assert.Matches("_timeText \\[Text \"59:5\\d\"\\]\\s+_notificationImage \\[Image\\]\\s+_notificationText \\[Text \"1\"\\]", output);
         Assert.Matches("_timeText \\[Text \"5\\d:\\d\\d\"\\]\\s+_notificationImage \\[Image \\(disabled\\)\\]\\s+_notificationText \\[Text \"\"\\]", output);
         Assert.Matches("Advertisement: ad rewardedVideo watched(.|\\n)*Changed to: REWARDS(.|\\n)*_timeText \\[Text \"00:00:(0[1-9]|1\\d)\"\\]", output);
         Assert.Equal(1, Count(output, "Advertisement: ad"));
         Assert.Matches("PS account 1001 collected an hourly booster, 0 left(.|\\n)*PS account 1001 rewarded for an ad", GameRun.ServerLog);
         Assert.Equal(1, Count(GameRun.ServerLog, "PS <- RPC_PS_HourlyBooster_Collect"));
+        // The screen's balance is the server's: 600 coins and 20 gems, the booster's 50 coins and the ad's 5 gems.
+        Assert.Matches("_softCurrencyView(.|\\n)*_amountText \\[Text \"650\"\\](.|\\n)*_hardCurrencyView(.|\\n)*_amountText \\[Text \"25\"\\]",
+            output.Substring(output.LastIndexOf("> dump _currencyController")));
     }
 
     /// <summary>
     /// The first login after registering is the day's first: its reward page shows each reward in turn
-    /// and then returns to the radar, where the next inbox request brings no second daily reward.
+    /// and then returns to the radar, where the next inbox request brings no second daily reward. Its coins are
+    /// credited once, and a watched ad after the start's restart opens the rewards page once.
     /// </summary>
     [Fact]
     public void TheDaysFirstLoginShowsItsRewardsInTurnAndContinueReturnsToTheRadar()
@@ -80,8 +86,11 @@ public class ShopJobTests
         GameRun.StartServer();
         string output = GameRun.Play(GameRun.NewDataPath(), "wait 5; call TutorialManager.OnRegister; wait 8; dump _advisorView; " +
             "call RewardsPage.ShowReward; dump _currenciesView; " + NextReward + "call RewardsPage.ShowReward; dump _currenciesView; " + NextReward +
-            "wait 3; dump Canvas");
+            "wait 3; dump Canvas; wait 10; tap AdButton/_button; wait 3; " + Reward + "wait 2; dump _currencyController");
         Assert.Contains("Analytics: TutorialDailyLogin {Day=1}", output);
+        Assert.Equal(2, Count(output, "Changed to: REWARDS"));
+        Assert.Matches("_softCurrencyView(.|\\n)*_amountText \\[Text \"600\"\\](.|\\n)*_hardCurrencyView(.|\\n)*_amountText \\[Text \"25\"\\]",
+            output.Substring(output.LastIndexOf("> dump _currencyController")));
         Assert.Contains("_advisorText [Text \"TUTORIAL_SECOND_DAY_LOGIN_01\"]", output);
         Assert.Matches("_name \\[Text \"COINS\"\\](.|\\n)*_countText \\[Text \"100\"\\](.|\\n)*_name \\[Text \"RED SOULS\"\\](.|\\n)*_countText \\[Text \"5\"\\]" +
             "(.|\\n)*RadarPage::Init(.|\\n)*Canvas \\[Canvas, CanvasScaler, GraphicRaycaster\\]\\s+RadarPage\\(Clone\\)", output);

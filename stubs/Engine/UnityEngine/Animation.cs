@@ -1,5 +1,6 @@
 // Stand-in for the engine (UnityEngine): legacy Animation, Animator and clips; they keep the values set on them and move
-// nothing (isPlaying stays false), but a played clip still sends its events at their time (blank clips last 0.1 s).
+// nothing (isPlaying stays false), but a played clip still sends its events at their time (blank clips last 0.1 s); an
+// Animator plays the clip the start gave a bool's value when that bool is set to it.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -35,7 +36,7 @@ namespace UnityEngine
         // Runtime state, kept beside the component so that a copy made by Instantiate starts afresh.
         static readonly ConditionalWeakTable<Animation, Dictionary<string, AnimationState>> states = new ConditionalWeakTable<Animation, Dictionary<string, AnimationState>>();
         // A clip being played: when it started and how many of its events were sent.
-        sealed class Run { internal Animation anim; internal AnimationClip clip; internal float start; internal int sent; }
+        sealed class Run { internal Behaviour anim; internal AnimationClip clip; internal float start; internal int sent; }
         static readonly List<Run> playing = new List<Run>();
         AnimationClip m_clip;
         // The clips added by a prefab setup; copies share them, as they share an asset.
@@ -59,10 +60,12 @@ namespace UnityEngine
         public AnimationState PlayQueued(string animation) => this[animation];
         public void Stop() => playing.RemoveAll(r => r.anim == this);
 
-        bool Start(AnimationClip c)
+        bool Start(AnimationClip c) => Play(this, c);
+
+        internal static bool Play(Behaviour anim, AnimationClip c)
         {
-            Stop();
-            playing.Add(new Run { anim = this, clip = c, start = Time.time });
+            playing.RemoveAll(r => r.anim == anim);
+            playing.Add(new Run { anim = anim, clip = c, start = Time.time });
             return true;
         }
 
@@ -102,6 +105,10 @@ namespace UnityEngine
         // Parameter values, kept beside the component so that a copy made by Instantiate starts afresh.
         static readonly ConditionalWeakTable<Animator, Dictionary<int, object>> parameters = new ConditionalWeakTable<Animator, Dictionary<int, object>>();
         void Set(int id, object value) => parameters.GetOrCreateValue(this)[id] = value;
+        // The clips of the controller's states, by the bool value that leads to each (added by a prefab setup; copies
+        // share them, as they share an asset).
+        Dictionary<(int, bool), AnimationClip> m_clips = new Dictionary<(int, bool), AnimationClip>();
+        public void AddClip(AnimationClip clip, string parameter, bool value) => m_clips[(StringToHash(parameter), value)] = clip;
         T Get<T>(int id) => parameters.GetOrCreateValue(this).TryGetValue(id, out var v) && v is T t ? t : default;
 
         // FNV-1a over the name: a stable id per name, as the engine's hash is.
@@ -112,8 +119,12 @@ namespace UnityEngine
             return (int)h;
         }
         public void SetTrigger(string name) => Set(StringToHash(name), true);
-        public void SetBool(string name, bool value) => Set(StringToHash(name), value);
-        public void SetBool(int id, bool value) => Set(id, value);
+        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
+        public void SetBool(int id, bool value)
+        {
+            Set(id, value);
+            if (m_clips.TryGetValue((id, value), out var c)) Animation.Play(this, c);
+        }
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
         public void SetFloat(string name, float value) => Set(StringToHash(name), value);
         public void SetFloat(int id, float value) => Set(id, value);
