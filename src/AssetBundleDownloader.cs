@@ -124,14 +124,16 @@ public static class AssetBundleDownloader
 
     /// <summary>
     /// InfoManager leaves the registration's refusals (e.g. REGISTRATION_TAKEN) to the registration:
-    /// they show in a notification with the state's own text, and no account is kept.
+    /// they show in a notification with the state's own text, and no account is kept. The
+    /// notification's button opens the login with an account's name and switch code.
     /// </summary>
     private static void OnRegistrationRefused(RPC_Received_State rpc)
     {
         if (rpc.received_rpc == FL_RPCTYPE.FL_RPCTYPE_LS_PLAYER_REGISTRATION)
         {
             NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent -= OnRegistrationRefused;
-            InfoManager.ShowNotification(Localization.Get(rpc.receive_state.ToString()), Localization.Get("REGISTRATION_ERROR_HEADER"));
+            InfoManager.ShowNotification(Localization.Get(rpc.receive_state.ToString()), Localization.Get("REGISTRATION_ERROR_HEADER"), "NotificationPopUp",
+                () => UnityEngine.Object.Instantiate(Resources.Load<GameObject>("LoginPopUp"), PopUpCanvas.Instance.transform));
         }
     }
 

@@ -29,6 +29,7 @@ public static class GameStart
         EngineHost.RegisterPrefab("NoInternetOverlay", typeof(RawImage), typeof(NoInternetOverlay), typeof(Text));
         SetUpTutorialSteps();
         EngineHost.RegisterPrefabSetup("SupportPage", page => { SetUpSupportLogin(page); SetUpSupportTabs(page); });
+        EngineHost.RegisterPrefabSetup("LoginPopUp", SetUpLoginPopUp);
         EngineHost.RegisterPrefab("PrivacyPolicyText", typeof(Text));
         EngineHost.RegisterPrefabSetup("NoInternetOverlay", SetUpNoInternetOverlay);
         EngineHost.RegisterPrefabSetup("AssetBundleDownloadError", go =>
@@ -555,24 +556,36 @@ public static class GameStart
         Child(codeView.gameObject, "LoginWithCodeButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(codeView.OnLoginButtonClick);
         GameObject popupObject = Child(page, "LoginPopUp", typeof(LoginPopUp));
         popupObject.SetActive(false);
-        LoginPopUp popup = popupObject.GetComponent<LoginPopUp>();
         Set(codeView, "_loginPopup", popupObject);
-        Set(popup, "_accountName", InputText(popupObject, "AccountName", popup.OnAccountNameChange));
-        Set(popup, "_switchCode", InputText(popupObject, "SwitchCode", popup.OnSwitchCodeChange));
-        Set(popup, "_errorHandlingText", Child(popupObject, "Error", typeof(Text)).GetComponent<Text>());
-        Button login = Child(popupObject, "LoginButton", typeof(Button)).GetComponent<Button>();
-        login.onClick.AddListener(popup.LoginWithCode);
-        Set(popup, "_loginButton", login);
+        SetUpLoginPopUp(popupObject);
     }
 
     /// <summary>
-    /// The info boxes' accept and right buttons (and the store link's), wired as the inspector wires them.
+    /// The login popup's two input fields and button; a prefab of its own too, which a refused registration's notice opens.
+    /// </summary>
+    private static void SetUpLoginPopUp(GameObject popupObject)
+    {
+        LoginPopUp popup = popupObject.GetComponent<LoginPopUp>();
+        Replace(popup, "_accountName", InputText(popupObject, "AccountName", popup.OnAccountNameChange));
+        Replace(popup, "_switchCode", InputText(popupObject, "SwitchCode", popup.OnSwitchCodeChange));
+        Replace(popup, "_errorHandlingText", Child(popupObject, "Error", typeof(Text)).GetComponent<Text>());
+        Button login = Child(popupObject, "LoginButton", typeof(Button)).GetComponent<Button>();
+        login.onClick.AddListener(popup.LoginWithCode);
+        Replace(popup, "_loginButton", login);
+    }
+
+    /// <summary>
+    /// The info boxes' accept and right buttons (and the store link's), wired as the inspector wires them: each
+    /// runs its handler, then closes the box.
     /// </summary>
     private static void SetUpInfoBox(GameObject box)
     {
         InfoManager info = box.GetComponent<InfoManager>();
-        box.transform.Find("_acceptButton").GetComponent<Button>().onClick.AddListener(info.OnButtonClicked);
-        Child(box, "RightButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(info.OnButtonRightClicked);
+        Button accept = box.transform.Find("_acceptButton").GetComponent<Button>(), right = Child(box, "RightButton", typeof(Button)).GetComponent<Button>();
+        accept.onClick.AddListener(info.OnButtonClicked);
+        right.onClick.AddListener(info.OnButtonRightClicked);
+        accept.onClick.AddListener(info.ClosePopupBox);
+        right.onClick.AddListener(info.ClosePopupBox);
         if (box.name == "InfoBoxWithStoreLink")
         {
             StoreButton store = Child(box, "StoreButton", typeof(Button), typeof(StoreButton)).GetComponent<StoreButton>();
