@@ -43,12 +43,14 @@ public class ShopJobTests
         GameRun.StartServer();
         ObscuredPrefs.DeleteKey("accountID");
         using InProcessGame game = new InProcessGame();
-        game.Send("wait 5; call TutorialManager.OnRegister; wait 8; tap SHOPButton; wait 4; dump _priceView; tap HardCurrencyButton(Clone)/_button; wait 1");
+        game.Send("wait 5; call TutorialManager.OnRegister; wait 8; tap SHOPButton; wait 4; dump _priceView; call AndroidInAppPurchaseManager.SetPaidForTests true; " +
+            "tap HardCurrencyButton(Clone)/_button; wait 1");
         game.WaitFor("not paid, cancelled");
         AndroidInAppPurchaseManager.SetPaidForTests(true);
         game.Send("tap HardCurrencyButton(Clone)/_button; wait 2; dump PopupCanvas; dump _hardCurrencyView");
         string output = game.End();
 
+        Assert.Contains("call: no method AndroidInAppPurchaseManager.SetPaidForTests", output);
         Assert.Contains("_currencyAmountText [Text \"0.99 €\"]", output);
         Assert.Matches("Billing: purchase of iap_1 not paid, cancelled(.|\\n)*Billing: purchase of iap_1 paid", output);
         Assert.Contains("infoHeader [Text \"HC_SUCCESS_POPUP_HEADER\"]", output);

@@ -37,8 +37,8 @@ public class AndroidInAppPurchaseManager : MonoBehaviour
         }
     }
 
-    /// <summary>For tests only (never called by the game): makes purchases succeed as if paid.</summary>
-    public static void SetPaidForTests(bool paid) => _paidForTests = paid;
+    /// <summary>For tests only (internal, seen by the test assembly alone; neither the game nor `call` reaches it): makes purchases succeed as if paid.</summary>
+    internal static void SetPaidForTests(bool paid) => _paidForTests = paid;
 
     public AndroidInventory Inventory { get; } = new AndroidInventory();
 
