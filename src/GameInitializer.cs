@@ -26,6 +26,12 @@ public class GameInitializer : SingletonMonobehaviour<GameInitializer>
         // This is subscribed first so errors raised during the rest of start-up are reported too.
         // The threaded callback can fire off the main thread.
         Application.logMessageReceivedThreaded += TrackClientExceptionHandler;
+
+        // The string table saved by an earlier start, until the version answer brings the current one.
+        if (PlayerPrefs.HasKey("LocalizationTable"))
+        {
+            Localization.Load(PlayerPrefs.GetString("LocalizationTable"));
+        }
         
         // A missing saved account ID marks a new player, who goes down the tutorial path.
         if (!CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey("accountID"))

@@ -18,14 +18,19 @@ public class AccountJobTests
     }
 
     [Fact]
-    public void MaintenanceAndUpdateNeededShowTheirNoticesAndTheStoreButtonOpensTheStore()
+    public void MaintenanceAndUpdateNeededShowTheirNoticesInTheSavedLanguageAndTheStoreButtonOpensTheStore()
     {
+        GameRun.StartServer();
+        string dataPath = GameRun.NewDataPath();
+        GameRun.Play(dataPath, "wait 4");
+
         GameRun.StartServer("--status", "maintenance");
-        string maintenance = GameRun.Play(GameRun.NewDataPath(), "wait 4; dump PopupCanvas");
-        Assert.Contains("infoHeader [Text \"STATUS_WINDOW_HEADER_2\"]", maintenance);
+        string maintenance = GameRun.Play(dataPath, "wait 4; dump PopupCanvas");
+        Assert.Contains("infoHeader [Text \"Maintenance\"]", maintenance);
 
         GameRun.StartServer("--status", "update");
-        string update = GameRun.Play(GameRun.NewDataPath(), "wait 4; tap StoreButton");
+        string update = GameRun.Play(dataPath, "wait 4; dump PopupCanvas; tap StoreButton");
+        Assert.Contains("infoText [Text \"A new version of the game is out. Please update it in the store.\"]", update);
         Assert.Contains("OpenURL: market://details?id=", update);
     }
 
