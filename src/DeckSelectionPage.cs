@@ -91,6 +91,8 @@ public class DeckSelectionPage : BaseMenuPage<DeckSelectionPage>, IPage
         }
 
         subscribe();
+        // The client database's leaderboard, the first answer, starts the season countdown as a later update does.
+        LeaderBoardManager.UpdateNextSeasonTime();
 
         _currencyController.SetCurrency(1, RPC_LS_ClientDatabaseInit.instance.playerData.mPlayerCurrency.getCurrencyByID(1).mCurrent);
         _currencyController.SetCurrency(2, RPC_LS_ClientDatabaseInit.instance.playerData.mPlayerCurrency.getCurrencyByID(2).mCurrent);

@@ -90,8 +90,10 @@ public class DuelJobTests
     public void TheSeasonViewSwitchesToTheLastSeasonAndBackFetchingTheLeaderboard()
     {
         GameRun.StartServer();
-        string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "dump _eloRewardViews; dump _leaderBoardStatsView; call DeckSelectionPage.SwitchSeasonView; wait 1; " +
+        string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "dump _seasonView; dump _eloRewardViews; dump _leaderBoardStatsView; call DeckSelectionPage.SwitchSeasonView; wait 1; " +
             "dump _seasonView; call DeckSelectionPage.SwitchSeasonView; wait 2; dump _seasonView");
+        string first = output.Substring(output.IndexOf("> dump _seasonView"), output.IndexOf("> dump _eloRewardViews") - output.IndexOf("> dump _seasonView"));
+        Assert.Matches("_durationUntilSeasonEnds \\[Text \"[^\"]* \\d+:\\d\\d:\\d\\d\"\\]", first);
         Assert.Contains("_elo [Text \"1400\"]", output);
         Assert.Contains("_valueWins [Text \"4\"]", output);
         Assert.Matches("_durationUntilSeasonEnds \\[Text \"[^\"0-9]+\"\\]", output);
