@@ -29,6 +29,7 @@ public static class GameStart
         EngineHost.RegisterPrefab("NoInternetOverlay", typeof(RawImage), typeof(NoInternetOverlay), typeof(Text));
         SetUpTutorialSteps();
         EngineHost.RegisterPrefabSetup("SupportPage", page => { SetUpSupportLogin(page); SetUpSupportTabs(page); });
+        EngineHost.RegisterPrefabSetup("LoginPopUp", SetUpLoginPopUp);
         EngineHost.RegisterPrefab("PrivacyPolicyText", typeof(Text));
         EngineHost.RegisterPrefabSetup("NoInternetOverlay", SetUpNoInternetOverlay);
         EngineHost.RegisterPrefabSetup("AssetBundleDownloadError", go =>
@@ -493,7 +494,35 @@ public static class GameStart
             EngineHost.RegisterPrefab("ShopOfferThumbsPackage" + i, typeof(SpriteHolderOffers));
             EngineHost.RegisterPrefabSetup("ShopOfferThumbsPackage" + i, go => go.GetComponent<SpriteHolderOffers>().shopOffersBoosterSprites.Add(new ShopOfferSpriteValues(Resources.Load<Sprite>(go.name))));
         }
-        EngineHost.RegisterPrefabSetup("RewardsPage", go => Set(go.GetComponent<RewardsPage>(), "_effects", new[] { 0, 1, 2, 3 }.Select(tier => Resources.Load<GameObject>("RewardEffect" + tier)).ToArray()));
+        EngineHost.RegisterPrefabSetup("RewardsPage", go =>
+        {
+            RewardsPage page = go.GetComponent<RewardsPage>();
+            Set(page, "_effects", new[] { 0, 1, 2, 3 }.Select(tier => Resources.Load<GameObject>("RewardEffect" + tier)).ToArray());
+            // The reward views sit on one object, whose animator is the page's reward animator; each view keeps its
+            // texts and pictures where they are.
+            GameObject views = Get<RewardCreatureView>(page, "_creatureView").gameObject;
+            foreach (string field in new[] { "_specificCurrencyCapView", "_allCurrencyCapView", "_currenciesView", "_currenciesCappedView", "_experienceView", "_portalView", "_creatureSetView" })
+            {
+                MonoBehaviour blank = Get<MonoBehaviour>(page, field), view = (MonoBehaviour)views.AddComponent(blank.GetType());
+                for (Type t = blank.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        f.SetValue(view, f.GetValue(blank));
+                    }
+                }
+                Set(page, field, view);
+            }
+            // Shown (Visible), its clip sends the count's start and end; hidden, the hide, on which the shown view credits its reward.
+            Animator animator = views.GetComponent<Animator>();
+            Replace(page, "_rewardAnimatorController", animator);
+            AnimationClip show = new AnimationClip { length = 0.6f }, hide = new AnimationClip { length = 0.2f };
+            show.AddEvent(new AnimationEvent { functionName = "OnStartAdd", time = 0f });
+            show.AddEvent(new AnimationEvent { functionName = "OnEndAdd", time = 0.5f });
+            hide.AddEvent(new AnimationEvent { functionName = "OnHide", time = 0f });
+            animator.AddClip(show, "Visible", true);
+            animator.AddClip(hide, "Visible", false);
+        });
         List<string> holders = new List<string> { "ShopRewardAllCurrencyCap", "ShopRewardPlayerXpHolder", "ShopRewardCreatureSetHolder" };
         foreach (CURRENCY_LIST currency in Enum.GetValues(typeof(CURRENCY_LIST)))
         {
@@ -527,24 +556,36 @@ public static class GameStart
         Child(codeView.gameObject, "LoginWithCodeButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(codeView.OnLoginButtonClick);
         GameObject popupObject = Child(page, "LoginPopUp", typeof(LoginPopUp));
         popupObject.SetActive(false);
-        LoginPopUp popup = popupObject.GetComponent<LoginPopUp>();
         Set(codeView, "_loginPopup", popupObject);
-        Set(popup, "_accountName", InputText(popupObject, "AccountName", popup.OnAccountNameChange));
-        Set(popup, "_switchCode", InputText(popupObject, "SwitchCode", popup.OnSwitchCodeChange));
-        Set(popup, "_errorHandlingText", Child(popupObject, "Error", typeof(Text)).GetComponent<Text>());
-        Button login = Child(popupObject, "LoginButton", typeof(Button)).GetComponent<Button>();
-        login.onClick.AddListener(popup.LoginWithCode);
-        Set(popup, "_loginButton", login);
+        SetUpLoginPopUp(popupObject);
     }
 
     /// <summary>
-    /// The info boxes' accept and right buttons (and the store link's), wired as the inspector wires them.
+    /// The login popup's two input fields and button; a prefab of its own too, which a refused registration's notice opens.
+    /// </summary>
+    private static void SetUpLoginPopUp(GameObject popupObject)
+    {
+        LoginPopUp popup = popupObject.GetComponent<LoginPopUp>();
+        Replace(popup, "_accountName", InputText(popupObject, "AccountName", popup.OnAccountNameChange));
+        Replace(popup, "_switchCode", InputText(popupObject, "SwitchCode", popup.OnSwitchCodeChange));
+        Replace(popup, "_errorHandlingText", Child(popupObject, "Error", typeof(Text)).GetComponent<Text>());
+        Button login = Child(popupObject, "LoginButton", typeof(Button)).GetComponent<Button>();
+        login.onClick.AddListener(popup.LoginWithCode);
+        Replace(popup, "_loginButton", login);
+    }
+
+    /// <summary>
+    /// The info boxes' accept and right buttons (and the store link's), wired as the inspector wires them: each
+    /// runs its handler, then closes the box.
     /// </summary>
     private static void SetUpInfoBox(GameObject box)
     {
         InfoManager info = box.GetComponent<InfoManager>();
-        box.transform.Find("_acceptButton").GetComponent<Button>().onClick.AddListener(info.OnButtonClicked);
-        Child(box, "RightButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(info.OnButtonRightClicked);
+        Button accept = box.transform.Find("_acceptButton").GetComponent<Button>(), right = Child(box, "RightButton", typeof(Button)).GetComponent<Button>();
+        accept.onClick.AddListener(info.OnButtonClicked);
+        right.onClick.AddListener(info.OnButtonRightClicked);
+        accept.onClick.AddListener(info.ClosePopupBox);
+        right.onClick.AddListener(info.ClosePopupBox);
         if (box.name == "InfoBoxWithStoreLink")
         {
             StoreButton store = Child(box, "StoreButton", typeof(Button), typeof(StoreButton)).GetComponent<StoreButton>();
