@@ -146,7 +146,8 @@ public class Base_TCP_Connection : TCP_Base
             {
                 yield return null;
             }
-            else if (ConnectionState == TCP_CONNECTION_STATE.CONNECTED || ConnectionState == TCP_CONNECTION_STATE.DATAS_RECEIVED)
+            else if (ConnectionState == TCP_CONNECTION_STATE.CONNECTED || ConnectionState == TCP_CONNECTION_STATE.DATAS_RECEIVED
+                || ConnectionState == TCP_CONNECTION_STATE.DATAS_SEND || ConnectionState == TCP_CONNECTION_STATE.WAITING_FOR_DATA)
             {
                 if (debug)
                 {

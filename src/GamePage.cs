@@ -296,6 +296,7 @@ public class GamePage : MonoBehaviour
     void OnSpawnablesRespond(RPC_WS_Spawnables_Respond rpc = null)
     {
         CheckGpsStatus();
+        ShowLoadingScreen(false);
     }
 
     public void OnApplicationPause(bool paused)

@@ -891,7 +891,7 @@ public static class GameStart
         });
         EngineHost.RegisterPrefab("CellHighlight", typeof(Animator));
         // The rewards page's reroll panel, shown when a portal's reward is out, runs its own animation; a
-        // creature's duplicates and fusion progress show on pictures.
+        // creature's duplicates, fusion progress and a first monster's minions show on pictures.
         EngineHost.RegisterPrefabSetup("RewardsPage", go =>
         {
             GameObject reroll = Get<GameObject>(go.GetComponent<RewardsPage>(), "_miniGame");
@@ -900,6 +900,7 @@ public static class GameStart
             RewardCreatureView creature = Get<RewardCreatureView>(go.GetComponent<RewardsPage>(), "_creatureView");
             Get<GameObject>(creature.FusionView, "_dublicatesBackground").AddComponent<Image>();
             Get<GameObject>(creature, "FusionProgressBarBackground").AddComponent<Image>();
+            MinionImages(creature.MinionsView);
         });
         // The minigame's creature boosters show their set's picture.
         EngineHost.RegisterPrefab("MinigameBoosterCreatureSprites", typeof(SpriteHolder));
@@ -965,6 +966,8 @@ public static class GameStart
         MapManager map = Get<MapManager>(view, "_mapManager");
         Set(map, "_url", "http://127.0.0.1:26080/tiles/{0}/{1}/{2}/{3}.mvt?access_token={4}");
         Set(map, "_bufferRadiusInTiles", 1);
+        // A corner tile of the 3 x 3 lies up to 1300 m away (at the equator), so none is unloaded as it loads.
+        Set(map, "_unloadDistance", 1500f);
         FilterConfigPair primary = new FilterConfigPair { RenderConfig = new RenderConfig { LineWidth = 12f }, Filters = new[] { new MapFilter { Property = "kind", Values = new[] { "primary" } } } };
         Set(map, "_layers", new[] { MapLayer("roads", false, new RenderConfig { LineWidth = 6f }, primary), MapLayer("buildings", true, new RenderConfig { PolygonHeight = 12f }),
             MapLayer("landuse", true, new RenderConfig { YOffset = 0.05f }), MapLayer("water", true, new RenderConfig { YOffset = 0.1f }) });
@@ -1165,7 +1168,14 @@ public static class GameStart
         {
             page.craftingBackgrounds.Add(new Texture2D());
         }
-        MinionsForFirstMonsterHandler minions = Get<MinionsForFirstMonsterHandler>(page, "_minionsForFirstMonster");
+        MinionImages(Get<MinionsForFirstMonsterHandler>(page, "_minionsForFirstMonster"));
+    }
+
+    /// <summary>
+    /// A first monster's three minions, each on its own picture.
+    /// </summary>
+    private static void MinionImages(MinionsForFirstMonsterHandler minions)
+    {
         for (int i = 0; i < 3; i++)
         {
             Get<List<Image>>(minions, "_minionList").Add(Child(Get<GameObject>(minions, "_minionHolder"), "Minion" + i, typeof(Image)).GetComponent<Image>());

@@ -257,7 +257,7 @@ public class RadarManager : SingletonMonobehaviour<RadarManager>
         // In the editor the request is sent even without a running location service.
         if (gps != null && gps.status == LocationServiceStatus.Running || Application.isEditor)
         {
-            UpdateGPS(0d, 0d, gps.lon, gps.lat);
+            _gps.ForceUpdate();
         }
     }
 

@@ -114,7 +114,7 @@ namespace StandInServer
             c.Ack(state, FL_RPCTYPE.FL_RPCTYPE_CS_FUSION, creatureId);
         }
 
-        private static JsonNode Owned(Account a, int creatureId)
+        internal static JsonNode Owned(Account a, int creatureId)
         {
             lock (GameData.Accounts)
                 return a.Player["creatures"].AsArray().FirstOrDefault(x => (int)x["id"] == creatureId);
@@ -124,7 +124,7 @@ namespace StandInServer
         /// The colour holding the creature, its set's place there (from 1, the tier), the set's
         /// creatures in order and the creature's place in the set.
         /// </summary>
-        private static (JsonNode, int, JsonNode[], int) Find(int creatureId)
+        internal static (JsonNode, int, JsonNode[], int) Find(int creatureId)
         {
             JsonNode cat = GameData.Data["catalogue"];
             foreach (JsonNode color in cat["colors"].AsArray())

@@ -140,7 +140,8 @@ namespace StandInServer
         /// <summary>
         /// 111 (u32 account id | u8 n × (u8 SHOP_CURRENCY | u16 count) | u8 n × RewardItem | u8 rerolls)
         /// → the currencies used are taken (soft currency for rerolls, SHOP_CURRENCY_COUNT for a
-        /// rainbow token), the rewards credited, the minigame counted: SUCCESS.
+        /// rainbow token), the rewards credited (a first monster with its minions), the minigame
+        /// counted: SUCCESS.
         /// </summary>
         public static void MinigameStore(Connection c, byte[] frame)
         {
@@ -159,13 +160,34 @@ namespace StandInServer
             for (int i = 0; i < rewards; i++)
             {
                 RewardItem reward = new RewardItem(r);
+                RewardItem[] minions = FirstMonsterMinions(a, reward);
                 GameData.Give(a, reward);
                 note += " got " + reward.count + " of " + reward.type + " " + (reward.type == REWARD_TYPE.REWARD_TYPE_CREATURE ? reward.typeValue : reward.subType) + ",";
+                foreach (RewardItem minion in minions)
+                {
+                    GameData.Give(a, minion);
+                    note += " minion " + minion.typeValue + ",";
+                }
             }
             lock (GameData.Accounts)
                 a.Player["minigames"] = GameData.Number((int)a.Player["minigames"] + 1);
             Program.Print(note + " " + r.Read_UINT1() + " rerolls");
             c.Ack(RPC_RECEIVE_STATE.RPC_RECEIVE_STATE_EXCECUTED_SUCCESS, FL_RPCTYPE.FL_RPCTYPE_WS_MINIGAME_STORE);
+        }
+
+        /// <summary>
+        /// A monster the account has none of yet brings one each of the three creatures after it in
+        /// its set, as the client's rewards page shows and adds them (GetMinigameFirstTimeMonster);
+        /// another reward brings none.
+        /// </summary>
+        private static RewardItem[] FirstMonsterMinions(Account a, RewardItem reward)
+        {
+            if (reward.type != REWARD_TYPE.REWARD_TYPE_CREATURE || CraftingServer.Owned(a, reward.typeValue) != null)
+                return new RewardItem[0];
+            var (_, _, set, index) = CraftingServer.Find(reward.typeValue);
+            if ((string)set[index]["type"] != "MONSTER")
+                return new RewardItem[0];
+            return set.Skip(index + 1).Take(3).Select(x => new RewardItem(REWARD_TYPE.REWARD_TYPE_CREATURE, 0, (int)x["id"], 1)).ToArray();
         }
 
         /// <summary>
