@@ -92,8 +92,17 @@ public static class GameRun
     /// </summary>
     public static string Registered()
     {
+        return Registered("", out _);
+    }
+
+    /// <summary>
+    /// The same, going on with the script's commands in that run, after the game's restart in its
+    /// process (as every new player arrives); output is what it printed.
+    /// </summary>
+    public static string Registered(string script, out string output)
+    {
         string dataPath = NewDataPath();
-        string output = Play(dataPath, "wait 5; call TutorialManager.OnRegister; wait 5");
+        output = Play(dataPath, "wait 5; call TutorialManager.OnRegister; wait 5" + (script == "" ? "" : "; " + script));
         Assert.Contains("Gamestate changed to: LOGIN", output);
         return dataPath;
     }

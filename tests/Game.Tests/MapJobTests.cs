@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -10,14 +11,25 @@ public class MapJobTests
 {
     private const string Radar = "wait 4; call GpsScreen.OnFullExperienceButton; gps 52.5212 13.4060; wait 4; ";
 
+    /// <summary>
+    /// A new player's first session, after the registration's restart in the same process, where
+    /// the day's first login shows its rewards: the first position sends the move and the cell
+    /// request at once, on a connection still being made (the dump holds the next frame back until
+    /// it is made). The loading screen goes with the cell, the map comes back on the way back from
+    /// the crafting page, and far south the corner tiles stay loaded.
+    /// </summary>
     [Fact]
     public void WalkingLoadsTheTilesPointsOfInterestAndCellAroundEachPlaceAndReportsTheMoves()
     {
         GameRun.StartServer();
-        string output = GameRun.Play(GameRun.Registered(), Radar + "wait 2; gps 52.5213 13.4062; wait 2; gps 52.5228 13.4102; wait 3; dump RadarView(Clone)");
+        GameRun.Registered("wait 3; " + string.Concat(Enumerable.Repeat("call RewardsPage.ShowReward; call RewardsPage.Continue false; call RewardsPage.OnRewardHide; ", 2)) +
+            "wait 1; dump _loadingScreen; wait 4; call GpsScreen.OnFullExperienceButton; gps 52.5212 13.4060; dump; wait 4; dump _loadingScreen; wait 2; gps 52.5213 13.4062; wait 2; gps 52.5228 13.4102; wait 3; " +
+            "tap CRAFTINGButton; wait 2; tap GAMEButton; wait 3; dump RadarView(Clone); gps -33.8568 151.2153; wait 3; dump RadarView(Clone)", out string output);
         string log = GameRun.ServerLog;
-        Assert.Matches("Spawnables_Respond for player \\d+, cell 3351/21008(.|\\n)*RadarEvent_Create DOUBLE_ALL(.|\\n)*WS <- FL_RPCTYPE_WS_PLAYER_MOVE(.|\\n)*" +
-            "WS -> RPC_WS_Efficency_Update account \\d+: 10500(.|\\n)*Spawnables_Respond for player \\d+, cell 3352/21009", log);
+        Assert.Matches("WS <- FL_RPCTYPE_WS_PLAYER_MOVE(.|\\n)*WS -> RPC_WS_Efficency_Update account \\d+: 10500(.|\\n)*" +
+            "Spawnables_Respond for player \\d+, cell 3351/21008(.|\\n)*RadarEvent_Create DOUBLE_ALL(.|\\n)*Spawnables_Respond for player \\d+, cell 3352/21009", log);
+        Assert.Matches("_loadingScreen \\[\\](.|\\n)*dump: no _loadingScreen", output);
+        Assert.Contains("60294/39326 [MapTile]", output);
         Assert.Contains("HTTP /tiles/all/16/35208/21492.mvt 200", log);
         Assert.Contains("HTTP /tiles/all/16/35210/21492.mvt 200", log);
         string weather = Regex.Match(log, "cell 3352/21009, (\\w+)").Groups[1].Value;
