@@ -64,20 +64,26 @@ public class MapJobTests
         Assert.Matches("_headerText \\[Text \"Fountain\"\\]\\n.*_descriptionText \\[Text \"Creatures gather where the water springs.\"\\]\\n.*_animatorController \\[Animator\\]\\n>", output);
     }
 
+    /// <summary>
+    /// The rainbow token's booster holds only the blue set's monster, new to the player: the rewards
+    /// page shows the three creatures after it in its set, and the server stores them with it.
+    /// </summary>
     [Fact]
     public void APortalRollsARewardThatIsRerolledAndCollectedAndWithoutEnergyTheNextOneIsRefused()
     {
         GameRun.StartServer();
         string output = GameRun.Play(GameRun.Registered(), Radar + "call RadarPage.OpenPortal; wait 1; call AnimatorEvents.FireEvent EnableNextScreen; wait 1; " +
-            "call MinigameRainbowTokenHolder.OnClickColorButton 1; dump _itemList; call Minigame.OnClickOpen; wait 2; " +
-            "call RewardsPage.ShowReward; call RewardsPage.OnPortalCloseFinished; dump _rerollCosts; call RewardsPage.OnRerollButton; call RewardsPage.OnRerollStartFinished; " +
+            "call MinigameRainbowTokenHolder.OnClickColorButton 7; dump _itemList; call Minigame.OnClickOpen; wait 2; " +
+            "call RewardsPage.ShowReward; wait 1; dump _minionHolder; call RewardsPage.OnPortalCloseFinished; dump _rerollCosts; call RewardsPage.OnRerollButton; call RewardsPage.OnRerollStartFinished; " +
             "call RewardsPage.OnRewardHide; call RewardsPage.ShowReward; call RewardsPage.OnPortalCloseFinished; call RewardsPage.OnCollectButton; call RewardsPage.OnRewardHide; wait 3; " +
             "call RadarPage.OpenPortal; wait 1; call AnimatorEvents.FireEvent EnableNextScreen; wait 1; call Minigame.OnClickOpen; wait 2; dump PopupCanvas");
         string log = GameRun.ServerLog;
         Assert.Matches("_name \\[Text \"Green souls\"\\]\\n.*_percentage \\[Text \"0%\"\\]", output);
         Assert.Contains("_rerollCosts [Text \"50\"]", output);
+        Assert.Matches("_minionHolder \\[\\]\\n  Minion0 \\[Image\\]\\n  Minion1 \\[Image\\]\\n  Minion2 \\[Image\\]", output);
+        Assert.DoesNotContain("ArgumentOutOfRangeException", output);
         Assert.Matches("WS -> RPC_WS_Minigame_Response special event DOUBLE_ALL(.|\\n)*RPC_WS_Efficency_Update account \\d+: 5000(.|\\n)*" +
-            "minigame: paid 50 SHOP_CURRENCY_SOFT, paid 1 SHOP_CURRENCY_COUNT, got \\d+ of REWARD_TYPE_\\w+ \\d+, 1 rerolls(.|\\n)*" +
+            "minigame: paid 50 SHOP_CURRENCY_SOFT, paid 1 SHOP_CURRENCY_COUNT, got 2 of REWARD_TYPE_CREATURE 301, minion 303, minion 304, minion 302, 1 rerolls(.|\\n)*" +
             "ERROR_NOT_ENOUGH_PORTAL_ENERGY for RPC_WS_Efficency_Use", log);
         Assert.Contains("infoText [Text \"Something went wrong (code 16,", output);
     }
