@@ -240,7 +240,7 @@ public class RadarManager : SingletonMonobehaviour<RadarManager>
 
     /// <summary>
     /// Clearing lastCellBounds forces a request on the next update even if the player has not left
-    /// the old cell.
+    /// the old cell; the current position goes again to every listener, the map's tiles too.
     /// </summary>
     public void OnRadarInit()
     {
