@@ -27,11 +27,8 @@ public class GameInitializer : SingletonMonobehaviour<GameInitializer>
         // The threaded callback can fire off the main thread.
         Application.logMessageReceivedThreaded += TrackClientExceptionHandler;
 
-        // The string table saved by an earlier start, until the version answer brings the current one.
-        if (PlayerPrefs.HasKey("LocalizationTable"))
-        {
-            Localization.Load(PlayerPrefs.GetString("LocalizationTable"));
-        }
+        // The string table kept by an earlier start, until the version answer brings the current one.
+        LocalizationManager.LoadKept();
         
         // A missing saved account ID marks a new player, who goes down the tutorial path.
         if (!CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey("accountID"))

@@ -12,14 +12,26 @@ public static class LocalizationManager
     public static string LinkToLoca { private get; set; }
 
     /// <summary>
+    /// Hands the kept table, if there is one, to Localization; false without one.
+    /// </summary>
+    public static bool LoadKept()
+    {
+        if (!PlayerPrefs.HasKey("LocalizationTable"))
+        {
+            return false;
+        }
+        Localization.Load(PlayerPrefs.GetString("LocalizationTable"));
+        return true;
+    }
+
+    /// <summary>
     /// With useCache a kept table of the same version is used; otherwise, or without one, the
     /// file is downloaded. A failed download leaves the current table in place.
     /// </summary>
     public static IEnumerator LoadLocalization(uint version, bool useCache)
     {
-        if (useCache && PlayerPrefs.HasKey("LocalizationTable") && PlayerPrefs.GetInt("LocalizationVersion") == (int)version)
+        if (useCache && PlayerPrefs.GetInt("LocalizationVersion") == (int)version && LoadKept())
         {
-            Localization.Load(PlayerPrefs.GetString("LocalizationTable"));
             yield break;
         }
 
