@@ -1043,11 +1043,17 @@ public static class GameStart
 
     /// <summary>
     /// The point-of-interest pop-up: header and description, and the countdown only a timed radar
-    /// event shows.
+    /// event shows. Hidden (Visible false), the pop-up's own animator plays the hide clip, whose event
+    /// destroys the pop-up.
     /// </summary>
     private static void SetUpPopUpPoi(GameObject go)
     {
         PopUpPOI popup = go.GetComponent<PopUpPOI>();
+        Animator animator = go.AddComponent<Animator>();
+        Replace(popup, "_animatorController", animator);
+        AnimationClip hide = new AnimationClip();
+        hide.AddEvent(new AnimationEvent { functionName = "OnHide", time = 0f });
+        animator.AddClip(hide, "Visible", false);
         GameObject timed = Child(go, "Timed");
         Get<Text>(popup, "_timeLeftText").transform.SetParent(timed.transform, false);
         Get<Image>(popup, "_timeLeftCircle").transform.SetParent(timed.transform, false);

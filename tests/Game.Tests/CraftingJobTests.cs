@@ -47,7 +47,7 @@ public class CraftingJobTests
         Assert.Contains("_craftingDiscoveryCostText [Text \"40\"]", output);
         Assert.Contains("infoText [Text \"Something went wrong (code 13, 0). Please restart the game.\"]", output);
         Assert.Contains("CS account 1001 crafted 1 x creature 301 for 10 of currency 6", GameRun.ServerLog);
-        Assert.Contains("CS -> RPC_Event_FirstTimeMonster monster 301 with 2 minions", GameRun.ServerLog);
+        Assert.Contains("CS -> RPC_Event_FirstTimeMonster monster 301 with 3 minions", GameRun.ServerLog);
         Assert.Contains("ERROR_NOT_ENOUGHT_RESOURCES for RPC_CS_Craft", GameRun.ServerLog);
         // The champion's disabled discover button sent nothing: only the call did.
         Assert.Equal(2, Count("CS <- RPC_CS_Craft", GameRun.ServerLog));

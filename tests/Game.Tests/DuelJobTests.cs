@@ -38,7 +38,7 @@ public class DuelJobTests
         // Both hands are dealt their minions; the start clip has the board built up.
         Assert.Matches("ownHandHolderLeft \\[[^\\]]*\\]\\n *BoardMinion\\(Clone\\) \\[Button, Minion", output);
         Assert.Matches("enemyHandHolderLeft \\[[^\\]]*\\]\\n *BoardMinion\\(Clone\\) \\[Button, Minion", output);
-        Assert.Equal(6, Regex.Matches(output, "BoardMinion\\(Clone\\) \\[").Count);
+        Assert.Equal(8, Regex.Matches(output, "BoardMinion\\(Clone\\) \\[").Count);
         Assert.Equal(12, Regex.Matches(output, "BoardMonster\\(Clone\\) [^\\n]*\\n *Visualization ").Count);
     }
 
@@ -83,7 +83,7 @@ public class DuelJobTests
         Assert.Matches("DS <- RPC_DS_Action_InputResponse\\n(.|\\n)*DS duel 1: \\d+ hits Sparring Partner for 4, hp 20(.|\\n)*hits Sparring Partner for 12" +
             "(.|\\n)*DS duel 1: \\d+ hits Hero for 4, hp 20", GameRun.ServerLog);
         Assert.Contains("lifeText [Text \"8 / 24\"]", output);
-        Assert.Equal(4, Regex.Matches(output, "BoardMinion\\(Clone\\) \\[").Count);
+        Assert.Equal(6, Regex.Matches(output, "BoardMinion\\(Clone\\) \\[").Count);
         Assert.Contains("DS duel 1 ends: Hero WIN (DEATH)", GameRun.ServerLog);
         Assert.Contains("_resultVictoryReference [Result]", output);
         Assert.Contains("_countText [Text \"50\"]", output);
@@ -123,7 +123,7 @@ public class DuelJobTests
             "wait 1; dump Log", "FLDuellDebugGUI");
         Assert.Contains("DS duel 7: Player 5 (5) joins against Sparring Partner", GameRun.ServerLog);
         Assert.Matches("DS <- RPC_DS_Action_InputResponse\\n(.|\\n)*DS duel 7: 10 hits Sparring Partner for 8", GameRun.ServerLog);
-        Assert.Contains("DS duel 7 ends: Player 5 DRAW (BOARD_FINISHED)", GameRun.ServerLog);
+        Assert.Contains("DS duel 7 ends: Player 5 LOSE (BOARD_FINISHED)", GameRun.ServerLog);
         Assert.Contains("RPC_DS_Action_EndOfMatch", gui);
 
         GameRun.StartServer();

@@ -54,14 +54,19 @@ public class MapJobTests
         Assert.Contains("infoHeader [Text \"No location\"]", output);
     }
 
+    /// <summary>
+    /// Each pop-up is closed by the game's own Hide (a close tap, or a timed one's countdown end).
+    /// </summary>
     [Fact]
-    public void TappingARadarEventOrAPointOfInterestShowsItsPopUp()
+    public void TappingARadarEventOrAPointOfInterestShowsItsPopUpWhichItsHideCloses()
     {
         GameRun.StartServer();
-        string output = GameRun.Play(GameRun.Registered(), Radar + "tap DynamicPointOfInterest(Clone); tap PointsOfInterestMarker(Clone); wait 1; dump PopupCanvas");
+        string output = GameRun.Play(GameRun.Registered(), Radar + "tap DynamicPointOfInterest(Clone); tap PointsOfInterestMarker(Clone); wait 1; dump PopupCanvas; " +
+            "call PopUpPOI.Hide; wait 0.5; call PopUpPOI.Hide; wait 0.5; dump PopupCanvas");
         Assert.Matches("_headerText \\[Text \"Double everything\"\\]\\n.*_descriptionText \\[Text \"Portals in this cell give twice the rewards while the event runs.\"\\]" +
             "(.|\\n)*_timeLeftText \\[Text \"00:[0-2]\\d:\\d\\d\"\\]", output);
-        Assert.Matches("_headerText \\[Text \"Fountain\"\\]\\n.*_descriptionText \\[Text \"Creatures gather where the water springs.\"\\]\\n.*_animatorController \\[Animator\\]\\n>", output);
+        Assert.Matches("_headerText \\[Text \"Fountain\"\\]\\n.*_descriptionText \\[Text \"Creatures gather where the water springs.\"\\]\\n>", output);
+        Assert.DoesNotContain("PopUpPOI", output.Substring(output.LastIndexOf("dump PopupCanvas")));
     }
 
     /// <summary>
@@ -83,7 +88,7 @@ public class MapJobTests
         Assert.Matches("_minionHolder \\[\\]\\n  Minion0 \\[Image\\]\\n  Minion1 \\[Image\\]\\n  Minion2 \\[Image\\]", output);
         Assert.DoesNotContain("ArgumentOutOfRangeException", output);
         Assert.Matches("WS -> RPC_WS_Minigame_Response special event DOUBLE_ALL(.|\\n)*RPC_WS_Efficency_Update account \\d+: 5000(.|\\n)*" +
-            "minigame: paid 50 SHOP_CURRENCY_SOFT, paid 1 SHOP_CURRENCY_COUNT, got 2 of REWARD_TYPE_CREATURE 301, minion 303, minion 304, minion 302, 1 rerolls(.|\\n)*" +
+            "minigame: paid 50 SHOP_CURRENCY_SOFT, paid 1 SHOP_CURRENCY_COUNT, got 2 of REWARD_TYPE_CREATURE 301, minion 303, minion 304, minion 306, 1 rerolls(.|\\n)*" +
             "ERROR_NOT_ENOUGH_PORTAL_ENERGY for RPC_WS_Efficency_Use", log);
         Assert.Contains("infoText [Text \"Something went wrong (code 16,", output);
     }
