@@ -476,10 +476,11 @@ public static class GameStart
     }
 
     /// <summary>
-    /// The shop's category views (offer stripes in a list, packages in a grid), offer slots, package
-    /// buttons and the thumbnails of the stand-in server's offer packages 1 and 2; the reward page's
-    /// tier effects and sprite holders, one sprite a tier; the radar page's ad button and hourly booster
-    /// view with their buttons wired.
+    /// The shop's category views (offer stripes in a list, packages in a grid), offer slots with their
+    /// buttons wired, package buttons and the thumbnails of the stand-in server's offer packages 1 and
+    /// 2; the reward page's tier effects and sprite holders, one sprite a tier (the creature set's, one
+    /// a set of the client database); the radar page's ad button and hourly booster view with their
+    /// buttons wired.
     /// </summary>
     private static void SetUpShopAndRewards()
     {
@@ -488,6 +489,7 @@ public static class GameStart
         EngineHost.RegisterPrefab("BoxView", typeof(AreaOffersViewController));
         EngineHost.RegisterPrefabSetup("BoxView", go => Set(go.GetComponent<AreaOffersViewController>(), "_layoutGroup", Child(go, "Packages", typeof(GridLayoutGroup)).GetComponent<LayoutGroup>()));
         EngineHost.RegisterPrefab("ShopOfferSlot", typeof(ShopOffer));
+        EngineHost.RegisterPrefabSetup("ShopOfferSlot", go => Get<Button>(go.GetComponent<ShopOffer>(), "_button").onClick.AddListener(go.GetComponent<ShopOffer>().OnClickOffer));
         EngineHost.RegisterPrefab("HardCurrencyButton", typeof(HardCurrencyPackageButton));
         for (int i = 1; i <= 2; i++)
         {
@@ -531,7 +533,9 @@ public static class GameStart
         foreach (string holder in holders)
         {
             EngineHost.RegisterPrefab(holder, typeof(SpriteHolder));
-            EngineHost.RegisterPrefabSetup(holder, go => go.GetComponent<SpriteHolder>().spriteValues.AddRange(new[] { 0, 1, 2, 3 }.Select(tier => new SpriteValues(Resources.Load<Sprite>(go.name + "_" + tier)) { spriteID = tier })));
+            EngineHost.RegisterPrefabSetup(holder, go => go.GetComponent<SpriteHolder>().spriteValues.AddRange((holder == "ShopRewardCreatureSetHolder"
+                ? RPC_LS_ClientDatabaseInit.instance.laborData.craftingSetsCreatures.SelectMany(c => c.craftingSets).Select(s => s.setID) : new[] { 0, 1, 2, 3 })
+                .Select(id => new SpriteValues(Resources.Load<Sprite>(go.name + "_" + id)) { spriteID = id })));
         }
         EngineHost.RegisterPrefabSetup("RadarPage", go =>
         {

@@ -183,7 +183,7 @@ namespace StandInServer
                     return;
                 }
                 s.Client = c;
-                Program.Print("DS duel " + d.Id + ": " + s.Name + " (" + s.Id + ") joins against " + d.Other(s).Name);
+                Program.Print("DS duel " + d.Id + ": " + s.Name + " (" + s.Id + ") joins against " + d.Other(s).Name + ", with the deck of set " + s.SetId);
                 c.Send(new RPC_DS_Loop_Init(), b =>
                 {
                     b.Write_UINT1((byte)(int)Rules["secondsPerTurn"]);

@@ -171,7 +171,9 @@ namespace StandInServer
 
         /// <summary>
         /// Credits a reward to the account as the client's AddRewardsToAccount does: a currency up to
-        /// its cap (0 = none), resources and creatures by id; other kinds are not kept here.
+        /// its cap (0 = none), resources and creatures by id, a currency's cap, the general cap with
+        /// every capped currency's, each creature of a set, and player XP (which the client's XP save
+        /// leaves out); other kinds are not kept here.
         /// </summary>
         public static void Give(Account a, RewardItem r)
         {
@@ -192,6 +194,28 @@ namespace StandInServer
                         list.Add(item = JsonNode.Parse("{ \"id\": " + r.typeValue + ", \"count\": 0" + (r.type == REWARD_TYPE.REWARD_TYPE_CREATURE ? ", \"level\": 1 }" : " }")));
                     item["count"] = Number((int)item["count"] + r.count);
                 }
+                else if (r.type == REWARD_TYPE.CAP_EXTENSION_SPECIFIC_CURRENCY)
+                {
+                    JsonArray list = p["currencies"]["list"].AsArray();
+                    JsonNode c = list.FirstOrDefault(x => (int)x["id"] == r.subType);
+                    if (c == null)
+                        list.Add(c = JsonNode.Parse("{ \"id\": " + r.subType + ", \"current\": 0, \"cap\": 0, \"highlighted\": 0 }"));
+                    c["cap"] = Number((int)c["cap"] + r.count);
+                }
+                else if (r.type == REWARD_TYPE.CAP_EXTENSION_ALL_CURRENCY)
+                {
+                    p["currencies"]["generalCap"] = Number((int)p["currencies"]["generalCap"] + r.count);
+                    foreach (JsonNode c in p["currencies"]["list"].AsArray().Where(x => (int)x["cap"] > 0))
+                        c["cap"] = Number((int)c["cap"] + r.count);
+                }
+                else if (r.type == REWARD_TYPE.CREATURE_SET)
+                {
+                    JsonNode set = Data["catalogue"]["colors"].AsArray().SelectMany(c => c["sets"].AsArray()).First(x => (int)x["id"] == r.typeValue);
+                    foreach (JsonNode id in set["creatures"].AsArray())
+                        Give(a, new RewardItem(REWARD_TYPE.REWARD_TYPE_CREATURE, 0, (int)id, r.count));
+                }
+                else if (r.type == REWARD_TYPE.PLAYER_XP)
+                    p["xp"]["current"] = Number((uint)p["xp"]["current"] + r.count);
             }
         }
 

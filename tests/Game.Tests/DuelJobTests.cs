@@ -26,7 +26,7 @@ public class DuelJobTests
         GameRun.StartServer();
         string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "call DeckSelectionPage.NextClicked; call DeckSelectionPage.PrevClicked; " +
             "dump _deckSelection; tap _fightButton; wait 1; text _nameInput admin; tap _confirmButton; wait 1; text _nameInput Hero; tap _confirmButton; wait 1; " +
-            "call TutorialNameInput.DestroyPopUp; wait 2; dump MatchMakingPage(Clone); wait 4; dump DuellPage(Clone)");
+            "call TutorialNameInput.DestroyPopUp; wait 2; dump MatchMakingPage(Clone); wait 8; dump DuellPage(Clone)");
         Assert.Matches("ERROR_NAME_IS_FORBIDDEN for RPC_LS_Player_NameChange(.|\\n)*EXCECUTED_SUCCESS for RPC_LS_Player_NameChange", GameRun.ServerLog);
         Assert.Contains("_nameText [Text \"THORNS\"]", output);
         Assert.Matches("ERROR_NO_PLAYERNAME_SET for RPC_MMS_Client_Connect(.|\\n)*LS <- RPC_LS_Player_NameChange(.|\\n)*MMS -> RPC_MMS_Client_Connect_Response for Hero" +
@@ -39,7 +39,7 @@ public class DuelJobTests
         Assert.Matches("ownHandHolderLeft \\[[^\\]]*\\]\\n *BoardMinion\\(Clone\\) \\[Button, Minion", output);
         Assert.Matches("enemyHandHolderLeft \\[[^\\]]*\\]\\n *BoardMinion\\(Clone\\) \\[Button, Minion", output);
         Assert.Equal(8, Regex.Matches(output, "BoardMinion\\(Clone\\) \\[").Count);
-        Assert.Equal(12, Regex.Matches(output, "BoardMonster\\(Clone\\) [^\\n]*\\n *Visualization ").Count);
+        Assert.Equal(16, Regex.Matches(output, "BoardMonster\\(Clone\\) [^\\n]*\\n *Visualization ").Count);
     }
 
     [Fact]

@@ -36,6 +36,42 @@ public class ShopJobTests
     }
 
     /// <summary>
+    /// Offer 14 (the fourth) gives 40 XP, 20 more cap for the blue souls, 10 more for every capped
+    /// currency, and the whole blue set 4, which becomes a second duel deck besides the green one.
+    /// </summary>
+    [Fact]
+    public void AnOfferOfXpCapsAndASetShowsEachRewardKeptAtTheNextLoginAndTheSetIsASecondDeckThatStaysChosen()
+    {
+        GameRun.StartServer();
+        string output;
+        string dataPath = GameRun.Registered("wait 4; tap SHOPButton; wait 3; tap ShopOfferSlot(Clone)#3/_button; wait 1; call InfoManager.OnButtonClicked; wait 3; " +
+            "call RewardsPage.ShowReward; dump _experienceView; " + NextReward + "call RewardsPage.ShowReward; dump _specificCurrencyCapView; " + NextReward +
+            "call RewardsPage.ShowReward; dump _allCurrencyCapView; " + NextReward + "call RewardsPage.ShowReward; dump _creatureSetView; " + NextReward +
+            "wait 3; tap CRAFTINGButton; wait 2; tap ColorBLUE; wait 1; dump Decks; tap DUELButton; wait 3; dump _deckSelection; " +
+            "call DeckSelectionPage.NextClicked; wait 1; dump _deckSelection; call DeckSelectionPage.PrevClicked; wait 1; dump _deckSelection; call DeckSelectionPage.NextClicked; wait 1; " +
+            "tap _fightButton; wait 1; text _nameInput Hero; tap _confirmButton; wait 1; call TutorialNameInput.DestroyPopUp; wait 3", out output);
+        string next = GameRun.Play(dataPath, "wait 6; tap DUELButton; wait 3; dump _deckSelection; tap PLAYER_DEXButton; wait 2; call PlayerDexPage.OnProfileButtonClicked; wait 1; dump _profilView");
+        Assert.Contains("SS account 1001 bought offer 14 for 100 SHOP_CURRENCY_SOFT", GameRun.ServerLog);
+        // Each view shows its reward's name and count.
+        Assert.Matches("_name \\[Text \"EXPERIENCE_HEADER_00\"\\][^>]*_countText \\[Text \"40\"\\]", output);
+        Assert.Matches("_name \\[Text \"SPECIFIC_CURRENCY_CAP_HEADER_6\"\\][^>]*_countText \\[Text \"20\"\\]", output);
+        Assert.Matches("_name \\[Text \"ALL_CURRENCY_CAP_HEADER_0\"\\][^>]*_countText \\[Text \"10\"\\]", output);
+        Assert.Matches("_name \\[Text \"CREATURE_SET_HEADER_04\"\\][^>]*_countText \\[Text \"1\"\\]", output);
+        Assert.DoesNotContain("EXCEPTION", output);
+        // The blue set is complete: its deck shows no percentage.
+        string decks = output.Substring(output.IndexOf("> dump Decks"), output.IndexOf("> tap DUELButton") - output.IndexOf("> dump Decks"));
+        Assert.Contains("Deck1 [Deck, Button]", decks);
+        Assert.DoesNotContain("_deckProgressText", decks);
+        Assert.Matches("_nameText \\[Text \"THORNS\"\\](.|\\n)*_nameText \\[Text \"TIDES\"\\](.|\\n)*_nameText \\[Text \"THORNS\"\\]", output);
+        Assert.Contains("DS duel 1: Hero (1001) joins against Sparring Partner, with the deck of set 4", GameRun.ServerLog);
+        // The next start: the chosen deck, the XP and the caps are still there.
+        Assert.Contains("_nameText [Text \"TIDES\"]", next.Substring(0, next.IndexOf("> tap PLAYER_DEXButton")));
+        Assert.Contains("_xpText [Text \"EXP  40 / 100\"]", next);
+        Assert.Matches("_nameText \\[Text \"Red souls\"\\]\\s+_maxLabel \\[Text \"\"\\]\\s+_capAmountText \\[Text \"110\"\\]", next);
+        Assert.Matches("_nameText \\[Text \"Blue souls\"\\]\\s+_maxLabel \\[Text \"\"\\]\\s+_capAmountText \\[Text \"130\"\\]", next);
+    }
+
+    /// <summary>
     /// The game runs in this process, so that the test itself can set the billing stand-in paid after
     /// the unpaid attempt.
     /// </summary>
