@@ -75,6 +75,8 @@ public class AreaOffersViewController : MonoBehaviour
 		ObjectPool.CreateObjectPool(offerSlotAsset, "shopOfferSlots", true, transform, items.Count);
         
 		_maxSlots = items.Count;
+		_amountImagesReady = 0;
+		_offersWithTimer.Clear();
 		
 		Dictionary<int, SpriteHolderOffers> holder = new Dictionary<int, SpriteHolderOffers>();
 		
@@ -111,6 +113,8 @@ public class AreaOffersViewController : MonoBehaviour
         
         ((VerticalLayoutGroup)_layoutGroup).childForceExpandHeight = true;
 
+        CancelInvoke("DecreaseTime");
+
         if( _offersWithTimer.Count > 0 ) {
             InvokeRepeating("DecreaseTime",1f,1f);
         }
@@ -128,6 +132,7 @@ public class AreaOffersViewController : MonoBehaviour
         ObjectPool.CreateObjectPool(offerSlotAsset, "HardCurrencyButton", true, transform, items.Count);
         
         _maxSlots = items.Count;
+        _amountImagesReady = 0;
         
         Dictionary<int, SpriteHolderOffers> holder = new Dictionary<int, SpriteHolderOffers>();
         
