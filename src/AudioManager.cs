@@ -11,6 +11,8 @@ public class AudioManager : SingletonMonobehaviour<AudioManager>
     public static Dictionary<SFXFILES, AudioFile> audioSources = new Dictionary<SFXFILES, AudioFile>();
     public static Dictionary<BGMFILES, BGMFile> bgmSources = new Dictionary<BGMFILES, BGMFile>();
     private static AudioSource activeBGM;
+    private static AudioSource fadingBGM;
+    private static Coroutine fadeRoutine;
     private static float volume = 1;
 
     /// <summary>
@@ -35,6 +37,7 @@ public class AudioManager : SingletonMonobehaviour<AudioManager>
         audioSources.Clear();
         bgmSources.Clear();
         StopAllCoroutines();
+        fadingBGM = null;
     }
 
     //SFX PLAYBACK -----------------------------------------
@@ -73,13 +76,26 @@ public class AudioManager : SingletonMonobehaviour<AudioManager>
         if (!bgmSources.ContainsKey(fileType)) {
             return;
         }
+        AudioSource requested = bgmSources[fileType].GetComponent<AudioSource>();
+        if (fadingBGM != null) {
+            if (fadingBGM == requested) {
+                return;
+            }
+            Instance.StopCoroutine(fadeRoutine);
+            if (activeBGM != null) {
+                activeBGM.Stop();
+            }
+            activeBGM = fadingBGM;
+            fadingBGM = null;
+        }
         // Asking for the track that is already playing does nothing, so it does not restart.
         if (activeBGM != null && activeBGM == bgmSources[fileType].GetComponent<AudioSource>()) {
             return;
         }
         bgmSources[fileType].SetStartTime();
         if (activeBGM != null) {
-            Instance.StartCoroutine(FadeBGM(bgmSources[fileType].GetComponent<AudioSource>(), fadeTime));
+            fadingBGM = requested;
+            fadeRoutine = Instance.StartCoroutine(FadeBGM(bgmSources[fileType].GetComponent<AudioSource>(), fadeTime));
         } else {
             bgmSources[fileType].GetComponent<AudioSource>().Play();
             activeBGM = bgmSources[fileType].GetComponent<AudioSource>();
@@ -107,6 +123,7 @@ public class AudioManager : SingletonMonobehaviour<AudioManager>
         }
         activeBGM.Stop();
         activeBGM = newBGM;
+        fadingBGM = null;
     }
     public static void SetGlobalVolumeTo(float vol) {
         volume = vol;
