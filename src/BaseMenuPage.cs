@@ -128,7 +128,7 @@ public class BaseMenuPage<T> : SingletonMonobehaviour<T>, IPage where T : BaseMe
                 }
                 if (this != null)
                 {
-                    startAnimation.SampleAnimation(this.gameObject, startAnimation.length);
+                    startAnimation.SampleAnimation(this.gameObject, 0);
                 }
             }
         }
