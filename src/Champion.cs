@@ -86,7 +86,7 @@ public class Champion : Creature {
 		lifeText.text = rpc.hpCurrent + " / " + rpc.hpMax;
 
 		// Animates from a full bar because oldPlayerLife is still -1 at this point.
-		StartCoroutine(UpdateChampionLifeCoroutine(rpc.hpCurrent, rpc.hpMax, rpc.GUID));
+		StartCoroutine(UpdateChampionLifeCoroutine(rpc.hpCurrent, rpc.hpMax, rpc.GUID, false));
         icon.gameObject.AddComponent<CreatureInfoActivator>();
 		// These subscriptions are removed in Cleanup; every added handler needs a matching removal
 		// there.
@@ -146,7 +146,7 @@ public class Champion : Creature {
 
             // either damage from dmg or hp diffenece
             if (dmg != 0) { damageCount = dmg * -1; }
-            else damageCount = oldPlayerLife - current;
+            else damageCount = oldPlayerLife == -1 ? 0 : oldPlayerLife - current;
 
             // Stored before the first yield so a second update started while this one waits
             // measures its difference from this value, not from a stale one.

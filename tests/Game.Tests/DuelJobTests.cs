@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -26,7 +27,7 @@ public class DuelJobTests
         GameRun.StartServer();
         string output = GameRun.Play(GameRun.NewDataPath(), DeckSelection + "call DeckSelectionPage.NextClicked; call DeckSelectionPage.PrevClicked; " +
             "dump _deckSelection; tap _fightButton; wait 1; text _nameInput admin; tap _confirmButton; wait 1; text _nameInput Hero; tap _confirmButton; wait 1; " +
-            "call TutorialNameInput.DestroyPopUp; wait 2; dump MatchMakingPage(Clone); wait 8; dump DuellPage(Clone)");
+            "call TutorialNameInput.DestroyPopUp; wait 2; dump MatchMakingPage(Clone); " + string.Concat(Enumerable.Repeat("wait 0.4; dump healText; ", 20)) + "dump DuellPage(Clone)");
         Assert.Matches("ERROR_NAME_IS_FORBIDDEN for RPC_LS_Player_NameChange(.|\\n)*EXCECUTED_SUCCESS for RPC_LS_Player_NameChange", GameRun.ServerLog);
         Assert.Contains("_nameText [Text \"THORNS\"]", output);
         Assert.Matches("ERROR_NO_PLAYERNAME_SET for RPC_MMS_Client_Connect(.|\\n)*LS <- RPC_LS_Player_NameChange(.|\\n)*MMS -> RPC_MMS_Client_Connect_Response for Hero" +
@@ -35,6 +36,8 @@ public class DuelJobTests
         Assert.Contains("_playerName [Text \"Sparring Partner\"]", output);
         Assert.Contains("StateManager<DUEL_MENU_STATE> Changed to: DUEL", output);
         Assert.Contains("enemyNameLabel [Text \"Sparring Partner\"]", output);
+        // The champions' first health shows no heal.
+        Assert.DoesNotContain("healText [Text \"25\"]", output);
         // Both hands are dealt their minions; the start clip has the board built up.
         Assert.Matches("ownHandHolderLeft \\[[^\\]]*\\]\\n *BoardMinion\\(Clone\\) \\[Button, Minion", output);
         Assert.Matches("enemyHandHolderLeft \\[[^\\]]*\\]\\n *BoardMinion\\(Clone\\) \\[Button, Minion", output);
