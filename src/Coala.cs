@@ -82,6 +82,7 @@ public class Coala : MonoBehaviour
         if (request.isError)
         {
             Debug.LogError("Error requesting area:\n " + request.error + " \nGenerate random MapArea for index: " + index + "\n Url: " + log_url);
+            yield break;
         }
 
         string data = request.downloadHandler.text;
@@ -114,18 +115,20 @@ public class Coala : MonoBehaviour
     }
 
     /// <summary>
-    /// Forwards Current, MoveNext and Reset to the wrapped coroutine; Run must come first, because
-    /// _coroutine is null until then.
+    /// Yields once on the coroutine started by Run, so a caller waits for it to finish; Reset is
+    /// forwarded to the wrapped coroutine. Run must come first, because _coroutine is null until then.
     /// </summary>
     public class CoalaAction<TResult> : System.Collections.IEnumerator
     {
         public TResult Result { get; set; }
 
         private System.Collections.IEnumerator _coroutine;
+        private Coroutine _running;
+        private bool _waited;
 
         public CoalaAction<TResult> Run(System.Collections.IEnumerator target)
         {
-            Coala.Instance.StartCoroutine(_coroutine = target);
+            _running = Coala.Instance.StartCoroutine(_coroutine = target);
             return this;
         }
 
@@ -133,13 +136,18 @@ public class Coala : MonoBehaviour
         {
             get
             {
-                return _coroutine.Current;
+                return _running;
             }
         }
 
         public bool MoveNext()
         {
-            return _coroutine.MoveNext();
+            if (_waited)
+            {
+                return false;
+            }
+            _waited = true;
+            return true;
         }
 
         public void Reset()
