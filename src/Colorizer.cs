@@ -32,7 +32,7 @@ public class Colorizer : MonoBehaviour {
 		{
 			Material mat = null;
 
-			if (this.UseInstanceWhenNotEditorMode)
+			if (this.UseInstanceWhenNotEditorMode && Application.isPlaying)
 			{
 				// .material gives each renderer its own instance. sharedMaterial edits the asset
 				// used by every renderer sharing it.
