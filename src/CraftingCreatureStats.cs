@@ -58,6 +58,8 @@ public class CraftingCreatureStats : MonoBehaviour
                 _healthContainer.UpdateNormal((uint)_fusionData.HP, false);
                 break;
             case CREATURE_TYPE.CREATURE_TYPE_CHAMPION:
+                _healthModifierContainer.gameObject.SetActive(true);
+                _damageModifierContainer.gameObject.SetActive(true);
                 _healthContainer.UpdateNormal((uint)_fusionData.HP, false);
                 _healthModifierContainer.UpdateNormal(_fusionData.GETPassiveCurrent(CREATURE_PASSIVE_BONUS.CREATURE_HP));
                 _damageModifierContainer.UpdateNormal(_fusionData.GETPassiveCurrent(CREATURE_PASSIVE_BONUS.ABILITY_DMG));
