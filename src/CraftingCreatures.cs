@@ -603,14 +603,14 @@ public class CraftingCreatures : CraftingPageBase<CraftingCreatures>, IPage
     }
 
     /// <summary>
-    /// Pops the most recent recipe from the history and makes it active again. The setter pushes
-    /// the recipe that was active before, and the RemoveAt then removes the newest entry, so the
-    /// net change is one step back. The caller must ensure the history is not empty, because
+    /// Pops the most recent recipe from the history and makes it active again. The backing field
+    /// is assigned directly so nothing is pushed, and the RemoveAt then removes the loaded entry,
+    /// so the net change is one step back. The caller must ensure the history is not empty, because
     /// activeRecipe is dereferenced right after.
     /// </summary>
     public static void LoadLastRecipe()
     {
-        activeRecipe = GetLastRecipe();
+        _activeRecipe = GetLastRecipe();
         DeckCustomizationPage.activeCraftingType = activeRecipe.mResult.mIngredientType;
         DeckCustomizationPage.activeCraftingColor = RPC_LS_ClientDatabaseInit.instance.laborData.
             GetColorFromResourceID(activeRecipe.mID, activeRecipe.mResult.mIngredientType);
@@ -905,7 +905,7 @@ public class CraftingCreatures : CraftingPageBase<CraftingCreatures>, IPage
         SetButtonInteractable(fuseButton, CreatureCraftable(activeRecipe, 1, _notCrafted));
         SetButtonInteractable(_craftingButton2, CreatureCraftable(activeRecipe, 1, _notCrafted));
 
-        if (!_notCrafted )
+        if (activeRecipe.GetIngredientForSlot(0).mCount > 0 && !_notCrafted)
         {
             _discoverButtonHolder.SetActive(false);
             _shopButtonHolder.SetActive(false);
@@ -927,7 +927,7 @@ public class CraftingCreatures : CraftingPageBase<CraftingCreatures>, IPage
                 SetButtonInteractable(_fuseMaxButton, true);
             }
         }
-        else
+        else if (activeRecipe.GetIngredientForSlot(0).mCount > 0)
         {
             _defaultButtonHolder.SetActive(false);
             _defaultButtonHolderMax.SetActive(false);
