@@ -246,7 +246,7 @@ public class Creature : GeneralUnit {
     IEnumerator SleepCreatureCoroutine(){
 	    sleepAnimActive = true;
 
-	    if(_sleepAnimation != null){
+	    if(!string.IsNullOrEmpty(_sleepAnimation) && GetComponent<Animation>() != null){
 		    Animation anim = GetComponent<Animation>();
 		    anim.Play(_sleepAnimation);
 		    while(anim.isPlaying){
@@ -266,7 +266,7 @@ public class Creature : GeneralUnit {
 	IEnumerator ReviveCreatureCoroutine(){
 	    reviveAnimActive = true;
 
-	    if(_reviveAnimation != null){
+	    if(!string.IsNullOrEmpty(_reviveAnimation) && GetComponent<Animation>() != null){
 		    Animation anim = GetComponent<Animation>();
 		    anim.Play(_reviveAnimation);
 		    while(anim.isPlaying){
