@@ -362,19 +362,22 @@ public class CreatureInfo : MonoBehaviour
         {
             InitIcon(Resources.Load<GameObject>("BoardChampion").gameObject).GetComponent<RectTransform>().sizeDelta = new Vector2(354f, 404f);
             icon.transform.localPosition = new Vector3(0, 0, 0f);
-            // These multipliers are written to the material shared by the loaded champion prefab's
-            // graphic, because InitIcon only copies materials for RawImage icons.
+            // These multipliers are written to a copy of the material, because InitIcon only copies
+            // materials for RawImage icons.
+            icon.GetComponent<Graphic>().material = new Material(icon.GetComponent<Graphic>().material);
             icon.GetComponent<Graphic>().material.SetFloat("_MonsterWidthMultiplier", 1.4463277f);
             icon.GetComponent<Graphic>().material.SetFloat("_MonsterHeightMultiplier", 1.2673267f);
         }
 
-        // The texture arrives later from an asset bundle. By then a newer pop-up may have replaced
-        // activePopup, and the callback writes to whichever pop-up is current.
+        // The texture arrives later from an asset bundle. The callback writes only to the icon of
+        // this pop-up, and skips it if that icon has been destroyed by then.
         if(activePopup.creatureIconHolder.transform.childCount > 0)
         {
+            Graphic holderGraphic = activePopup.creatureIconHolder.transform.GetChild(0).GetComponent<Graphic>();
             SingletonMonobehaviour<GameInitializer>.Instance.StartCoroutine(AssetBundleDownloader.GetObject<GameObject>(RPC_LS_ClientDatabaseInit.instance.getABStringFromResource(cCreature.id, CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE), RPC_LS_ClientDatabaseInit.instance.getABPrefabFromResource(cCreature.id, CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE), delegate (GameObject result)
             {
-                activePopup.creatureIconHolder.transform.GetChild(0).GetComponent<Graphic>().material.SetTexture("_MonsterTex", result.GetComponent<SpriteHolder>().GetSpriteWithID(cCreature.id).texture);
+                if (holderGraphic != null)
+                    holderGraphic.material.SetTexture("_MonsterTex", result.GetComponent<SpriteHolder>().GetSpriteWithID(cCreature.id).texture);
             }));
 
             activePopup.creatureIconHolder.transform.GetChild(0).GetComponent<Graphic>().material.SetFloat("_EffectMonsterStrength", 1f);
