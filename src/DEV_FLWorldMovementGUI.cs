@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Globalization;
 
 
 
@@ -432,9 +433,11 @@ public class DEV_FLWorldMovementGUI : AsyncComponent {
 				
 		GUI.Label(new Rect(Screen.width - 250 - 10,Screen.height - 190,300,40),"Current Bot state: " + current_state);
 		GUI.Label(new Rect(Screen.width - 190 - 10,Screen.height - 150,100,20),"playerXAsLon:");
-		playerXAsLon = Convert.ToDouble(GUI.TextField(new Rect(Screen.width - 100 - 10,Screen.height - 170,100,20),playerXAsLon.ToString("N6")));
+		if (double.TryParse(GUI.TextField(new Rect(Screen.width - 100 - 10,Screen.height - 170,100,20),playerXAsLon.ToString("N6")), out double typedLon))
+			playerXAsLon = typedLon;
 		GUI.Label(new Rect(Screen.width - 190 - 10,Screen.height - 130,100,20),"playerYAsLat:");
-		playerYAsLat = Convert.ToDouble(GUI.TextField(new Rect(Screen.width - 100 - 10,Screen.height - 150,100,20),playerYAsLat.ToString("N6")));		
+		if (double.TryParse(GUI.TextField(new Rect(Screen.width - 100 - 10,Screen.height - 150,100,20),playerYAsLat.ToString("N6")), out double typedLat))
+			playerYAsLat = typedLat;
 		
 		// Besides ending the bot loops through current_state, this also closes the world
 		// connection.
@@ -463,7 +466,7 @@ public class DEV_FLWorldMovementGUI : AsyncComponent {
 			if (jaxis.Length != 4)
 				return;
 			
-			StartCoroutine(BotBoundingBoxRandom(Convert.ToDouble(jaxis[0]),Convert.ToDouble(jaxis[1]),Convert.ToDouble(jaxis[2]),Convert.ToDouble(jaxis[3])));
+			StartCoroutine(BotBoundingBoxRandom(Convert.ToDouble(jaxis[0], CultureInfo.InvariantCulture),Convert.ToDouble(jaxis[1], CultureInfo.InvariantCulture),Convert.ToDouble(jaxis[2], CultureInfo.InvariantCulture),Convert.ToDouble(jaxis[3], CultureInfo.InvariantCulture)));
 		}
 
 		if (GUI.Button (new Rect (Screen.width - 200 - 10,Screen.height - 30,60,20), "find BB")) {			
