@@ -320,6 +320,8 @@ public class DeckSelectionPage : BaseMenuPage<DeckSelectionPage>, IPage
 
     private void InitializeLayout()
     {
+        if (_sets.Count == 0)
+            return;
         StartCoroutine(_deckSelection.Init(_sets[_currentSetIndex].setID, _creatureChampionSprites));
     }
 
@@ -330,6 +332,8 @@ public class DeckSelectionPage : BaseMenuPage<DeckSelectionPage>, IPage
 
     public void StartMatchMaking()
     {
+        if (_sets.Count == 0)
+            return;
         _fightButton.SetActive(false); // disable the fight button
         // Stored so the next Init preselects this set.
         ObscuredPrefs.SetInt("DeckIdBattle", _sets[_currentSetIndex].setID);
