@@ -150,9 +150,10 @@ public class DuelAbilityManager : SingletonMonobehaviour<DuelAbilityManager>
 			}
 		}
 
-		// The particle is destroyed only if its system has already finished, so long-lived systems
-		// stay in the scene.
-		if (!particle.GetComponentInChildren<ParticleSystem>().IsAlive())
+		// The particle is destroyed only if it has no system or its system has already finished,
+		// so long-lived systems stay in the scene.
+		ParticleSystem system = particle.GetComponentInChildren<ParticleSystem>();
+		if (system == null || !system.IsAlive())
 		{
 			Destroy(particle);
 		}
