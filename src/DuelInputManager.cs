@@ -129,8 +129,8 @@ public class DuelInputManager : SingletonMonobehaviour<DuelInputManager>
     }
 
     /// <summary>
-    /// The active creature stays lit in both branches; a peek not for the local player dims
-    /// everything else and clears the select listeners, not the peek listeners.
+    /// The active creature stays lit for a peek meant for the local player; otherwise the screen
+    /// is undimmed and the peek listeners are cleared.
     /// </summary>
     private void OnPeekRequest(RPC_DS_Action_Request_SelectGUIDsPartial rpc = null) {
         List<int> highlightedIds = new List<int>();
@@ -138,8 +138,8 @@ public class DuelInputManager : SingletonMonobehaviour<DuelInputManager>
             highlightedIds.Add(Creature.activeCreature.generalUnitID);
         }
         if (rpc == null || rpc.mIDReceiver != RPC_LS_ClientDatabaseInit.instance.playerData.playerId) {
-            ScreenDimmer.ScreenDim(true, highlightedIds);
-            SelectRequestDelegate(new List<int>());
+            ScreenDimmer.ScreenDim(false, new List<int>());
+            PeekRequestDelegate(new List<int>());
         }else{
             peekRequest = rpc;
             highlightedIds.AddRange(rpc.possibleTargets);
