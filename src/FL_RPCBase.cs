@@ -46,7 +46,7 @@ public class FL_RPCBase
 
     public int getTimezoneOffset()
     {
-        return (DateTime.Now - DateTime.UtcNow).Hours;
+        return TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).Hours;
     }
 
 	public string generateHashValueForPassword (string player_password)
