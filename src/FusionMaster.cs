@@ -62,7 +62,11 @@ public static class FusionMaster
 		LIVE_TCP_Connection_CS.instance.CloseConnection();
 		
 		if( rpc.receive_state != RPC_RECEIVE_STATE.RPC_RECEIVE_STATE_EXCECUTED_SUCCESS )
+		{
+			FusionInProgress = false;
+			eventFuseFail(CREATURE_FUSION_STATUS.INVALIDE);
 			return;
+		}
 		
 		Debug.LogWarning("FusionMaster RPC_Received_State " +rpc.getDataForDebugging());
 		
@@ -208,7 +212,7 @@ public static class FusionMaster
 		// send request to fusion
 		RPC_CS_Fusion rpc = new RPC_CS_Fusion(RPC_LS_ClientDatabaseInit.instance.playerData.playerId, (uint)cfd.creature.id, (int) cfd.DuplicatesAvailable, (int) cfd.DuplicatesNeeded);
 		// The result arrives asynchronously through handleRPC. FusionInProgress stays true until a
-		// successful reply comes back.
+		// reply comes back.
 		LIVE_TCP_Connection_CS.instance.SendToCS(rpc,false);
 	}
 

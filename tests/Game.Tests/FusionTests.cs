@@ -97,7 +97,8 @@ public class FusionTests : IDisposable
         FusionMaster.Fuse(At(-1));
         Assert.True(FusionMaster.FusionInProgress);
         Reply(RPC_RECEIVE_STATE.RPC_RECEIVE_STATE_EXCECUTED_FAIL);
-        Assert.Equal((1, 5, 70, true), (db.collectedCreatures[id].currentLevel, db.collectedCreatures[id].count, SC, FusionMaster.FusionInProgress));
+        Assert.Equal((1, 5, 70, false), (db.collectedCreatures[id].currentLevel, db.collectedCreatures[id].count, SC, FusionMaster.FusionInProgress));
+        Assert.Equal(new[] { S.NOT_FUSABLE_SC, S.INVALIDE }, failed);
         Reply(RPC_RECEIVE_STATE.RPC_RECEIVE_STATE_EXCECUTED_SUCCESS);
         Assert.Equal((2, 3, 20, false), (db.collectedCreatures[id].currentLevel, db.collectedCreatures[id].count, SC, FusionMaster.FusionInProgress));
         Assert.Equal(2, fused.Level);
