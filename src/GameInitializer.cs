@@ -31,7 +31,7 @@ public class GameInitializer : SingletonMonobehaviour<GameInitializer>
         LocalizationManager.LoadKept();
         
         // A missing saved account ID marks a new player, who goes down the tutorial path.
-        if (!CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey("accountID"))
+        if (!CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey("accountID") && !PlayerPrefs.HasKey("accountID"))
         {
             IsTutorial = true;
         }
