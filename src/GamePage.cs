@@ -84,6 +84,8 @@ public class GamePage : MonoBehaviour
     {
         GpsChecker.OnRefresh -= OnRefreshGps;
         StopCoroutine("CheckGpsEnabledLoop");
+        _waitForGpsEnable = null;
+        _isChecking = false;
     }
 
     void OnDestroy()
