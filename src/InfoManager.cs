@@ -148,6 +148,10 @@ public class InfoManager : MonoBehaviour
 	public void ClosePopupBox()
 	{
 		StartCoroutine(AnimateClosePopupBox(2f));
+		if (Instance == this)
+		{
+			Instance = null;
+		}
 	}
 
 	/// <summary>
@@ -323,7 +327,7 @@ public class InfoManager : MonoBehaviour
 
         GameObject.Destroy(gameObject);
 
-        if (!sendPopUpClosed)
+        if (!sendPopUpClosed && Instance == null)
         {
 			MainMenuHolder.Instance.ActiveOverlay (false);
         }
