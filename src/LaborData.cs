@@ -130,7 +130,7 @@ public class LaborData
     }
 
     //#Labor: Gets the CraftingSetColor for a creature
-    public CraftingSetColor GetColorValuesWithID(int ID, CRAFTING_INGREDIENT_TYPE ingredientType = CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_RESOURCE)
+    public CraftingSetColor GetColorValuesWithID(int ID, CRAFTING_INGREDIENT_TYPE ingredientType = CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE)
     {
         switch (ingredientType)
         {
