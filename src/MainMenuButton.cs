@@ -26,6 +26,7 @@ public class MainMenuButton : MonoBehaviour
     {
         isMenuActive = true;
         image = GetComponent<Image>();
+        image.material = new Material(image.material);
         mainMenuButtons.Add(mainMenuButton, this);
     }
 
@@ -89,10 +90,9 @@ public class MainMenuButton : MonoBehaviour
 
                 while (localTime >= 0)
                 {
-                    // The second argument is clip time in seconds, but localTime /
-                    // animationDuration is a 0..1 fraction. With a 1 s clip, it runs from 1 s down
-                    // to 0.
-                    mainMenuHolder.GetComponent<Animation>().clip.SampleAnimation(mainMenuHolder.gameObject, localTime / animationDuration);
+                    // The second argument is clip time in seconds. With a 1 s clip, localTime runs
+                    // from 0.5 s down to 0.
+                    mainMenuHolder.GetComponent<Animation>().clip.SampleAnimation(mainMenuHolder.gameObject, localTime);
                     localTime -= Time.deltaTime;
                     yield return new WaitForEndOfFrame();
                 }
@@ -105,7 +105,7 @@ public class MainMenuButton : MonoBehaviour
 
                 while (localTime < animationDuration)
                 {
-                    mainMenuHolder.GetComponent<Animation>().clip.SampleAnimation(mainMenuHolder.gameObject, localTime / animationDuration);
+                    mainMenuHolder.GetComponent<Animation>().clip.SampleAnimation(mainMenuHolder.gameObject, localTime);
                     localTime += Time.deltaTime;
                     yield return new WaitForEndOfFrame();
                 }
@@ -163,5 +163,6 @@ public class MainMenuButton : MonoBehaviour
     void OnDestroy()
     {
         mainMenuButtons.Remove(mainMenuButton);
+        Destroy(image.material);
     }
 }
