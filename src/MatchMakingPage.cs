@@ -48,10 +48,10 @@ public class MatchMakingPage : BaseMenuPage<MatchMakingPage>, IPage
     //return if back is clickable
     public override bool allowBackToPreviousPage
     {
-        // Back is only allowed while the close button is shown.
+        // Back is only allowed while the close button is shown and clickable.
         get
         {
-            return _closeButtonTransform.gameObject.activeSelf;
+            return _closeButtonTransform.gameObject.activeSelf && _closeButtonTransform.GetComponent<Button>().interactable;
         }
     }
 
