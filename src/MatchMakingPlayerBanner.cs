@@ -127,6 +127,8 @@ public class MatchMakingPlayerBanner : MonoBehaviour
                 _playerDetectionAnimation.text = "???";
                 SetName = string.Empty;
 
+                _playerDetectionAnimation.EventAnimationReady -= OnDetectionAnimationEndReady;
+                _playerDetectionAnimation.EventAnimationReady += OnDetectionAnimationEndReady;
                 StartCoroutine(_playerDetectionAnimation.AnimateInit(isInitial: true));
                 
             }
