@@ -37,12 +37,15 @@ public class NetworkDebugTool : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Unity calls OnDestroy, not a method named Destroy, on teardown. The connection-state handler
-	/// added in Start is not removed here.
+	/// Called from OnDestroy. The connection-state handler added in Start is not removed here.
 	/// </summary>
 	private void Destroy(){
         NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent -= OnRPCReceived;
     }
+
+	private void OnDestroy(){
+		Destroy();
+	}
 
 	private void StartUnitTest(){
 		if (stop) {
