@@ -131,6 +131,7 @@ public class Notification : MonoBehaviour
                 break;
 
             case INBOX_ITEM_TYPE.CLIENT_CONFIG_CHANGE:
+                NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent -= OnReceiveState;
                 NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent += OnReceiveState;
                 RPC_PS_Inbox_ReadItem configReadItem = new RPC_PS_Inbox_ReadItem(RPC_LS_ClientDatabaseInit.instance.playerData.playerId, _data.mID);
                 LIVE_TCP_Connection_PS.instance.SendToPS(configReadItem, true);
@@ -153,6 +154,7 @@ public class Notification : MonoBehaviour
         {
             if(rpc.additional_value == _data.mID)
             {
+                NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent -= OnReceiveState;
                 RPC_DATA_Inbox_Item_ConfigChange storedInboxData = (RPC_DATA_Inbox_Item_ConfigChange)_data;
                 storedInboxData.execute_command();
             }
@@ -187,6 +189,12 @@ public class Notification : MonoBehaviour
         }
 
         BaseManager<MAINMENUSTATE>.ChangeStateTo(MAINMENUSTATE.REWARDS);
+    }
+
+    private void OnDestroy()
+    {
+        NetworkResponseManager.GetRPCEvent<RPC_SS_Buyed>(FL_RPCTYPE.FL_RPCTYPE_SS_BUYED).GenericRPCEvent -= OnShopOfferBought;
+        NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent -= OnReceiveState;
     }
 
 }
