@@ -10,10 +10,11 @@ public class OfferBadge : MonoBehaviour {
 	private Text _badgeText;
 
 	private void UpdateBadgeText() {
-		// NORMAL never hides the badge, so a badge shown for an earlier promotion stays visible
+		// NORMAL hides the badge, so a badge shown for an earlier promotion does not stay visible
 		// with its old text.
 		switch (_promotionType) {
 		case PROMOTION_TYPE.PROMOTION_TYPE_NORMAL:
+			gameObject.SetActive(false);
 			break;
 		case PROMOTION_TYPE.PROMOTION_TYPE_SALE:
 			gameObject.SetActive(true);
