@@ -389,10 +389,13 @@ public static class PageLoader
         {
             GameObject tmp = null;
             Coroutine loadOp = SingletonMonobehaviour<BaseManager<MAINMENUSTATE>>.Instance.StartCoroutine(AssetBundleDownloader.GetObject<GameObject>(assetBundleName, pageName, (result) => { tmp = result; }, true));
-            // The previous page's bundle is passed as the comparison bundle, unlike
-            // LoadMainMenuPage, which passes the new bundle.
-            yield return SingletonMonobehaviour<BaseManager<MAINMENUSTATE>>.Instance.StartCoroutine(DisableActivePage(_previousPageAssetBundle, loadOp));
+            // The new page's bundle is passed as the comparison bundle, as in LoadMainMenuPage.
+            yield return SingletonMonobehaviour<BaseManager<MAINMENUSTATE>>.Instance.StartCoroutine(DisableActivePage(assetBundleName, loadOp));
             SingletonMonobehaviour<BaseManager<MAINMENUSTATE>>.Instance.StartCoroutine(InstantiateMenu(tmp, assetBundleName, pageName));
+        }
+        else
+        {
+            ActiveTransition = false;
         }
     }
 
