@@ -312,6 +312,11 @@ public class PointsOfInterestTile : MonoBehaviour
 
 	private void CreateGameObjectsForPois(PoiRenderConfig renderConfig, PoiConfig[] config)
 	{
+		if (_pois == null)
+		{
+			return;
+		}
+
 		foreach (var poi in _pois)
 		{
 			var obj = Instantiate(renderConfig.Prefab, transform);
