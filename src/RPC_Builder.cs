@@ -93,9 +93,9 @@ public class RPC_Builder
 
     private void extendBuffer()
     {
-        byte[] tmp = new byte[max_buffer_space*2];
+        byte[] tmp = new byte[Math.Max(max_buffer_space*2, 1)];
         Buffer.BlockCopy(buffer, 0, tmp, 0, max_buffer_space);
-        max_buffer_space *= 2;
+        max_buffer_space = tmp.Length;
         this.buffer = tmp;
     }
 
