@@ -5,10 +5,9 @@ public class RPC_WS_Player_Move : RPCDirection_to_Server
 
 		
 	/// <summary>
-	/// This constructor uses the portal-open type, unlike the other constructor, which uses
-	/// player-move.
+	/// This constructor uses the player-move type, like the other constructor.
 	/// </summary>
-	public RPC_WS_Player_Move() : base(FL_RPCTYPE.FL_RPCTYPE_WS_PORTAL_OPEN, RPC_CLIENT_CREATION_TYPE.CLIENT)
+	public RPC_WS_Player_Move() : base(FL_RPCTYPE.FL_RPCTYPE_WS_PLAYER_MOVE, RPC_CLIENT_CREATION_TYPE.CLIENT)
 	{
 	}
 	

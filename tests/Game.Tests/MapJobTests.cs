@@ -26,7 +26,7 @@ public class MapJobTests
             "wait 1; dump _loadingScreen; wait 4; call GpsScreen.OnFullExperienceButton; gps 52.5212 13.4060; dump; wait 4; dump _loadingScreen; wait 2; gps 52.5213 13.4062; wait 2; gps 52.5228 13.4102; wait 3; " +
             "tap CRAFTINGButton; wait 2; tap GAMEButton; wait 3; dump RadarView(Clone); gps -33.8568 151.2153; wait 3; dump RadarView(Clone)", out string output);
         string log = GameRun.ServerLog;
-        Assert.Matches("WS <- FL_RPCTYPE_WS_PLAYER_MOVE(.|\\n)*WS -> RPC_WS_Efficency_Update account \\d+: 10500(.|\\n)*" +
+        Assert.Matches("WS <- RPC_WS_Player_Move(.|\\n)*WS -> RPC_WS_Efficency_Update account \\d+: 10500(.|\\n)*" +
             "Spawnables_Respond for player \\d+, cell 3351/21008(.|\\n)*RadarEvent_Create DOUBLE_ALL(.|\\n)*Spawnables_Respond for player \\d+, cell 3352/21009", log);
         Assert.Matches("_loadingScreen \\[\\](.|\\n)*dump: no _loadingScreen", output);
         Assert.Contains("60294/39326 [MapTile]", output);
