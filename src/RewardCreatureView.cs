@@ -28,6 +28,7 @@ public class RewardCreatureView : RewardView<RewardCreatureControl>
 	[SerializeField] private MinionsForFirstMonsterHandler _minionsView = null;
 	
 	private float _total;
+	private Material _barMaterial;
 
 	#region PROPERTIES
 	protected AnimationCurve CountCurve
@@ -194,9 +195,13 @@ public class RewardCreatureView : RewardView<RewardCreatureControl>
                 this.CreatureLevelText.gameObject.SetActive(true);
                 this.FusionProgressBar.fillAmount = progress;
 
-                // Each call copies the material so the colour change affects only this bar.
-                // Because Total is set every animation frame, this runs every frame.
-                this.FusionProgressBar.material = new Material(this.FusionProgressBar.material);
+                // The material is copied once so the colour change affects only this bar.
+                // Later calls reuse that copy.
+                if (_barMaterial == null)
+                {
+                    _barMaterial = new Material(this.FusionProgressBar.material);
+                    this.FusionProgressBar.material = _barMaterial;
+                }
                 if (progress >= 1f)
                 {
                 	this.FusionProgressBarBackground.GetComponent<Image>().sprite = this.fusionGlowBackground;
