@@ -8,7 +8,7 @@ public class RewardCurrenciesCappedControl : RewardCurrencyControl
     #region CONSTRUCTOR
     public RewardCurrenciesCappedControl(RewardItem model) : base(model) 
     {
-        // The currency record is captured once here, so Cap keeps reading this same record.
+        // The currency record is captured once here.
         _currencyData = RPC_LS_ClientDatabaseInit.instance.playerData.mPlayerCurrency.getCurrencyByID(model.subType);
     }
     #endregion //CONSTRUCTOR
@@ -34,7 +34,7 @@ public class RewardCurrenciesCappedControl : RewardCurrencyControl
     
     public int Cap
     {
-        get { return _currencyData.mCapedAt; }
+        get { return RPC_LS_ClientDatabaseInit.instance.playerData.mPlayerCurrency.getCurrencyByID(Model.subType).mCapedAt; }
     }
     #endregion //PROPERTIES
 }
