@@ -58,7 +58,7 @@ public class SimpleTCP
         }
         IPEndPoint endpoint = new IPEndPoint(serverIPAddress, serverPort);
 
-        this.s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        this.s = new Socket(serverIPAddress.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
         this.s.ReceiveBufferSize = buffer_size;
 
         this.state = SIMPLETCP_STATE.CONNECTING;
