@@ -86,8 +86,8 @@ public class SliderManager : SingletonMonobehaviour<SliderManager>, IBeginDragHa
         float valuePerSec = eventData.delta.x / Time.deltaTime / -GetComponent<RectTransform>().rect.x;
         float frictionPerSec = 10;
         float calculatedEndValue = sliderValue - (valuePerSec / frictionPerSec);
-        // Snaps only to a point on the side the drag was heading; if there is none the index is -1
-        // and a negative value comes back, which MoveSlider clamps to 0.
+        // Snaps only to a point on the side the drag was heading; if there is none the slider
+        // stays where it is.
         float nearestEndValue = GetNearestSliderValue(calculatedEndValue, -eventData.delta.x);
         float startPosValue = sliderValue;
         float localTime = 0.0f;
@@ -115,6 +115,8 @@ public class SliderManager : SingletonMonobehaviour<SliderManager>, IBeginDragHa
             }
         }
 
+        if (nearestSlider == -1)
+            return sliderValue;
         return GetValueForID(nearestSlider);
     }
 
