@@ -495,7 +495,9 @@ public class TCP_Base : AsyncComponent {
 			if ( debug ) {
 				Debug.LogWarning("TCP_Base " + serverType + ": Timer ist abgelaufen.");
 			}
-			timer.Dispose();
+			if ( timer != null ) {
+				timer.Dispose();
+			}
 			timer = null;
 		}
 	}
@@ -712,7 +714,7 @@ public class TCP_Base : AsyncComponent {
 					trafic.Download += ( ulong )bytesRead;
 
 				} catch {
-					return;
+					throw;
 				}
 
 				if ( debug ) {
@@ -735,6 +737,9 @@ public class TCP_Base : AsyncComponent {
 						DebugStream( stream_empfangen, bytesRead );
 					}
 
+					if ( stream_buffer_length + bytesRead > stream_buffer.Length ) {
+						Array.Resize( ref stream_buffer, stream_buffer_length + bytesRead );
+					}
 					System.Buffer.BlockCopy( stream_empfangen, 0, stream_buffer, stream_buffer_length, bytesRead );
 					stream_buffer_length += bytesRead;
 					//alten Stream schießen lassen und Neuen ueberschreiben
