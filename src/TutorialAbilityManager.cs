@@ -173,7 +173,7 @@ public class TutorialAbilityManager : SingletonMonobehaviour<TutorialAbilityMana
             case AbilityType.HEALTH_PER_MINION:
                 // Per-minion value multiplies by the champion's own side's minion count; no
                 // minions gives 0.
-                if (ability.target == TARGET.PLAYER)
+                if (target == playerChampion)
                     abilityValue = ability.value * (uint)activePlayerMinions.Count;
                 else
                     abilityValue = (ability.value * (uint)activeEnemyMinions.Count);
@@ -184,7 +184,7 @@ public class TutorialAbilityManager : SingletonMonobehaviour<TutorialAbilityMana
                 target.AddDamage(ability.value);
                 break;
             case AbilityType.DAMAGE_PER_MINION:
-                if (ability.target == TARGET.PLAYER)
+                if (target == playerChampion)
                     abilityValue = ability.value * (uint)activePlayerMinions.Count;
                 else
                     abilityValue = ability.value * (uint)activeEnemyMinions.Count;
