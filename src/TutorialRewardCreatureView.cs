@@ -175,7 +175,17 @@ public class TutorialRewardCreatureView : MonoBehaviour
 		OnTypeValueChange(0, Control.EffectIndex);
 		AdvisorView.LocaKeys = Control.AdvisorText;
 	}
-	protected float Total { get => _total; set => _total = value; }
+	protected float Total
+	{
+		get => _total; set
+		{
+			_total = value;
+			if (FusionProgressBarText != null)
+			{
+				FusionProgressBarText.text = _total.ToString("0");
+			}
+		}
+	}
 	IEnumerator AddGain()
 	{
 		float t = 0;
