@@ -264,13 +264,17 @@ public class Tutorial_Step_02 : TutorialBasePopUp
             // _coalaUrl format slots are {0} zoom, {1} x, {2} y, {3} key.
             string url = string.Format(_coalaUrl, zoom, tile.x, tile.y, apiKey);
             Debug.LogFormat("Sending Coala Request: {0}", url);
-            using (UnityWebRequest www = UnityWebRequest.Get(url))
-            {
-                // Fire-and-forget: the response is never read, and the request is disposed as soon
-                // as the using block exits.
-                www.Send();
-            }
+            UnityWebRequest www = UnityWebRequest.Get(url);
+            // Fire-and-forget: the response is never read, and the request is disposed once it
+            // has completed.
+            StartCoroutine(SendAndDispose(www));
         }
+    }
+
+    private IEnumerator SendAndDispose(UnityWebRequest www)
+    {
+        yield return www.Send();
+        www.Dispose();
     }
 
     #endregion
