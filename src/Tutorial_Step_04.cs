@@ -672,6 +672,10 @@ public class Tutorial_Step_04 : TutorialDuelBase
             {
                 //here we need to take care about dont uncover the monster from the revealed pair and the one that is already uncovered now
                 possibleMonsters = _monster.Where(m => m.GetComponent<CombatTutorialMonster>().revealed == false && m.GetComponent<CombatTutorialMonster>().frontFacing == false && m.GetComponent<CombatTutorialMonster>().MonsterID != SingletonMonobehaviour<CombatTutorialManager>.Instance.CompareOne.MonsterID).ToList();
+                if (possibleMonsters.Count == 0)
+                {
+                    possibleMonsters = _monster.Where(m => m.GetComponent<CombatTutorialMonster>().revealed == false && m.GetComponent<CombatTutorialMonster>().frontFacing == false).ToList();
+                }
             }
         }
 
