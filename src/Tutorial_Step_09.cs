@@ -630,7 +630,7 @@ public class Tutorial_Step_09 : TutorialDuelBase
                                                                   && m.GetComponent<CombatTutorialMonster>().frontFacing == false).ToList();
 
         // Once every card has been seen, seen cards are allowed back in. If a first card is
-        // already chosen, its ID is excluded so a random pick never completes a pair by chance.
+        // already chosen, its ID is excluded while other cards remain, so a random pick avoids a pair.
         if (unrevealedMonsters.Count == 0)
         {
 
@@ -644,6 +644,11 @@ public class Tutorial_Step_09 : TutorialDuelBase
                 unrevealedMonsters = _monster.Where(m => m.GetComponent<CombatTutorialMonster>().revealed == false
                                                                            && m.GetComponent<CombatTutorialMonster>().frontFacing == false
                                                                            && m.GetComponent<CombatTutorialMonster>().MonsterID != SingletonMonobehaviour<CombatTutorialManager>.Instance.CompareOne.MonsterID).ToList();
+                if (unrevealedMonsters.Count == 0)
+                {
+                    unrevealedMonsters = _monster.Where(m => m.GetComponent<CombatTutorialMonster>().revealed == false
+                                                                               && m.GetComponent<CombatTutorialMonster>().frontFacing == false).ToList();
+                }
             }
         }
         int rand = Random.Range(0, unrevealedMonsters.Count);
