@@ -34,8 +34,14 @@ public class UnitTest_FusionMaster : MonoBehaviour
 			Debug.LogError("GetSetHP="+FusionMaster.GetDeckHP(_fusionResult));
 		}
 		GUI.Label(new Rect(250,100,80,20),"CreatureID");
-		// This conversion is not guarded, so a non-numeric creature id throws on every GUI pass.
-		input_idCreature = Convert.ToInt32(GUI.TextField(new Rect(330,100,100,20), input_idCreature+""));
+		// A non-numeric creature id keeps the previous value.
+		try
+		{
+			input_idCreature = Convert.ToInt32(GUI.TextField(new Rect(330,100,100,20), input_idCreature+""));
+		}
+		catch(System.FormatException)
+		{
+		}
 		
 		GUI.Label(new Rect(250,120,80,20),"LevelData");
 		try
