@@ -40,10 +40,14 @@ public class SeasonView : MonoBehaviour {
 	}
 
 	void OnEnable() {
+		if (_storedInboxItems != null) {
+			StopAllCoroutines();
+			StartCoroutine(InitNotificationViews(_storedInboxItems, _storedOwnPosition));
+		}
 	}
 
 	void OnDisable() {
-		// Stopping here interrupts a half-built list; the next Init rebuilds it from scratch.
+		// Stopping here interrupts a half-built list; OnEnable rebuilds it from scratch.
 		StopAllCoroutines();
 	}
 
