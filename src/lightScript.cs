@@ -22,9 +22,9 @@ public class lightScript : MonoBehaviour {
     {
         if (Impact == true)
         {
-            // The per-frame drop is Sqr * 0.0001 divided by deltaTime; at deltaTime 0.02 that is
+            // The per-frame drop scales with deltaTime; at deltaTime 0.02 it is
             // 49 * 0.0001 / 0.02 = 0.245.
-            gameObject.GetComponent<Light>().intensity -= 1 / Time.deltaTime * Sqr * 0.0001f;
+            gameObject.GetComponent<Light>().intensity -= Time.deltaTime * Sqr * 0.0001f / (0.02f * 0.02f);
 
             if (gameObject.GetComponent<Light>().intensity <= 0)
             {
