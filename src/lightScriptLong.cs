@@ -21,9 +21,9 @@ public class lightScriptLong : MonoBehaviour {
     {
         if (Impact == true)
         {
-            // The per-frame drop is Sqr * 0.00005 divided by deltaTime; at deltaTime 0.02 that is
+            // The per-frame drop is Sqr * 0.00005 scaled by deltaTime / (0.02 * 0.02); at deltaTime 0.02 that is
             // 25 * 0.00005 / 0.02 = 0.0625.
-            gameObject.GetComponent<Light>().intensity -= 1 / Time.deltaTime * Sqr * 0.00005f;
+            gameObject.GetComponent<Light>().intensity -= Time.deltaTime / (0.02f * 0.02f) * Sqr * 0.00005f;
 
             if (gameObject.GetComponent<Light>().intensity <= 0)
             {
