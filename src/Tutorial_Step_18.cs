@@ -1494,8 +1494,7 @@ public class Tutorial_Step_18 : TutorialDuelBase
         }
         
         // Fallback when every free card was seen before: any face-down card, still excluding the
-        // first card's ID once one is open. An empty result makes Range return 0 and the indexing
-        // throw.
+        // first card's ID once one is open while other cards remain.
         if (unrevealedMonsters.Count == 0)
         {
             if (!CombatTutorialManager.Instance.FirstCard)
@@ -1510,6 +1509,12 @@ public class Tutorial_Step_18 : TutorialDuelBase
                     && !m.GetComponent<CombatTutorialMonster>().isBlocked
                     && !m.GetComponent<CombatTutorialMonster>().frontFacing
                     && m.GetComponent<CombatTutorialMonster>().MonsterID != CombatTutorialManager.Instance.CompareOne.MonsterID).ToList();
+                if (unrevealedMonsters.Count == 0)
+                {
+                    unrevealedMonsters = _monster.Where(m => !m.GetComponent<CombatTutorialMonster>().revealed
+                        && !m.GetComponent<CombatTutorialMonster>().isBlocked
+                        && !m.GetComponent<CombatTutorialMonster>().frontFacing).ToList();
+                }
             }
 
         }
