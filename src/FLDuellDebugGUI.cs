@@ -194,9 +194,9 @@ public class FLDuellDebugGUI : MonoBehaviour {
 			GUI.Label(new Rect(Screen.width * 0.5f - 100, 5, 200, 50), "DS: ");
 		}
 		
-		// Convert.ToUInt32 throws on empty or non-numeric text, which aborts the rest of this
-		// OnGUI pass while a field is being edited.
-		idPlayer1	= Convert.ToUInt32(GUI.TextField(new Rect(5, 5, 100, 20), idPlayer1.ToString()));
+		// Empty or non-numeric text keeps the previous id.
+		if (uint.TryParse(GUI.TextField(new Rect(5, 5, 100, 20), idPlayer1.ToString()), out uint typedId1))
+			idPlayer1	= typedId1;
 		if (GUI.Button(new Rect(5, 30, 130, 30), "connectP1")) {
 			
 			if (TxtDuelId == null){
@@ -219,7 +219,8 @@ public class FLDuellDebugGUI : MonoBehaviour {
 			DEV_TCP_Connection_DS.instance.Send(rpc, false);
 		}
 		
-		idPlayer2	= Convert.ToUInt32(GUI.TextField(new Rect(Screen.width - 100 - 5, 5, 100, 20), idPlayer2.ToString()));
+		if (uint.TryParse(GUI.TextField(new Rect(Screen.width - 100 - 5, 5, 100, 20), idPlayer2.ToString()), out uint typedId2))
+			idPlayer2	= typedId2;
 		if (GUI.Button(new Rect(Screen.width - 130 - 5, 30, 130, 30), "connectP2")) {
 			
 			if (TxtDuelId == null){
