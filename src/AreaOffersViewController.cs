@@ -228,14 +228,14 @@ public class AreaOffersViewController : MonoBehaviour
 						{
 							string sku = gpt.SKU;
 							int id = System.Convert.ToInt32(sku.Substring(4));
-							int hcpbt = 0;
+							int productNumber = 0;
 							
 							if( hcpb.data.GetType() == typeof (HardCurrencyPackage)){
-								hcpbt = ((HardCurrencyPackage)hcpb.data).iapID;
+								productNumber = ((HardCurrencyPackage)hcpb.data).iapID;
 							}
 							else if( ((ShopOfferBase)hcpb.data).currency == SHOP_CURRENCY.SHOP_CURRENCY_REAL_MONEY)
 							{
-								hcpbt = ((ShopOfferBase)hcpb.data).currencyValue;
+								productNumber = ((ShopOfferBase)hcpb.data).currencyValue;
 							}
 							else{
 								// A non-real-money offer never matches any SKU, so the product
@@ -243,7 +243,7 @@ public class AreaOffersViewController : MonoBehaviour
 								break;
 							}
 							
-							if(id == hcpbt){
+							if(id == productNumber){
 								hcpb.UpdatePrice(gpt.LocalizedPrice);
 								break;
 							}

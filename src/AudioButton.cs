@@ -34,24 +34,23 @@ public class AudioButton : MonoBehaviour
         // are cleared each time.
         SpriteState ss = new SpriteState();
 
-        string localizationKey = null;
+        string label = null;
 
         if (SettingsManager.AudioEnabled)
         {
             button.image.sprite = _audioOnSprite;
             ss.pressedSprite = _audioOnPushedSprite;
-            // localizationKey holds the already translated label, not a key.
-            localizationKey = Localization.Get("SETTINGS_AUDIO_ON");
+            label = Localization.Get("SETTINGS_AUDIO_ON");
         }
         else
         {
             button.image.sprite = _audioOffSprite;
             ss.pressedSprite = _audioOffPushedSprite;
-            localizationKey = Localization.Get("SETTINGS_AUDIO_OFF");
+            label = Localization.Get("SETTINGS_AUDIO_OFF");
         }
 
         button.spriteState = ss;
-        _text.text = localizationKey;
+        _text.text = label;
     }
 
     public void OnButtonClick()

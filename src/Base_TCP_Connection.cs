@@ -115,7 +115,7 @@ public class Base_TCP_Connection : TCP_Base
             }
 
             // The keeper send starts whether or not Store succeeded.
-            StartCoroutine(SendTruthKeeper(rpcToSend, waitForResponse));
+            StartCoroutine(SendThroughKeeper(rpcToSend, waitForResponse));
             yield break;
         }
 
@@ -192,11 +192,11 @@ public class Base_TCP_Connection : TCP_Base
         StartCoroutine(_Send(rpcToSend));
     }
 
-    protected IEnumerator SendTruthKeeper(FL_RPCBase rpc, bool waitForResponse = false)
+    protected IEnumerator SendThroughKeeper(FL_RPCBase rpc, bool waitForResponse = false)
     {
         if (debugRpcsFromKeeper)
         {
-            Debug.LogError(serverType + ": start SendTruthKeeper(rpc=" + rpc.typ + ",waitForResponse=" + waitForResponse + ")");
+            Debug.LogError(serverType + ": start SendThroughKeeper(rpc=" + rpc.typ + ",waitForResponse=" + waitForResponse + ")");
         }
 
         // If a keeper sender is already running, it will pick up the newly stored RPC, so nothing
@@ -205,7 +205,7 @@ public class Base_TCP_Connection : TCP_Base
         {
             if (debugRpcsFromKeeper)
             {
-                Debug.Log(serverType + ": SendTruthKeeper: already sendDataFromKeeper");
+                Debug.Log(serverType + ": SendThroughKeeper: already sendDataFromKeeper");
             }
             yield break;
         }

@@ -105,7 +105,7 @@ public class CraftingCreatureStats : MonoBehaviour
 
         // The HP gain to the next level; zero means no gain, and then the plain HP is shown
         // instead of "(+0)".
-        int _value = (_fusionData.HPNextLevel - _fusionData.HP);
+        int hpGain = (_fusionData.HPNextLevel - _fusionData.HP);
 
         switch(_fusionData.creature.creatureType)
         {
@@ -114,40 +114,40 @@ public class CraftingCreatureStats : MonoBehaviour
                 _healthModifierContainer.gameObject.SetActive(false);
                 _damageModifierContainer.gameObject.SetActive(false);
 
-                if (_value == 0)
+                if (hpGain == 0)
                     _healthContainer.UpdateNormal((uint)_fusionData.HP, false);
                 else
-                    _healthContainer.UpdateUpcoming((uint)_value);
+                    _healthContainer.UpdateUpcoming((uint)hpGain);
                 break;
             case CREATURE_TYPE.CREATURE_TYPE_CHAMPION:
 
-                if (_value == 0)
+                if (hpGain == 0)
                     _healthContainer.UpdateNormal((uint)_fusionData.HP, false);
                 else
-                    _healthContainer.UpdateUpcoming((uint)_value);
+                    _healthContainer.UpdateUpcoming((uint)hpGain);
 
-                float _buffer = (_fusionData.GETPassiveNext(CREATURE_PASSIVE_BONUS.CREATURE_HP) - _fusionData.GETPassiveCurrent(CREATURE_PASSIVE_BONUS.CREATURE_HP));
+                float hpMultiplierGain = (_fusionData.GETPassiveNext(CREATURE_PASSIVE_BONUS.CREATURE_HP) - _fusionData.GETPassiveCurrent(CREATURE_PASSIVE_BONUS.CREATURE_HP));
                 // Rounded to two places so that tiny float leftovers count as zero and do not show
                 // as "(+0.00)".
-                _buffer = (float)Math.Round(_buffer, 2);
-                if (_buffer == 0)
+                hpMultiplierGain = (float)Math.Round(hpMultiplierGain, 2);
+                if (hpMultiplierGain == 0)
                     _healthModifierContainer.UpdateNormal(_fusionData.GETPassiveCurrent(CREATURE_PASSIVE_BONUS.CREATURE_HP));
                 else
                 {
                     // Both modifier gains share the one health background, so it appears if either
                     // one is non-zero.
                     _healthContainerBackground.SetActive(true);
-                    _healthModifierContainer.UpdateUpcoming((float)Math.Round(_buffer, 2));
+                    _healthModifierContainer.UpdateUpcoming((float)Math.Round(hpMultiplierGain, 2));
                 }
 
-                float _buffer2 = (_fusionData.GETPassiveNext(CREATURE_PASSIVE_BONUS.ABILITY_DMG) - _fusionData.GETPassiveCurrent(CREATURE_PASSIVE_BONUS.ABILITY_DMG));
-                _buffer2 = (float)Math.Round(_buffer2, 2);
-                if (_buffer2 == 0)
+                float damageMultiplierGain = (_fusionData.GETPassiveNext(CREATURE_PASSIVE_BONUS.ABILITY_DMG) - _fusionData.GETPassiveCurrent(CREATURE_PASSIVE_BONUS.ABILITY_DMG));
+                damageMultiplierGain = (float)Math.Round(damageMultiplierGain, 2);
+                if (damageMultiplierGain == 0)
                     _damageModifierContainer.UpdateNormal(_fusionData.GETPassiveCurrent(CREATURE_PASSIVE_BONUS.ABILITY_DMG));
                 else
                 {
                     _healthContainerBackground.SetActive(true);
-                    _damageModifierContainer.UpdateUpcoming(_buffer2);
+                    _damageModifierContainer.UpdateUpcoming(damageMultiplierGain);
                 }
 
                 break;

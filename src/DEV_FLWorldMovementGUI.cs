@@ -460,13 +460,13 @@ public class DEV_FLWorldMovementGUI : AsyncComponent {
 		}
 
 		if (GUI.Button (new Rect (Screen.width - 200 - 10,Screen.height - 50,200,20), "start " +WORKING_STATE.BOT_BBOX_RANDOM)) {			
-			string[] jaxis = boundingBoxAsString.Split (new char[]{ ',' });
+			string[] boxParts = boundingBoxAsString.Split (new char[]{ ',' });
 			// The box must be "fromLon,fromLat,toLon,toLat". A wrong number of parts returns from
 			// OnGUI early, so the controls below are not drawn this frame.
-			if (jaxis.Length != 4)
+			if (boxParts.Length != 4)
 				return;
 			
-			StartCoroutine(BotBoundingBoxRandom(Convert.ToDouble(jaxis[0], CultureInfo.InvariantCulture),Convert.ToDouble(jaxis[1], CultureInfo.InvariantCulture),Convert.ToDouble(jaxis[2], CultureInfo.InvariantCulture),Convert.ToDouble(jaxis[3], CultureInfo.InvariantCulture)));
+			StartCoroutine(BotBoundingBoxRandom(Convert.ToDouble(boxParts[0], CultureInfo.InvariantCulture),Convert.ToDouble(boxParts[1], CultureInfo.InvariantCulture),Convert.ToDouble(boxParts[2], CultureInfo.InvariantCulture),Convert.ToDouble(boxParts[3], CultureInfo.InvariantCulture)));
 		}
 
 		if (GUI.Button (new Rect (Screen.width - 200 - 10,Screen.height - 30,60,20), "find BB")) {			

@@ -159,18 +159,18 @@ public class DeckSelectionPage : BaseMenuPage<DeckSelectionPage>, IPage
                     var obj = result;
                     _currencyController.DisableGameObject();
                     MainMenuHolder.Instance.SetHolderActive(false);
-                    TutorialNameInput fu = GameObject.Instantiate(obj).GetComponent<TutorialNameInput>();
-                    fu.transform.SetParent(transform);
-                    fu.transform.localScale = Vector3.one;
-                    fu.transform.localPosition = Vector3.zero;
+                    TutorialNameInput nameInput = GameObject.Instantiate(obj).GetComponent<TutorialNameInput>();
+                    nameInput.transform.SetParent(transform);
+                    nameInput.transform.localScale = Vector3.one;
+                    nameInput.transform.localPosition = Vector3.zero;
 
-                    RectTransform rt     = fu.GetComponent<RectTransform>();
+                    RectTransform rt     = nameInput.GetComponent<RectTransform>();
                     Vector2       offset = Vector2.zero;
                     // Zero offsets make the popup's rect match its anchors, so it fills the page.
-                    fu.GetComponent<RectTransform>().offsetMax = offset;
+                    nameInput.GetComponent<RectTransform>().offsetMax = offset;
                     rt.offsetMin                               = offset;
 
-                    fu.OnSuccess(OnNameSuccess);
+                    nameInput.OnSuccess(OnNameSuccess);
                 }, false));
                 break;
         }

@@ -114,7 +114,7 @@ public class DuelManager
             // priority beats the previous action's priorityBlock; otherwise it waits a frame and
             // checks again.
             if (DuelAbilityManager.abilityVisualizations.Count == 0
-                && DuelMoveGUIDManager.isMoving == 0
+                && DuelMoveGUIDManager.movesRunning == 0
                 && Monster.currentlyRevealedMonster == 0
                 && SingletonMonobehaviour<CreatureManager>.Instance != null
                 && SingletonMonobehaviour<CreatureManager>.Instance.animStartFinished

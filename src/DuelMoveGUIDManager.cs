@@ -12,7 +12,7 @@ public class DuelMoveGUIDManager : SingletonMonobehaviour<DuelMoveGUIDManager>
     /// Incremented once per started transition and decremented only after its coroutine finishes,
     /// so a coroutine stopped early leaves this count raised.
     /// </summary>
-    int _isMoving = 0;
+    int _movesRunning = 0;
 
     public MovementValues defaultMoveValue;
     public List<MovementValues> movementValues = new List<MovementValues>();
@@ -214,20 +214,20 @@ public class DuelMoveGUIDManager : SingletonMonobehaviour<DuelMoveGUIDManager>
             yield return new WaitForEndOfFrame();
         }
 
-        // The finished callback runs before the counter is lowered, so isMoving stays above zero
+        // The finished callback runs before the counter is lowered, so movesRunning stays above zero
         // until it completes.
         yield return StartCoroutine(gu.MoveGUIDFinished(transition.startGUID, transition.endGUID));
 
-        _isMoving--;
+        _movesRunning--;
     }
 
     private void StartMoveGUID(RPC_DS_Action_MoveGUID rpc)
     {
         for (int a = 0; a < rpc.transitions.Count; a++)
         {
-            // Counted before the coroutine starts so isMoving is already non-zero on the same
+            // Counted before the coroutine starts so movesRunning is already non-zero on the same
             // frame.
-            _isMoving++;
+            _movesRunning++;
             StartCoroutine(StartTransition(rpc.transitions[a]));
         }
     }
@@ -260,7 +260,7 @@ public class DuelMoveGUIDManager : SingletonMonobehaviour<DuelMoveGUIDManager>
     /// <summary>
     /// Returns 0 when no instance exists, so callers can poll it outside a duel.
     /// </summary>
-    public static int isMoving
+    public static int movesRunning
     {
         get
         {
@@ -269,7 +269,7 @@ public class DuelMoveGUIDManager : SingletonMonobehaviour<DuelMoveGUIDManager>
                 return 0;
             }
 
-            return SingletonMonobehaviour<DuelMoveGUIDManager>.Instance._isMoving;
+            return SingletonMonobehaviour<DuelMoveGUIDManager>.Instance._movesRunning;
 
         }
     }

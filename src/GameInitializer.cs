@@ -19,7 +19,7 @@ public class GameInitializer : SingletonMonobehaviour<GameInitializer>
 
     private DateTime _appearedTime;
     private string _lastTrackedException = string.Empty;
-    private int _secondsLastTrackedAlive = 11;
+    private int _duplicateSuppressionSeconds = 11;
 
     protected override void Init()
     {
@@ -251,7 +251,7 @@ public class GameInitializer : SingletonMonobehaviour<GameInitializer>
     {
         // Seconds left in the 11-second suppression window since the last report; a positive value
         // means the window is still open. E.g. last report 4 s ago gives 7.
-        int secs = (int)_appearedTime.AddSeconds(_secondsLastTrackedAlive).Subtract(DateTime.UtcNow).TotalSeconds;
+        int secs = (int)_appearedTime.AddSeconds(_duplicateSuppressionSeconds).Subtract(DateTime.UtcNow).TotalSeconds;
         string newException = string.Format("{0}\n{1}", logString, stackTrace);
         // An identical message inside the window is dropped. A different message is reported at
         // once and restarts the window.

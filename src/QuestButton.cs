@@ -160,7 +160,7 @@ public class QuestButton : MonoBehaviour {
             return;
         }
 
-        int rewordOpenInAbsoluteTime = 0;
+        int secondsUntilRewardOpens = 0;
         uint slotsDone = 0;
 		uint slotsReady = 0;
 
@@ -179,8 +179,8 @@ public class QuestButton : MonoBehaviour {
                 if (qdata.RemainingTime > 0 )
                 {
 					// Keeps the smallest positive remaining time; 0 stands for no timer found yet.
-					if(rewordOpenInAbsoluteTime == 0 || rewordOpenInAbsoluteTime > qdata.RemainingTime)
-						rewordOpenInAbsoluteTime = qdata.RemainingTime;
+					if(secondsUntilRewardOpens == 0 || secondsUntilRewardOpens > qdata.RemainingTime)
+						secondsUntilRewardOpens = qdata.RemainingTime;
                 }
 				else if(qdata.RemainingTime < 0 || ObscuredPrefs.GetBool("QUEST_TUTORIAL_DONE_" + qdata.ID))
                 {
@@ -198,7 +198,7 @@ public class QuestButton : MonoBehaviour {
             }
         }
 
-		if (rewordOpenInAbsoluteTime > 0) {
+		if (secondsUntilRewardOpens > 0) {
 			// The completable count only shows while no slot is ready to collect.
 			if (slotsReady == 0 && slotsDone > 0)
 			{
@@ -211,9 +211,9 @@ public class QuestButton : MonoBehaviour {
 				_questsCompletableText.text = string.Empty;
 			}
 
-			_buttonDescription.text = Utility.FormatTime(Mathf.RoundToInt(rewordOpenInAbsoluteTime), false);
+			_buttonDescription.text = Utility.FormatTime(Mathf.RoundToInt(secondsUntilRewardOpens), false);
 		}
-		else if(rewordOpenInAbsoluteTime == 0){
+		else if(secondsUntilRewardOpens == 0){
 			_buttonDescription.text = string.Empty;
 		}
     }

@@ -14,7 +14,7 @@ public class SeasonView : MonoBehaviour {
 	private Text				_seasonSwitchButtonText;
 
 	private List<GameObject>	_gameObjectItemList = new List<GameObject>();
-	private List<RPC_DATA_Leaderboard_Element> _storedInboxItems;
+	private List<RPC_DATA_Leaderboard_Element> _storedEntries;
 	private uint 				_storedOwnPosition;
 	private bool				_isCurrentList;
 
@@ -30,19 +30,19 @@ public class SeasonView : MonoBehaviour {
 	/// Data is stored even when inactive, but the list is only built if the object is active,
 	/// because coroutines cannot start on inactive objects.
 	/// </summary>
-	public void Init(List<RPC_DATA_Leaderboard_Element> inboxItems, uint ownPosition, bool isCurrentList) {
+	public void Init(List<RPC_DATA_Leaderboard_Element> entries, uint ownPosition, bool isCurrentList) {
 		_isCurrentList = isCurrentList;
-		_storedInboxItems = inboxItems;
+		_storedEntries = entries;
 		_storedOwnPosition = ownPosition;
 		if (gameObject.activeInHierarchy) {
-			StartCoroutine(InitNotificationViews(_storedInboxItems, _storedOwnPosition));
+			StartCoroutine(InitSeasonItems(_storedEntries, _storedOwnPosition));
 		}
 	}
 
 	void OnEnable() {
-		if (_storedInboxItems != null) {
+		if (_storedEntries != null) {
 			StopAllCoroutines();
-			StartCoroutine(InitNotificationViews(_storedInboxItems, _storedOwnPosition));
+			StartCoroutine(InitSeasonItems(_storedEntries, _storedOwnPosition));
 		}
 	}
 
@@ -58,7 +58,7 @@ public class SeasonView : MonoBehaviour {
 		_gameObjectItemList.Clear();
 	}
 
-	private IEnumerator InitNotificationViews(List<RPC_DATA_Leaderboard_Element> inboxItems, uint ownPosition) {
+	private IEnumerator InitSeasonItems(List<RPC_DATA_Leaderboard_Element> entries, uint ownPosition) {
 		// Old rows are destroyed first so repeated Init calls never stack duplicate items.
 		CleanUpGameObjectList();
 
@@ -71,15 +71,15 @@ public class SeasonView : MonoBehaviour {
 		);
 
 		// A null list yields an empty leaderboard rather than an exception.
-		if(inboxItems != null) {
-			for (int i = 0; i < inboxItems.Count; i++) {
+		if(entries != null) {
+			for (int i = 0; i < entries.Count; i++) {
 				GameObject seasonItem = Instantiate(go) as GameObject;
 				seasonItem.transform.SetParent(_itemList.transform);
 				seasonItem.transform.localScale = Vector3.one;
 				seasonItem.transform.localPosition = Vector3.zero;
 
 				_gameObjectItemList.Add(seasonItem);
-				seasonItem.GetComponent<SeasonItem>().Init(inboxItems[i], ownPosition);
+				seasonItem.GetComponent<SeasonItem>().Init(entries[i], ownPosition);
 			}
 		}
 		// Waiting one frame lets the layout group size the new rows before the scroll position is
