@@ -223,7 +223,7 @@ public class AreaOffersViewController : MonoBehaviour
 							}
 						}
 					}
-					else if(hcpb != null && hcpb != null && hcpb.data != null){
+					else if(hcpb != null && hcpb.data != null){
 						foreach(GoogleProductTemplate gpt in products)
 						{
 							string sku = gpt.SKU;

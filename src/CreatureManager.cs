@@ -417,7 +417,7 @@ public class CreatureManager : SingletonMonobehaviour<CreatureManager> {
 		_shuffledBoardMonster.Shuffle(rpc.ShuffleID);
 
 		for (int i = 0; i < _shuffledBoardMonster.Count; ++i) {
-			_board.Rows[(int) i / 4].AddMonster(_shuffledBoardMonster[i]);
+			_board.Rows[i / 4].AddMonster(_shuffledBoardMonster[i]);
 		}
 	}
 

@@ -42,7 +42,7 @@ public class CreaturesAvailable : MonoBehaviour {
 		// Ratio of duplicates owned to duplicates needed, so 3 of 4 gives 0.75 and 4 of 4 or more
 		// reaches the glow branch. A DuplicatesNeeded of zero gives infinity or NaN under float
 		// division rather than an exception.
-		float progress = (float)((float)_fusionData.DuplicatesAvailable / (float)_fusionData.DuplicatesNeeded);
+		float progress = (float)_fusionData.DuplicatesAvailable / (float)_fusionData.DuplicatesNeeded;
 
 		if (RPC_LS_ClientDatabaseInit.instance.hasCollectedCreature(_recipe.mResult.mIdResult))
 		{

@@ -29,7 +29,7 @@ public class CurrencyView : MonoBehaviour {
 				"currencyview.core",
 				"FL_currency_" + _currencyId.ToString(),
 				(result) => {
-				_currencyIconRef.sprite = (Sprite)result;
+				_currencyIconRef.sprite = result;
 			}
 			)
 			               );

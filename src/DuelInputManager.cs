@@ -282,7 +282,7 @@ public class DuelInputManager : SingletonMonobehaviour<DuelInputManager>
     {
         if (SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets.Count == 1 && SingletonMonobehaviour<DuelInputManager>.Instance.request != null)
         {
-            RPC_DS_Action_InputResponse responseRPC = new RPC_DS_Action_InputResponse((uint)RPC_LS_ClientDatabaseInit.instance.playerData.playerId, SingletonMonobehaviour<DuelInputManager>.Instance.request, SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets);
+            RPC_DS_Action_InputResponse responseRPC = new RPC_DS_Action_InputResponse(RPC_LS_ClientDatabaseInit.instance.playerData.playerId, SingletonMonobehaviour<DuelInputManager>.Instance.request, SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets);
             LIVE_TCP_Connection_DS.instance.Send(responseRPC, false);
             SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets.Clear();
             SingletonMonobehaviour<DuelInputManager>.Instance.request = null;
@@ -292,7 +292,7 @@ public class DuelInputManager : SingletonMonobehaviour<DuelInputManager>
         }
         else if (SingletonMonobehaviour<DuelInputManager>.Instance.selectRequest != null && SingletonMonobehaviour<DuelInputManager>.Instance.selectRequest.count == SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets.Count)
         {
-            RPC_DS_Action_InputResponse responseRPC = new RPC_DS_Action_InputResponse((uint)RPC_LS_ClientDatabaseInit.instance.playerData.playerId, SingletonMonobehaviour<DuelInputManager>.Instance.selectRequest, SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets);
+            RPC_DS_Action_InputResponse responseRPC = new RPC_DS_Action_InputResponse(RPC_LS_ClientDatabaseInit.instance.playerData.playerId, SingletonMonobehaviour<DuelInputManager>.Instance.selectRequest, SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets);
             LIVE_TCP_Connection_DS.instance.Send(responseRPC, false);
             SingletonMonobehaviour<CreatureManager>.Instance.wrapper.selectCheck.gameObject.SetActive(false);
             SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets.Clear();

@@ -71,7 +71,7 @@ public class FL_RPCBase
     {
         typ = (FL_RPCTYPE)b.Read_UINT1();
         RPC_SIZE = (int)b.Read_UINT4();
-        Timestamp = (uint)b.Read_UINT4();
+        Timestamp = b.Read_UINT4();
     }
 
     public virtual string getDataForDebugging()

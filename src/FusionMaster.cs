@@ -210,7 +210,7 @@ public static class FusionMaster
 		mCreatureToFuse = cfd;
 		
 		// send request to fusion
-		RPC_CS_Fusion rpc = new RPC_CS_Fusion(RPC_LS_ClientDatabaseInit.instance.playerData.playerId, (uint)cfd.creature.id, (int) cfd.DuplicatesAvailable, (int) cfd.DuplicatesNeeded);
+		RPC_CS_Fusion rpc = new RPC_CS_Fusion(RPC_LS_ClientDatabaseInit.instance.playerData.playerId, (uint)cfd.creature.id, cfd.DuplicatesAvailable, cfd.DuplicatesNeeded);
 		// The result arrives asynchronously through handleRPC. FusionInProgress stays true until a
 		// reply comes back.
 		LIVE_TCP_Connection_CS.instance.SendToCS(rpc,false);

@@ -109,7 +109,7 @@ public class GameInitializer : SingletonMonobehaviour<GameInitializer>
 
 			//Usability
 			Shader.SetGlobalFloat("_ScreenMultiplier", 1f/DeviceDisplay.scaleFactor);
-			Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
             _isFirstStart = false;
 

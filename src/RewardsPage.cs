@@ -455,7 +455,7 @@ public class RewardsPage : BaseMenuPage<RewardsPage>
     /// </summary>
     public void OnCollectButton()
     {
-        var wsMessage = new RPC_WS_Minigame_Store((uint)RPC_LS_ClientDatabaseInit.instance.playerData.playerId, RerollCount);
+        var wsMessage = new RPC_WS_Minigame_Store(RPC_LS_ClientDatabaseInit.instance.playerData.playerId, RerollCount);
         uint softCurrency = 0;
         if (RerollCount > 0)
         {
