@@ -36,15 +36,15 @@ public class AreaCategoryController : MonoBehaviour
 
 	#region engineCallBacks
 	/// <summary>
-	/// The offers tab starts selected. 3 is ANIMATION_GROW and 0 is ANIMATION_FROM_TOP, the same
-	/// pair used when a tab is newly selected.
+	/// The offers tab starts selected, with the same pair of animations used when a tab is newly
+	/// selected.
 	/// </summary>
 	private void Start() {
 
 		_currentAreaButtonSelectedBackground = _offersButtonSelectedBackground; 
 		_currentAreaButtonSelectedBackground.isActivated = true;
-		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground( _animationSpeed, 3 ));
-		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow( _animationSpeed, 0 ));
+		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground( _animationSpeed, AreaButtonSelectedHandler.ANIMATION_GROW ));
+		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow( _animationSpeed, AreaButtonSelectedHandler.ANIMATION_FROM_TOP ));
 
 		setCurrentView(_offersView);
 	}
@@ -130,15 +130,14 @@ public class AreaCategoryController : MonoBehaviour
 	#region private
 
 	/// <summary>
-	/// Old selection shrinks and moves to top (2, 1); new selection grows and moves from top (3,
-	/// 0).
+	/// Old selection shrinks and moves to top; new selection grows and moves from top.
 	/// </summary>
 	private void switchCurrentSelectedAreaButton( AreaButtonSelectedHandler newSelected ) {		
-		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground( _animationSpeed, 2 ));
-		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow( _animationSpeed, 1 ));	
+		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground( _animationSpeed, AreaButtonSelectedHandler.ANIMATION_SHRINK ));
+		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow( _animationSpeed, AreaButtonSelectedHandler.ANIMATION_TO_TOP ));	
 		_currentAreaButtonSelectedBackground = newSelected; 
-		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground( _animationSpeed, 3 ));
-		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow( _animationSpeed, 0 ));
+		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground( _animationSpeed, AreaButtonSelectedHandler.ANIMATION_GROW ));
+		StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow( _animationSpeed, AreaButtonSelectedHandler.ANIMATION_FROM_TOP ));
 	}
 
 	/// <summary>

@@ -48,10 +48,9 @@ public class SupportAreaCategoryController : MonoBehaviour
     {
         _currentAreaButtonSelectedBackground = _middleButtonSelectedBackground;
         _currentAreaButtonSelectedBackground.isActivated = true;
-        // Arguments 3 and 0 are the select animations, as in switchCurrentSelectedAreaButton. 2
-        // and 1 deselect.
-        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground(_animationSpeed, 3));
-        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow(_animationSpeed, 0));
+        // The select animations, as in switchCurrentSelectedAreaButton.
+        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground(_animationSpeed, AreaButtonSelectedHandler.ANIMATION_GROW));
+        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow(_animationSpeed, AreaButtonSelectedHandler.ANIMATION_FROM_TOP));
         // The first view appears without animation. _selectedView is still null, so nothing is
         // deactivated.
         setCurrentView(_middleView);
@@ -179,11 +178,11 @@ public class SupportAreaCategoryController : MonoBehaviour
     /// </summary>
     private void switchCurrentSelectedAreaButton(AreaButtonSelectedHandler newSelected)
     {
-        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground(_animationSpeed, 2));
-        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow(_animationSpeed, 1));
+        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground(_animationSpeed, AreaButtonSelectedHandler.ANIMATION_SHRINK));
+        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow(_animationSpeed, AreaButtonSelectedHandler.ANIMATION_TO_TOP));
         _currentAreaButtonSelectedBackground = newSelected;
-        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground(_animationSpeed, 3));
-        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow(_animationSpeed, 0));
+        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateBackground(_animationSpeed, AreaButtonSelectedHandler.ANIMATION_GROW));
+        StartCoroutine(_currentAreaButtonSelectedBackground.AnimateArrow(_animationSpeed, AreaButtonSelectedHandler.ANIMATION_FROM_TOP));
     }
 
     /// <summary>
