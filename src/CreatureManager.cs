@@ -135,19 +135,18 @@ public class CreatureManager : SingletonMonobehaviour<CreatureManager> {
 		wrapper.enemyEloLabel.text = enemyPlayer.elo.ToString();
 
 		// The IDs are mirrored, so a given unit has the same number on both clients. Player one's
-		// deck is 1 and player two's is 2, whichever side of the screen it is drawn on. The board
-		// itself is always 7.
+		// deck is DECK_P1 and player two's is DECK_P2, whichever side of the screen it is drawn on.
 		bool isPlayerOne = RPC_LS_ClientDatabaseInit.instance.playerData.playerId == DuelManager.init.p1.id;
 		 
-		wrapper.ownDeck.generalUnitID = isPlayerOne ? 1 : 2;
-		wrapper.enemyDeck.generalUnitID = isPlayerOne ? 2 : 1;
-		wrapper.ownHandHolderLeft.GetComponent<GeneralUnit>().generalUnitID = isPlayerOne ? 3 : 4;
-		wrapper.enemyHandHolderLeft.GetComponent<GeneralUnit>().generalUnitID = isPlayerOne ? 4 : 3;
-		wrapper.ownGraveyard.generalUnitID = isPlayerOne ? 5 : 6;
-		wrapper.enemyGraveyard.generalUnitID = isPlayerOne ? 6 : 5;
-		wrapper.EnemyCreatureActivationPos.generalUnitID = isPlayerOne ? 9 : 8;
-		wrapper.OwnCreatureActivationPos.generalUnitID = isPlayerOne ? 8 : 9;
-		GetComponent<GeneralUnit>().generalUnitID = 7;
+		wrapper.ownDeck.generalUnitID = (int)(isPlayerOne ? FIELD_ELEMENTS.DECK_P1 : FIELD_ELEMENTS.DECK_P2);
+		wrapper.enemyDeck.generalUnitID = (int)(isPlayerOne ? FIELD_ELEMENTS.DECK_P2 : FIELD_ELEMENTS.DECK_P1);
+		wrapper.ownHandHolderLeft.GetComponent<GeneralUnit>().generalUnitID = (int)(isPlayerOne ? FIELD_ELEMENTS.HAND_P1 : FIELD_ELEMENTS.HAND_P2);
+		wrapper.enemyHandHolderLeft.GetComponent<GeneralUnit>().generalUnitID = (int)(isPlayerOne ? FIELD_ELEMENTS.HAND_P2 : FIELD_ELEMENTS.HAND_P1);
+		wrapper.ownGraveyard.generalUnitID = (int)(isPlayerOne ? FIELD_ELEMENTS.GRAVEYARD_P1 : FIELD_ELEMENTS.GRAVEYARD_P2);
+		wrapper.enemyGraveyard.generalUnitID = (int)(isPlayerOne ? FIELD_ELEMENTS.GRAVEYARD_P2 : FIELD_ELEMENTS.GRAVEYARD_P1);
+		wrapper.EnemyCreatureActivationPos.generalUnitID = (int)(isPlayerOne ? FIELD_ELEMENTS.ACTIVATION_P2 : FIELD_ELEMENTS.ACTIVATION_P1);
+		wrapper.OwnCreatureActivationPos.generalUnitID = (int)(isPlayerOne ? FIELD_ELEMENTS.ACTIVATION_P1 : FIELD_ELEMENTS.ACTIVATION_P2);
+		GetComponent<GeneralUnit>().generalUnitID = (int)FIELD_ELEMENTS.FIELD;
 		// At the start, only player one's end-turn button is interactable.
 		wrapper.endTurn.interactable = DuelManager.init.p1.id == RPC_LS_ClientDatabaseInit.instance.playerData.playerId;
 
