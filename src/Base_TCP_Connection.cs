@@ -24,7 +24,7 @@ public class Base_TCP_Connection : TCP_Base
             RPC_Data_ServerConnection serverProvider = new RPC_Data_ServerConnection(serverType, ip, port);
             setConnectionData(serverProvider);
         }
-        eventConnectionState += _OnConnectionStateChance;
+        eventConnectionState += OnConnectionStateChanged;
         NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent += OnRpcReceived;
     }
 
@@ -36,11 +36,11 @@ public class Base_TCP_Connection : TCP_Base
     protected void OnDestroy()
     {
         NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent -= OnRpcReceived;
-        eventConnectionState -= _OnConnectionStateChance;
+        eventConnectionState -= OnConnectionStateChanged;
         base.OnDestroy();
     }
 
-    private void _OnConnectionStateChance(TCP_CONNECTION_STATE newState)
+    private void OnConnectionStateChanged(TCP_CONNECTION_STATE newState)
     {
         if (newState == TCP_CONNECTION_STATE.DATAS_RECEIVED)
         {

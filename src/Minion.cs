@@ -155,11 +155,10 @@ public class Minion : Creature
 					}
 					if (start == (int)MinionGUID.Hand2Left)
 					{
-						// Despite the variable name, this counts the children of the enemy's left
-						// hand holder. When it holds 2 the card goes to the right holder,
-						// otherwise to the left.
-						int rightChildCount = SingletonMonobehaviour<CreatureManager>.Instance.wrapper.enemyHandHolderLeft.transform.childCount;
-						if (rightChildCount == 2)
+						// When the enemy's left hand holder holds 2 the card goes to the right
+						// holder, otherwise to the left.
+						int enemyLeftChildCount = SingletonMonobehaviour<CreatureManager>.Instance.wrapper.enemyHandHolderLeft.transform.childCount;
+						if (enemyLeftChildCount == 2)
 						{
 							gameObject.transform.SetParent(SingletonMonobehaviour<CreatureManager>.Instance.wrapper.enemyHandHolderRight.transform);
 						}

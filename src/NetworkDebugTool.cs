@@ -32,19 +32,19 @@ public class NetworkDebugTool : MonoBehaviour {
 
 		NetworkResponseManager.GetRPCEvent <RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent+=OnRPCReceived;
 
-		LIVE_TCP_Connection_LS.instance.eventConnectionState += _OnConnectionStateChance;
+		LIVE_TCP_Connection_LS.instance.eventConnectionState += OnConnectionStateChanged;
 
 	}
 
 	/// <summary>
 	/// Called from OnDestroy. The connection-state handler added in Start is not removed here.
 	/// </summary>
-	private void Destroy(){
+	private void Unsubscribe(){
         NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent -= OnRPCReceived;
     }
 
 	private void OnDestroy(){
-		Destroy();
+		Unsubscribe();
 	}
 
 	private void StartUnitTest(){
@@ -60,7 +60,7 @@ public class NetworkDebugTool : MonoBehaviour {
 
 	}
 
-	private void _OnConnectionStateChance(TCP_CONNECTION_STATE newState){
+	private void OnConnectionStateChanged(TCP_CONNECTION_STATE newState){
 		switch (newState) {
 		case TCP_CONNECTION_STATE.CONNECTED:
 			SetBackground (BACKGROUND_COLOR.GREEN);

@@ -485,10 +485,10 @@ public class RPC_LS_ClientDatabaseInit : RPCDirection_to_Client
 		CraftingCreature crea = getCreatureWithId (idCreature);
 		// After the change, the level is clamped to the range 0 to FusionMaster.GetMaxLevel.
 		// getCreatureWithId throws if the creature is not in laborData.
-		int crc = FusionMaster.GetMaxLevel (crea);
-		if (pc.currentLevel > crc) 
+		int maxLevel = FusionMaster.GetMaxLevel (crea);
+		if (pc.currentLevel > maxLevel) 
 		{
-			pc.currentLevel = crc;
+			pc.currentLevel = maxLevel;
 		}
 		if (pc.currentLevel < 0)
 		{

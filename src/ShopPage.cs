@@ -298,12 +298,12 @@ public class ShopPage : BaseMenuPage<ShopPage>, IPage
 			ShopCategory category = RPC_LS_ClientDatabaseInit.instance.shopData.mCategories[i];
 			if (category.mCategoryStyle == SHOP_CATEGORY_STYLE.STRIPE)
 			{
-				GameObject offersROBT = null;
+				GameObject offersViewPrefab = null;
 				yield return StartCoroutine(AssetBundleDownloader.GetObject("shop.core", "OffersView", delegate(GameObject result)
 				{
-					offersROBT = result;
+					offersViewPrefab = result;
 				}, true));
-				GameObject offersView = UnityEngine.Object.Instantiate(offersROBT);
+				GameObject offersView = UnityEngine.Object.Instantiate(offersViewPrefab);
 				offersView.transform.SetParent(_listTransform);
 				offersView.transform.localScale = Vector3.one;
 				offersView.transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -312,12 +312,12 @@ public class ShopPage : BaseMenuPage<ShopPage>, IPage
 			}
 			else if (category.mCategoryStyle == SHOP_CATEGORY_STYLE.BOX)
 			{
-				GameObject boxROBT = null;
+				GameObject boxViewPrefab = null;
 				yield return StartCoroutine(AssetBundleDownloader.GetObject("shop.core", "BoxView", delegate(GameObject result)
 				{
-					boxROBT = result;
+					boxViewPrefab = result;
 				}, true));
-				GameObject boxView = UnityEngine.Object.Instantiate(boxROBT);
+				GameObject boxView = UnityEngine.Object.Instantiate(boxViewPrefab);
 				boxView.transform.SetParent(_listTransform);
 				boxView.transform.localScale = Vector3.one;
 				boxView.transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -326,15 +326,15 @@ public class ShopPage : BaseMenuPage<ShopPage>, IPage
 			}
 			if (i + 1 != mCategoriesCount)
 			{
-				GameObject hyphonRPB = null;
+				GameObject hyphenPrefab = null;
 				yield return StartCoroutine(AssetBundleDownloader.GetObject("shop.core", "ShopHyphen", delegate(GameObject result)
 				{
-					hyphonRPB = result;
+					hyphenPrefab = result;
 				}, true));
-				GameObject hyphonViewController = UnityEngine.Object.Instantiate(hyphonRPB);
-				hyphonViewController.transform.SetParent(_listTransform);
-				hyphonViewController.transform.localScale = Vector3.one;
-				hyphonViewController.transform.localPosition = new Vector3(-600f, 0f, 0f);
+				GameObject hyphenView = UnityEngine.Object.Instantiate(hyphenPrefab);
+				hyphenView.transform.SetParent(_listTransform);
+				hyphenView.transform.localScale = Vector3.one;
+				hyphenView.transform.localPosition = new Vector3(-600f, 0f, 0f);
 				yield return null;
 			}
 		}

@@ -774,8 +774,8 @@ public class TCP_Base : AsyncComponent {
 							if ( Utility.Instance.rpcDebug || debug ) {
 								Debug.Log( "TCP_Base " + serverType + ": rcv\n" + "------------\n" + rpc.getDataForDebugging() );
 							}
-							if( uy != null ) {
-								uy.Invoke( rpc );
+							if( rpcHandlerOverride != null ) {
+								rpcHandlerOverride.Invoke( rpc );
 							} else{
 								typeof( NetworkResponseManager )
 									.GetMethod( "HandleRPCResponse" )
@@ -848,5 +848,5 @@ public class TCP_Base : AsyncComponent {
 
 	private float timeToReconnect = 3;
 
-	protected Action<FL_RPCBase> uy;
+	protected Action<FL_RPCBase> rpcHandlerOverride;
 }

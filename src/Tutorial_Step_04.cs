@@ -462,16 +462,16 @@ public class Tutorial_Step_04 : TutorialDuelBase
         int i = 0;
         for (i = 0; i < _monsterData.Count; i++)
         {
-            bool searchOn = false;
+            bool alreadyUsed = false;
             for (int j = 0; j < _usedIndices.Count; j++)
             {
                 if(_usedIndices[j] == i)
                 {
-                    searchOn = true;
+                    alreadyUsed = true;
                 }
             }
 
-            if(!searchOn)
+            if(!alreadyUsed)
             {
                 _usedIndices.Add(i);
                 break;
@@ -501,16 +501,16 @@ public class Tutorial_Step_04 : TutorialDuelBase
         }
 		else
         {
-            bool addToUsedList = false;
+            bool alreadyUsed = false;
             for (int i = 0; i < _usedIndices.Count; i++)
             {
                 if (_usedIndices[i] == j)
                 {
-                    addToUsedList = true;
+                    alreadyUsed = true;
                 }
             }
 
-            if(!addToUsedList)
+            if(!alreadyUsed)
             {
                 _usedIndices.Add(j);
             }
@@ -713,12 +713,12 @@ public class Tutorial_Step_04 : TutorialDuelBase
 			// StopAllCoroutines ends any pending AI or board coroutines on this component before
 			// the end animation plays.
 			StopAllCoroutines();
-			PlayGameWinAnimation();
+			PlayGameOverAnimation();
 			deactivateGameBoard();
         }
     }
 
-    private void PlayGameWinAnimation()
+    private void PlayGameOverAnimation()
     {
 		ScreenDimmer.TutorialScreenDim(DUELLUI.BACK_BUTTON | DUELLUI.SETTINGS_BUTTON, false, null);
 		this.GetComponent<Animation>().Play("TutorialLostGamePlayer");

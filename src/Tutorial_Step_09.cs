@@ -685,12 +685,12 @@ public class Tutorial_Step_09 : TutorialDuelBase
             // Pending turn and board coroutines on this component are stopped, so no further turn
             // starts.
             StopAllCoroutines();
-            PlayGameWinAnimation();
+            PlayGameOverAnimation();
             deactivateGameBoard();
         }
     }
 
-    private void PlayGameWinAnimation()
+    private void PlayGameOverAnimation()
     {
         ScreenDimmer.TutorialScreenDim(DUELLUI.UI_ALL, false);
         GetComponent<Animation>().Play("CTLostGame");

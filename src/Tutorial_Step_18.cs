@@ -1562,7 +1562,7 @@ public class Tutorial_Step_18 : TutorialDuelBase
             || PlayerChampion.GetComponent<CombatTutorialChampion>().currentHealth <= 0)
         {
             isGameOver = true;
-            PlayGameWinAnimation();
+            PlayGameOverAnimation();
             deactivateGameBoard();
             DeactivateChampion();
             DeactivateMinions();
@@ -1576,10 +1576,9 @@ public class Tutorial_Step_18 : TutorialDuelBase
         }
     }
 
-    private void PlayGameWinAnimation()
+    private void PlayGameOverAnimation()
     {
 
-        // Despite the method name, this shows the defeat dim and the lost-game animation.
         ScreenDimmer.TutorialScreenDim(DUELLUI.DEFEAT, false, null);
         GetComponent<Animation>().Play("TutorialLostGamePlayer");
     }

@@ -61,7 +61,7 @@ public class XpManager : SingletonMonobehaviour<XpManager>
         // The tables are static, so they must be cleared before reseeding or a second Init would
         // throw on duplicate keys.
         _values.Clear();
-        _tierMultiplayer.Clear();
+        _tierMultiplier.Clear();
 
         NetworkResponseManager.GetRPCEvent<RPC_PS_XP_Current>(FL_RPCTYPE.FL_RPCTYPE_PS_XP_CURRENT).GenericRPCEvent += OnXpCurrent;
         NetworkResponseManager.GetRPCEvent<RPC_PS_XP_LevelUp>(FL_RPCTYPE.FL_RPCTYPE_PS_XP_LEVELUP).GenericRPCEvent += OnLevelUp;
@@ -78,7 +78,7 @@ public class XpManager : SingletonMonobehaviour<XpManager>
 
         foreach (TierMultiplierData data in TierMultiplier)
         {
-            _tierMultiplayer.Add(data.Tier, data.Multiplier);
+            _tierMultiplier.Add(data.Tier, data.Multiplier);
         }
     }
 
@@ -89,8 +89,8 @@ public class XpManager : SingletonMonobehaviour<XpManager>
         // old table, not the new one.
         _values = init.mXpCore.mXpSources;
 
-        _tierMultiplayer.Clear();
-        _tierMultiplayer = init.mXpCore.mTierModifier;
+        _tierMultiplier.Clear();
+        _tierMultiplier = init.mXpCore.mTierModifier;
     }
 
     #region public api calls
@@ -257,16 +257,16 @@ public class XpManager : SingletonMonobehaviour<XpManager>
     /// </summary>
     public static uint GetMultiplierByTier(uint tier)
     {
-        if(!_tierMultiplayer.ContainsKey(tier))
+        if(!_tierMultiplier.ContainsKey(tier))
         {
             var stackTrace = new System.Diagnostics.StackTrace();
-            Debug.LogError("XpManager - Error:\rGetMultiplierByTier(" + tier + ") not present in _tierMultiplayer\n\n" + stackTrace);
+            Debug.LogError("XpManager - Error:\rGetMultiplierByTier(" + tier + ") not present in _tierMultiplier\n\n" + stackTrace);
 
             // default multiplyer of one to prevent a total error
             return 1;
         }
 
-        return _tierMultiplayer[tier];
+        return _tierMultiplier[tier];
     }
 
     /// <summary>
@@ -363,7 +363,7 @@ public class XpManager : SingletonMonobehaviour<XpManager>
     #endregion
 
     private static Dictionary<EXP_SOURCES, ushort> _values = new Dictionary<EXP_SOURCES, ushort>();
-    private static Dictionary<uint, uint> _tierMultiplayer = new Dictionary<uint, uint>();
+    private static Dictionary<uint, uint> _tierMultiplier = new Dictionary<uint, uint>();
     private static List<RPC_DATA_XP_LevelUp> _levelUps = new List<RPC_DATA_XP_LevelUp>();
 
 
