@@ -172,7 +172,7 @@ public class Minion : Creature
 						// ownership flips.
 						isOwnPlayer = !isOwnPlayer;
 
-						if (DuelManager.init.getPlayerIDOfCreature((int)generalUnitID) != RPC_LS_ClientDatabaseInit.instance.playerData.playerId)
+						if (DuelManager.init.getPlayerIDOfCreature(generalUnitID) != RPC_LS_ClientDatabaseInit.instance.playerData.playerId)
 						{
 							GetComponent<Animation>().PlayQueued("MinionReveal");
 						}
@@ -212,7 +212,7 @@ public class Minion : Creature
 						visualization.transform.position = transform.position;
 						isOwnPlayer = !isOwnPlayer;
 
-						if (DuelManager.init.getPlayerIDOfCreature((int)generalUnitID) != RPC_LS_ClientDatabaseInit.instance.playerData.playerId)
+						if (DuelManager.init.getPlayerIDOfCreature(generalUnitID) != RPC_LS_ClientDatabaseInit.instance.playerData.playerId)
 						{
 							GetComponent<Animation>().PlayQueued("MinionReveal");
 						}
@@ -287,7 +287,7 @@ public class Minion : Creature
 	protected override void OnInputRequest(List<int> targets)
 	{
 		base.OnInputRequest(targets);
-		if (targets.Contains((int)generalUnitID))
+		if (targets.Contains(generalUnitID))
 		{
 			if (visualization != null && visualization.GetComponent<DragHandler>() == null)
 			{

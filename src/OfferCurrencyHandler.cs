@@ -21,7 +21,7 @@ public class OfferCurrencyHandler : MonoBehaviour {
 				"currencies.core",
 				"FL_craft_btn_currency_" + value.ToString(),
 				(result) => {
-					_currencyIcon.texture = (Texture)((Sprite)result).texture;
+					_currencyIcon.texture = result.texture;
 					_currencyIcon.rectTransform.sizeDelta = new Vector2(72.0f, 72.0f);
 				}
 			)

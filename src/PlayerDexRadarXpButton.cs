@@ -110,7 +110,7 @@ public class PlayerDexRadarXpButton : MonoBehaviour
         if (XpManager.xpValueToDisplay > 0)
         {
             _flyingXp.gameObject.SetActive(true);
-            _flyingXp.value = (uint)XpManager.xpValueToDisplay;
+            _flyingXp.value = XpManager.xpValueToDisplay;
             _flyingXp.data = data;
         }
 
@@ -143,7 +143,7 @@ public class PlayerDexRadarXpButton : MonoBehaviour
         if (XpManager.xpValueToDisplay > 0)
         {
             _flyingXp.gameObject.SetActive(true);
-            _flyingXp.value = (uint)XpManager.xpValueToDisplay;
+            _flyingXp.value = XpManager.xpValueToDisplay;
             _flyingXp.data = data;
         }
 
@@ -181,7 +181,7 @@ public class PlayerDexRadarXpButton : MonoBehaviour
     {
         // Duration equals the fill difference in seconds, e.g. 0.25 to 1.0 takes 0.75 s. With
         // equal values it is zero and the loop runs one frame with a division by zero.
-        float duration = (float)(target - current) * 1.0f;
+        float duration = target - current;
         float currentTime = 0f;
 
         while (currentTime <= duration)

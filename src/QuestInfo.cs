@@ -14,7 +14,7 @@ public class QuestInfo : MonoBehaviour
     public void Init(QUEST_DIFFICULTY difficulty,int questId, Sprite stars)
     {
         _difficultyHeader.text = Localization.Get("QUEST_DIFFICULTY_" + ((int)difficulty));
-        _infoText.text = Localization.Get("QUEST_INFO_" + ((int)questId));
+        _infoText.text = Localization.Get("QUEST_INFO_" + questId);
         _stars.sprite = stars;
     }
 }

@@ -436,7 +436,7 @@ public class RPC_Builder
     {
         // Stores a 2-byte count then the bytes; count must not exceed value.Length.
         this.checkForBufferSize(count + 2);
-        Write_UINT2((UInt16)count);
+        Write_UINT2(count);
         Buffer.BlockCopy(value, 0, buffer, position, count);
         position = position + count;
     }

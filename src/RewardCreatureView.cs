@@ -186,7 +186,7 @@ public class RewardCreatureView : RewardView<RewardCreatureControl>
 
             // Divides by DuplicatesNeeded; a value of 0 gives infinity or NaN, and infinity counts
             // as full here.
-            var progress = (float)_total / currentFusionData.DuplicatesNeeded;
+            var progress = _total / currentFusionData.DuplicatesNeeded;
             if (RPC_LS_ClientDatabaseInit.instance.hasCollectedCreature(Control.Recipe.mResult.mIdResult) || _total > 0f)
             {
                 this.FusionProgressBarBackground.GetComponent<Image>().sprite = this.fusionNormalBackground;

@@ -51,7 +51,7 @@ public class SelectedDeck : MonoBehaviour
         _nameText.color = SingletonMonobehaviour<Utility>.Instance.ResourceColorTypes[ColorId];
 
         var champion = RPC_LS_ClientDatabaseInit.instance.getChampion(setId);
-        _creatureIcon.sprite = portraits.GetSpriteWithID((int)champion.id);
+        _creatureIcon.sprite = portraits.GetSpriteWithID(champion.id);
         var fusionData = FusionMaster.GetCreatureFusionData(champion.id);
         _healthText.text = FusionMaster.GetDeckHP(fusionData).ToString();
         // Rebuilt at once so the holder fits the new HP text in this frame.

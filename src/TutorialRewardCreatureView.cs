@@ -193,7 +193,7 @@ public class TutorialRewardCreatureView : MonoBehaviour
 		int startTotal = 0;
 		// Counts from zero to the current duplicate count; e.g. Count 5 with duration 1s reaches 5
 		// after about one second along the curve.
-		int endTotal = ((int)startTotal + Count);
+		int endTotal = (startTotal + Count);
 		do
 		{
 			// Clamping to exactly 1 is what ends the loop, so the final frame always evaluates the
