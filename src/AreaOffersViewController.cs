@@ -75,6 +75,8 @@ public class AreaOffersViewController : MonoBehaviour
 		ObjectPool.CreateObjectPool(offerSlotAsset, "shopOfferSlots", true, transform, items.Count);
         
 		_maxSlots = items.Count;
+		_amountImagesReady = 0;
+		_offersWithTimer.Clear();
 		
 		Dictionary<int, SpriteHolderOffers> holder = new Dictionary<int, SpriteHolderOffers>();
 		
@@ -111,6 +113,8 @@ public class AreaOffersViewController : MonoBehaviour
         
         ((VerticalLayoutGroup)_layoutGroup).childForceExpandHeight = true;
 
+        CancelInvoke("DecreaseTime");
+
         if( _offersWithTimer.Count > 0 ) {
             InvokeRepeating("DecreaseTime",1f,1f);
         }
@@ -128,6 +132,7 @@ public class AreaOffersViewController : MonoBehaviour
         ObjectPool.CreateObjectPool(offerSlotAsset, "HardCurrencyButton", true, transform, items.Count);
         
         _maxSlots = items.Count;
+        _amountImagesReady = 0;
         
         Dictionary<int, SpriteHolderOffers> holder = new Dictionary<int, SpriteHolderOffers>();
         
@@ -218,19 +223,19 @@ public class AreaOffersViewController : MonoBehaviour
 							}
 						}
 					}
-					else if(hcpb != null && hcpb != null && hcpb.data != null){
+					else if(hcpb != null && hcpb.data != null){
 						foreach(GoogleProductTemplate gpt in products)
 						{
 							string sku = gpt.SKU;
 							int id = System.Convert.ToInt32(sku.Substring(4));
-							int hcpbt = 0;
+							int productNumber = 0;
 							
 							if( hcpb.data.GetType() == typeof (HardCurrencyPackage)){
-								hcpbt = ((HardCurrencyPackage)hcpb.data).iapID;
+								productNumber = ((HardCurrencyPackage)hcpb.data).iapID;
 							}
 							else if( ((ShopOfferBase)hcpb.data).currency == SHOP_CURRENCY.SHOP_CURRENCY_REAL_MONEY)
 							{
-								hcpbt = ((ShopOfferBase)hcpb.data).currencyValue;
+								productNumber = ((ShopOfferBase)hcpb.data).currencyValue;
 							}
 							else{
 								// A non-real-money offer never matches any SKU, so the product
@@ -238,7 +243,7 @@ public class AreaOffersViewController : MonoBehaviour
 								break;
 							}
 							
-							if(id == hcpbt){
+							if(id == productNumber){
 								hcpb.UpdatePrice(gpt.LocalizedPrice);
 								break;
 							}

@@ -24,7 +24,7 @@ public class Base_TCP_Connection : TCP_Base
             RPC_Data_ServerConnection serverProvider = new RPC_Data_ServerConnection(serverType, ip, port);
             setConnectionData(serverProvider);
         }
-        eventConnectionState += _OnConnectionStateChance;
+        eventConnectionState += OnConnectionStateChanged;
         NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent += OnRpcReceived;
     }
 
@@ -36,11 +36,11 @@ public class Base_TCP_Connection : TCP_Base
     protected void OnDestroy()
     {
         NetworkResponseManager.GetRPCEvent<RPC_Received_State>(FL_RPCTYPE.RPCTYPE_RECEIVED_STATE).GenericRPCEvent -= OnRpcReceived;
-        eventConnectionState -= _OnConnectionStateChance;
+        eventConnectionState -= OnConnectionStateChanged;
         base.OnDestroy();
     }
 
-    private void _OnConnectionStateChance(TCP_CONNECTION_STATE newState)
+    private void OnConnectionStateChanged(TCP_CONNECTION_STATE newState)
     {
         if (newState == TCP_CONNECTION_STATE.DATAS_RECEIVED)
         {
@@ -115,7 +115,7 @@ public class Base_TCP_Connection : TCP_Base
             }
 
             // The keeper send starts whether or not Store succeeded.
-            StartCoroutine(SendTruthKeeper(rpcToSend, waitForResponse));
+            StartCoroutine(SendThroughKeeper(rpcToSend, waitForResponse));
             yield break;
         }
 
@@ -192,11 +192,11 @@ public class Base_TCP_Connection : TCP_Base
         StartCoroutine(_Send(rpcToSend));
     }
 
-    protected IEnumerator SendTruthKeeper(FL_RPCBase rpc, bool waitForResponse = false)
+    protected IEnumerator SendThroughKeeper(FL_RPCBase rpc, bool waitForResponse = false)
     {
         if (debugRpcsFromKeeper)
         {
-            Debug.LogError(serverType + ": start SendTruthKeeper(rpc=" + rpc.typ + ",waitForResponse=" + waitForResponse + ")");
+            Debug.LogError(serverType + ": start SendThroughKeeper(rpc=" + rpc.typ + ",waitForResponse=" + waitForResponse + ")");
         }
 
         // If a keeper sender is already running, it will pick up the newly stored RPC, so nothing
@@ -205,7 +205,7 @@ public class Base_TCP_Connection : TCP_Base
         {
             if (debugRpcsFromKeeper)
             {
-                Debug.Log(serverType + ": SendTruthKeeper: already sendDataFromKeeper");
+                Debug.Log(serverType + ": SendThroughKeeper: already sendDataFromKeeper");
             }
             yield break;
         }

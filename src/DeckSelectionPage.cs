@@ -159,18 +159,18 @@ public class DeckSelectionPage : BaseMenuPage<DeckSelectionPage>, IPage
                     var obj = result;
                     _currencyController.DisableGameObject();
                     MainMenuHolder.Instance.SetHolderActive(false);
-                    TutorialNameInput fu = GameObject.Instantiate(obj).GetComponent<TutorialNameInput>();
-                    fu.transform.SetParent(transform);
-                    fu.transform.localScale = Vector3.one;
-                    fu.transform.localPosition = Vector3.zero;
+                    TutorialNameInput nameInput = GameObject.Instantiate(obj).GetComponent<TutorialNameInput>();
+                    nameInput.transform.SetParent(transform);
+                    nameInput.transform.localScale = Vector3.one;
+                    nameInput.transform.localPosition = Vector3.zero;
 
-                    RectTransform rt     = fu.GetComponent<RectTransform>();
+                    RectTransform rt     = nameInput.GetComponent<RectTransform>();
                     Vector2       offset = Vector2.zero;
                     // Zero offsets make the popup's rect match its anchors, so it fills the page.
-                    fu.GetComponent<RectTransform>().offsetMax = offset;
+                    nameInput.GetComponent<RectTransform>().offsetMax = offset;
                     rt.offsetMin                               = offset;
 
-                    fu.OnSuccess(OnNameSuccess);
+                    nameInput.OnSuccess(OnNameSuccess);
                 }, false));
                 break;
         }
@@ -320,6 +320,8 @@ public class DeckSelectionPage : BaseMenuPage<DeckSelectionPage>, IPage
 
     private void InitializeLayout()
     {
+        if (_sets.Count == 0)
+            return;
         StartCoroutine(_deckSelection.Init(_sets[_currentSetIndex].setID, _creatureChampionSprites));
     }
 
@@ -330,6 +332,8 @@ public class DeckSelectionPage : BaseMenuPage<DeckSelectionPage>, IPage
 
     public void StartMatchMaking()
     {
+        if (_sets.Count == 0)
+            return;
         _fightButton.SetActive(false); // disable the fight button
         // Stored so the next Init preselects this set.
         ObscuredPrefs.SetInt("DeckIdBattle", _sets[_currentSetIndex].setID);

@@ -129,8 +129,8 @@ public class DuelInputManager : SingletonMonobehaviour<DuelInputManager>
     }
 
     /// <summary>
-    /// The active creature stays lit in both branches; a peek not for the local player dims
-    /// everything else and clears the select listeners, not the peek listeners.
+    /// The active creature stays lit for a peek meant for the local player; otherwise the screen
+    /// is undimmed and the peek listeners are cleared.
     /// </summary>
     private void OnPeekRequest(RPC_DS_Action_Request_SelectGUIDsPartial rpc = null) {
         List<int> highlightedIds = new List<int>();
@@ -138,8 +138,8 @@ public class DuelInputManager : SingletonMonobehaviour<DuelInputManager>
             highlightedIds.Add(Creature.activeCreature.generalUnitID);
         }
         if (rpc == null || rpc.mIDReceiver != RPC_LS_ClientDatabaseInit.instance.playerData.playerId) {
-            ScreenDimmer.ScreenDim(true, highlightedIds);
-            SelectRequestDelegate(new List<int>());
+            ScreenDimmer.ScreenDim(false, new List<int>());
+            PeekRequestDelegate(new List<int>());
         }else{
             peekRequest = rpc;
             highlightedIds.AddRange(rpc.possibleTargets);
@@ -282,7 +282,7 @@ public class DuelInputManager : SingletonMonobehaviour<DuelInputManager>
     {
         if (SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets.Count == 1 && SingletonMonobehaviour<DuelInputManager>.Instance.request != null)
         {
-            RPC_DS_Action_InputResponse responseRPC = new RPC_DS_Action_InputResponse((uint)RPC_LS_ClientDatabaseInit.instance.playerData.playerId, SingletonMonobehaviour<DuelInputManager>.Instance.request, SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets);
+            RPC_DS_Action_InputResponse responseRPC = new RPC_DS_Action_InputResponse(RPC_LS_ClientDatabaseInit.instance.playerData.playerId, SingletonMonobehaviour<DuelInputManager>.Instance.request, SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets);
             LIVE_TCP_Connection_DS.instance.Send(responseRPC, false);
             SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets.Clear();
             SingletonMonobehaviour<DuelInputManager>.Instance.request = null;
@@ -292,7 +292,7 @@ public class DuelInputManager : SingletonMonobehaviour<DuelInputManager>
         }
         else if (SingletonMonobehaviour<DuelInputManager>.Instance.selectRequest != null && SingletonMonobehaviour<DuelInputManager>.Instance.selectRequest.count == SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets.Count)
         {
-            RPC_DS_Action_InputResponse responseRPC = new RPC_DS_Action_InputResponse((uint)RPC_LS_ClientDatabaseInit.instance.playerData.playerId, SingletonMonobehaviour<DuelInputManager>.Instance.selectRequest, SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets);
+            RPC_DS_Action_InputResponse responseRPC = new RPC_DS_Action_InputResponse(RPC_LS_ClientDatabaseInit.instance.playerData.playerId, SingletonMonobehaviour<DuelInputManager>.Instance.selectRequest, SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets);
             LIVE_TCP_Connection_DS.instance.Send(responseRPC, false);
             SingletonMonobehaviour<CreatureManager>.Instance.wrapper.selectCheck.gameObject.SetActive(false);
             SingletonMonobehaviour<DuelInputManager>.Instance.selectedTargets.Clear();

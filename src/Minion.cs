@@ -155,11 +155,10 @@ public class Minion : Creature
 					}
 					if (start == (int)MinionGUID.Hand2Left)
 					{
-						// Despite the variable name, this counts the children of the enemy's left
-						// hand holder. When it holds 2 the card goes to the right holder,
-						// otherwise to the left.
-						int rightChildCount = SingletonMonobehaviour<CreatureManager>.Instance.wrapper.enemyHandHolderLeft.transform.childCount;
-						if (rightChildCount == 2)
+						// When the enemy's left hand holder holds 2 the card goes to the right
+						// holder, otherwise to the left.
+						int enemyLeftChildCount = SingletonMonobehaviour<CreatureManager>.Instance.wrapper.enemyHandHolderLeft.transform.childCount;
+						if (enemyLeftChildCount == 2)
 						{
 							gameObject.transform.SetParent(SingletonMonobehaviour<CreatureManager>.Instance.wrapper.enemyHandHolderRight.transform);
 						}
@@ -173,7 +172,7 @@ public class Minion : Creature
 						// ownership flips.
 						isOwnPlayer = !isOwnPlayer;
 
-						if (DuelManager.init.getPlayerIDOfCreature((int)generalUnitID) != RPC_LS_ClientDatabaseInit.instance.playerData.playerId)
+						if (DuelManager.init.getPlayerIDOfCreature(generalUnitID) != RPC_LS_ClientDatabaseInit.instance.playerData.playerId)
 						{
 							GetComponent<Animation>().PlayQueued("MinionReveal");
 						}
@@ -213,7 +212,7 @@ public class Minion : Creature
 						visualization.transform.position = transform.position;
 						isOwnPlayer = !isOwnPlayer;
 
-						if (DuelManager.init.getPlayerIDOfCreature((int)generalUnitID) != RPC_LS_ClientDatabaseInit.instance.playerData.playerId)
+						if (DuelManager.init.getPlayerIDOfCreature(generalUnitID) != RPC_LS_ClientDatabaseInit.instance.playerData.playerId)
 						{
 							GetComponent<Animation>().PlayQueued("MinionReveal");
 						}
@@ -288,7 +287,7 @@ public class Minion : Creature
 	protected override void OnInputRequest(List<int> targets)
 	{
 		base.OnInputRequest(targets);
-		if (targets.Contains((int)generalUnitID))
+		if (targets.Contains(generalUnitID))
 		{
 			if (visualization != null && visualization.GetComponent<DragHandler>() == null)
 			{

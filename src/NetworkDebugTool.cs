@@ -32,17 +32,20 @@ public class NetworkDebugTool : MonoBehaviour {
 
 		NetworkResponseManager.GetRPCEvent <RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent+=OnRPCReceived;
 
-		LIVE_TCP_Connection_LS.instance.eventConnectionState += _OnConnectionStateChance;
+		LIVE_TCP_Connection_LS.instance.eventConnectionState += OnConnectionStateChanged;
 
 	}
 
 	/// <summary>
-	/// Unity calls OnDestroy, not a method named Destroy, on teardown. The connection-state handler
-	/// added in Start is not removed here.
+	/// Called from OnDestroy. The connection-state handler added in Start is not removed here.
 	/// </summary>
-	private void Destroy(){
+	private void Unsubscribe(){
         NetworkResponseManager.GetRPCEvent<RPC_LS_ClientDatabaseInit>(FL_RPCTYPE.FL_RPCTYPE_LS_CLIENTDATABASE_INIT).GenericRPCEvent -= OnRPCReceived;
     }
+
+	private void OnDestroy(){
+		Unsubscribe();
+	}
 
 	private void StartUnitTest(){
 		if (stop) {
@@ -57,7 +60,7 @@ public class NetworkDebugTool : MonoBehaviour {
 
 	}
 
-	private void _OnConnectionStateChance(TCP_CONNECTION_STATE newState){
+	private void OnConnectionStateChanged(TCP_CONNECTION_STATE newState){
 		switch (newState) {
 		case TCP_CONNECTION_STATE.CONNECTED:
 			SetBackground (BACKGROUND_COLOR.GREEN);

@@ -462,16 +462,16 @@ public class Tutorial_Step_04 : TutorialDuelBase
         int i = 0;
         for (i = 0; i < _monsterData.Count; i++)
         {
-            bool searchOn = false;
+            bool alreadyUsed = false;
             for (int j = 0; j < _usedIndices.Count; j++)
             {
                 if(_usedIndices[j] == i)
                 {
-                    searchOn = true;
+                    alreadyUsed = true;
                 }
             }
 
-            if(!searchOn)
+            if(!alreadyUsed)
             {
                 _usedIndices.Add(i);
                 break;
@@ -501,16 +501,16 @@ public class Tutorial_Step_04 : TutorialDuelBase
         }
 		else
         {
-            bool addToUsedList = false;
+            bool alreadyUsed = false;
             for (int i = 0; i < _usedIndices.Count; i++)
             {
                 if (_usedIndices[i] == j)
                 {
-                    addToUsedList = true;
+                    alreadyUsed = true;
                 }
             }
 
-            if(!addToUsedList)
+            if(!alreadyUsed)
             {
                 _usedIndices.Add(j);
             }
@@ -672,6 +672,10 @@ public class Tutorial_Step_04 : TutorialDuelBase
             {
                 //here we need to take care about dont uncover the monster from the revealed pair and the one that is already uncovered now
                 possibleMonsters = _monster.Where(m => m.GetComponent<CombatTutorialMonster>().revealed == false && m.GetComponent<CombatTutorialMonster>().frontFacing == false && m.GetComponent<CombatTutorialMonster>().MonsterID != SingletonMonobehaviour<CombatTutorialManager>.Instance.CompareOne.MonsterID).ToList();
+                if (possibleMonsters.Count == 0)
+                {
+                    possibleMonsters = _monster.Where(m => m.GetComponent<CombatTutorialMonster>().revealed == false && m.GetComponent<CombatTutorialMonster>().frontFacing == false).ToList();
+                }
             }
         }
 
@@ -709,12 +713,12 @@ public class Tutorial_Step_04 : TutorialDuelBase
 			// StopAllCoroutines ends any pending AI or board coroutines on this component before
 			// the end animation plays.
 			StopAllCoroutines();
-			PlayGameWinAnimation();
+			PlayGameOverAnimation();
 			deactivateGameBoard();
         }
     }
 
-    private void PlayGameWinAnimation()
+    private void PlayGameOverAnimation()
     {
 		ScreenDimmer.TutorialScreenDim(DUELLUI.BACK_BUTTON | DUELLUI.SETTINGS_BUTTON, false, null);
 		this.GetComponent<Animation>().Play("TutorialLostGamePlayer");
