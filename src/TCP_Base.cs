@@ -477,7 +477,7 @@ public class TCP_Base : AsyncComponent {
 				Debug.Log("TCP_Base " + serverType + ": Socket connected");
 			}
 			stopRecieve = false;
-			s.BeginReceive( stream_empfangen, 0, stream_empfangen.Length, 0, ReceiveCallback_HOLD_CONNECTION, null );
+			s.BeginReceive( stream_empfangen, 0, stream_empfangen.Length, 0, ReceiveCallback_HOLD_CONNECTION, s );
 		} catch ( Exception e ) {
 			if ( debug ) {
 				Debug.Log("TCP_Base " + serverType + ": Exception on TCP_Connection: ConnectCallback(IAsyncResult ar)\n" + e );
@@ -714,6 +714,11 @@ public class TCP_Base : AsyncComponent {
 					trafic.Download += ( ulong )bytesRead;
 
 				} catch {
+					// A callback of a socket that a reconnect has replaced is dropped; an error of
+					// the current socket closes the connection below.
+					if ( ar.AsyncState != s ) {
+						return;
+					}
 					throw;
 				}
 
@@ -745,7 +750,7 @@ public class TCP_Base : AsyncComponent {
 					//alten Stream schießen lassen und Neuen ueberschreiben
 					stream_empfangen = new byte[65536];
 					//wieder auf stream listenen
-					s.BeginReceive( stream_empfangen, 0, stream_empfangen.Length, 0, ReceiveCallback_HOLD_CONNECTION, null );
+					s.BeginReceive( stream_empfangen, 0, stream_empfangen.Length, 0, ReceiveCallback_HOLD_CONNECTION, s );
 
 					FL_RPCBase rpc_temp = new FL_RPCBase( stream_buffer );
 					if ( rpc_temp.RPC_SIZE <= 9 ) {
