@@ -95,7 +95,7 @@ public class AudioManager : SingletonMonobehaviour<AudioManager>
         bgmSources[fileType].SetStartTime();
         if (activeBGM != null) {
             fadingBGM = requested;
-            fadeRoutine = Instance.StartCoroutine(FadeBGM(bgmSources[fileType].GetComponent<AudioSource>(), fadeTime));
+            fadeRoutine = Instance.StartCoroutine(FadeBGM(requested, fadeTime));
         } else {
             bgmSources[fileType].GetComponent<AudioSource>().Play();
             activeBGM = bgmSources[fileType].GetComponent<AudioSource>();
