@@ -331,7 +331,9 @@ public class Base_TCP_Connection : TCP_Base
             {
                 Debug.Log(serverType + " SenderForKeeper: BlockingSend failed, restart");
             }
-            // On failure the same first entry is retried, keeping the order.
+            // On failure the same first entry is retried, keeping the order, after a short wait so
+            // that the retry does not run again in this same call.
+            yield return new WaitForSeconds(0.1f);
             sendDataFromKeeper = false;
             StartCoroutine(SenderForKeeper(sendSavedRPCs));
             yield break;

@@ -25,26 +25,23 @@ public class QuestData
 	
 	public QuestData()
 	{
-		// Keys are built while SlotId and ID are still 0, so every object first creates the
-		// "0_QUEST_0" keys.
+		// SlotId and ID are still 0 here, so this creates the "0_QUEST_0" keys.
 		CreatePrefsKey ();
 	}
 
 	public QuestData(QuestData data)
 	{
-		CreatePrefsKey ();
-
 		ID = data.ID;
 		Complexity = data.Complexity;
 		Type = data.Type;
 		Mode = data.Mode;
 		Amount = data.Amount;
+
+		CreatePrefsKey ();
 	}
 
 	public QuestData(RPC_DATA_Questdata data)
 	{
-		CreatePrefsKey ();
-
 		ID = data.mQuestId;
 		Complexity = data.mDifficulty;
 		Type = data.mQuestType;
@@ -54,6 +51,8 @@ public class QuestData
 		PortalTier = data.mPortalTier;
 
 		SlotId = data.mSlotID;
+
+		CreatePrefsKey ();
 	}
 
 	private void CreatePrefsKey ()

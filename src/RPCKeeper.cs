@@ -31,7 +31,7 @@ public static class RPCKeeper
         // Leaves a stored count of zero, so a later load sees an empty list rather than no data.
         ObscuredPrefs.DeleteKey("RPCKeeper_data");
         RPC_Builder builder = new RPC_Builder();
-        builder.Write_UINT1(0);
+        builder.Write_UINT4(0);
         ObscuredPrefs.SetByteArray("RPCKeeper_data", builder.GetStream());
         _data = new List<RPCKeeperStoreData>();
     }
@@ -55,9 +55,9 @@ public static class RPCKeeper
         }
         returner += "|\n\n";
         RPC_Builder builder = new RPC_Builder( dataFromPlayerPrefs, dataFromPlayerPrefs.Length );
-        // Stored layout: one count byte, then for each entry one server byte followed by an AddTo
+        // Stored layout: a 4-byte count, then for each entry one server byte followed by an AddTo
         // block.
-        int countRpcsInList = (int)builder.Read_UINT1();
+        int countRpcsInList = (int)builder.Read_UINT4();
         returner += "countRpcsInList=" + countRpcsInList + "\n";
         for (int count = 0; count < countRpcsInList; count++)
         {
@@ -87,7 +87,7 @@ public static class RPCKeeper
 
 
         RPC_Builder builder = new RPC_Builder(dataFromPlayerPrefs, dataFromPlayerPrefs.Length);
-        int countRpcsInList = (int)builder.Read_UINT1();
+        int countRpcsInList = (int)builder.Read_UINT4();
         for (int count = 0; count < countRpcsInList; count++)
         {
             FL_SERVER serverToSend = (FL_SERVER)builder.Read_UINT1();
@@ -176,10 +176,8 @@ public static class RPCKeeper
     private static bool _saveDataToPlayerPrefs()
     {
         RPC_Builder builder = new RPC_Builder();
-        // The count is stored in one byte, so more than 255 entries wrap and the saved list is cut
-        // short.
-        byte count = (byte)_data.Count;
-        builder.Write_UINT1(count);
+        int count = _data.Count;
+        builder.Write_UINT4((uint)count);
 
         for (int countTmp = 0; countTmp < count; countTmp++)
         {

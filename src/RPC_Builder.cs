@@ -422,10 +422,9 @@ public class RPC_Builder
     /// <param name="value"></param>
     public void Write_BOOL(bool value)
     {
-        // Takes 2 bytes: the value byte plus one unwritten byte skipped by the extra cursor step.
-        this.checkForBufferSize(2);
+        // Takes 1 byte, as Read_BOOL reads it.
+        this.checkForBufferSize(1);
         Write_UINT1(Convert.ToByte(value));
-        position = position + 1;
     }
 
     /// <summary>
@@ -541,8 +540,7 @@ public class RPC_Builder
     public bool Read_BOOL( )
     {
         byte b = this.Read_UINT1();
-        // Only a byte of exactly 1 reads as true; Read_BOOL consumes one byte while Write_BOOL
-        // advances two.
+        // Only a byte of exactly 1 reads as true.
         return (b == 1 ? true : false); 
     }
     #endregion

@@ -159,16 +159,17 @@ public class RPC_LS_ClientDatabaseInit : RPCDirection_to_Client
 	}
 
 	/// <summary>
-	/// Every ingredient is reduced by the crafted quantity, not by its per-recipe count. For
-	/// example, crafting 3 deducts 3 of each ingredient and adds 3 of the result.
+	/// Every ingredient is reduced by its per-recipe count times the crafted quantity, and the
+	/// result is added the same way. For example, crafting 3 of a recipe that takes 2 of an
+	/// ingredient deducts 6 of it.
 	/// </summary>
 	public void ChangeCount(RPC_CS_Craft rpc)
 	{
 		foreach (RPC_DATA_RecipeIngredient ingredient in rpc._recipe.mIngredients) 
 		{
-			ChangeCount (ingredient.mIdResult, -rpc._quantity, ingredient.mIngredientType);
+			ChangeCount (ingredient.mIdResult, -rpc._quantity * ingredient.mCount, ingredient.mIngredientType);
 		}
-		ChangeCount (rpc._recipe.mResult.mIdResult, rpc._quantity, rpc._recipe.mResult.mIngredientType);
+		ChangeCount (rpc._recipe.mResult.mIdResult, rpc._quantity * rpc._recipe.mResult.mCount, rpc._recipe.mResult.mIngredientType);
 	}
 
 	/// <summary>

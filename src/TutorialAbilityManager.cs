@@ -219,8 +219,8 @@ public class TutorialAbilityManager : SingletonMonobehaviour<TutorialAbilityMana
     /// </summary>
     private static GameObject GetMinionToBanish(List<GameObject> targets, int minionId)
     {
-        // If no minion matches, the last list element is returned without being removed; an empty
-        // list returns null.
+        // If no minion matches, the last list element is returned and removed; an empty list
+        // returns null.
         GameObject minionToBanish = null;
         for (int i = 0; i < targets.Count; i++)
         {
@@ -228,11 +228,11 @@ public class TutorialAbilityManager : SingletonMonobehaviour<TutorialAbilityMana
 
             if (minionToBanish.GetComponent<CombatTutorialMinion>().data.CreatureID == minionId)
             {
-                targets.Remove(minionToBanish);
                 break;
             }
         }
-        
+        targets.Remove(minionToBanish);
+
         return minionToBanish;
     }
 

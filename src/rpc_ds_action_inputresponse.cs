@@ -19,11 +19,11 @@ public class RPC_DS_Action_InputResponse : RPC_DS_Action
 		RPC_Builder builder = new RPC_Builder (stream, stream.Length, RPC_BUILDER_STATE.READ);
 		this.ReadFrom (builder);
 
-		this.mTurn = builder.Read_UINT1 ();
-
 		this.action = (RPC_DATA_DS_ACTION)builder.Read_UINT1 ();
 
 		this.IDPerformer = builder.Read_UINT4 ();
+
+		this.mTurn = builder.Read_UINT1 ();
 
 		this.responseType = (CLIENT_RESPONSE_TYPE)builder.Read_UINT1 ();
 

@@ -124,8 +124,11 @@ public class CraftingJobTests
         EngineHost.Reset();
         RPCKeeper.Clear();
         RPC_LS_ClientDatabaseInit db = RPC_LS_ClientDatabaseInit.instance = new RPC_LS_ClientDatabaseInit();
-        Recipe recipe = new Recipe { mID = 301, mResult = new RPC_DATA_RecipeIngredient { mIdResult = 301, mIngredientType = CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE } };
+        Recipe recipe = new Recipe { mID = 301, mResult = new RPC_DATA_RecipeIngredient { mIdResult = 301, mIngredientType = CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_CREATURE, mCount = 1 } };
         recipe.mIngredients.Add(new RPC_DATA_RecipeIngredient { mIdResult = 6, mCount = 10 });
+        // A resource ingredient counts per recipe: 3 of the 5 held are taken.
+        recipe.mIngredients.Add(new RPC_DATA_RecipeIngredient { mIdResult = 20, mIngredientType = CRAFTING_INGREDIENT_TYPE.CRAFTING_INGREDIENT_TYPE_RESOURCE, mCount = 3 });
+        db.ChangeCount(20, 5);
         RPCKeeper.Store(FL_SERVER.FL_SERVER_CRAFTING, new RPC_CS_Craft(1000, RPC_CRAFTING_TYPE.CRAFTING_TYPE_RESOURCE, 1, recipe));
         new GameObject("Utility").AddComponent<Utility>();
         LIVE_TCP_Connection_CS cs = new GameObject("cs").AddComponent<LIVE_TCP_Connection_CS>();
@@ -139,6 +142,7 @@ public class CraftingJobTests
         EngineHost.Reset();
         Assert.Contains("CS account 1000 crafted 1 x creature 301", GameRun.ServerLog);
         Assert.Equal(1, db.collectedCreatures[301].count);
+        Assert.Equal(2, db.getResourceCountFromID(20));
     }
 
     [Fact]

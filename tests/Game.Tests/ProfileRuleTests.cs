@@ -26,6 +26,7 @@ public class ProfileRuleTests
         RPC_LS_ClientDatabaseInit.instance = db;
         QuestManager.Instance.Init();
         QuestManager q = QuestManager.Instance;
+        Assert.True(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey("3_QUEST_903"));
 
         q.TriggerQuest(QUEST_TYPE.FIND_EVERY_COLOR, 2, SET_COLOR.SET_COLOR_RED);
         q.TriggerQuest(QUEST_TYPE.FIND_ANY_COLOR, 2, SET_COLOR.SET_COLOR_RED);

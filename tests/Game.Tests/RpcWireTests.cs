@@ -21,6 +21,22 @@ public class RpcWireTests
         Assert.Contains("appVersion=23\nassetbundle_type=ASSETBUNDLE_TYPE_ANDROID", Fields(received));
     }
 
+    [Fact]
+    public void ADuelInputResponseAndABoolReadBackAsTheyWereWritten()
+    {
+        var sent = new RPC_DS_Action_InputResponse { mTurn = 3, IDPerformer = 1001, responseType = CLIENT_RESPONSE_TYPE.SELECT };
+        sent.targets.Add(7);
+        var received = Assert.IsType<RPC_DS_Action_InputResponse>(RPCFabrik.createFromStream(sent.getByteArray()));
+        Assert.Equal((3, 1001u, RPC_DATA_DS_ACTION.RPC_DATA_DS_ACTION_INPUTRESPONSE, CLIENT_RESPONSE_TYPE.SELECT, 7),
+            (received.mTurn, received.IDPerformer, received.action, received.responseType, received.targets[0]));
+
+        var b = new RPC_Builder();
+        b.Write_BOOL(true);
+        b.Write_UINT2(513);
+        var r = new RPC_Builder(b.GetStream(), b.GetStream().Length, RPC_BUILDER_STATE.READ);
+        Assert.Equal((true, 513), (r.Read_BOOL(), (int)r.Read_UINT2()));
+    }
+
     private static string Fields(FL_RPCBase rpc)
     {
         string all = rpc.getDataForDebugging();

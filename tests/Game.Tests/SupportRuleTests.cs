@@ -63,6 +63,8 @@ public class SupportRuleTests
         Assert.Equal(new[] { play.getByteArray(), step.getByteArray() }, tracking.Select(d => d.b.GetStream()));
         Assert.Equal(TrackingEventSubType.PLAYBUTTON_PRESSED, Assert.IsType<RPC_TS_Event>(tracking[0].rpc).mSubType);
         Assert.True(RPCKeeper.Remove(tracking[0]));
+        for (int i = 0; i < 255; i++)
+            RPCKeeper.Store(FL_SERVER.FL_SERVER_CRAFTING, fusion);
 
         // The next start reads the queue back from the saved prefs.
         typeof(RPCKeeper).GetField("inited", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
@@ -72,6 +74,7 @@ public class SupportRuleTests
         Assert.True(RPCKeeper.Remove(tracking[0]));
         Assert.Empty(RPCKeeper.GetAllForServer(FL_SERVER.FL_SERVER_TRACKING));
         Assert.Equal(fusion.getByteArray(), RPCKeeper.GetFirst().b.GetStream());
+        Assert.Equal(256, RPCKeeper.GetAllForServer(FL_SERVER.FL_SERVER_CRAFTING).Count);
         RPCKeeper.Clear();
     }
 
