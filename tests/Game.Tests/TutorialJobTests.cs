@@ -87,9 +87,9 @@ public class TutorialJobTests
         Assert.Equal(2, Regex.Matches(output, "_playerChampion \\[CombatTutorialChampion\\]\\r?\\n(  .*\\n)*?  lifeText \\[Text \"0 / 100\"\\]").Count);
         Assert.Matches("_enemyChampion \\[CombatTutorialChampion\\]\\r?\\n(  .*\\n)*?  lifeText \\[Text \"0 / 100\"\\]", output);
 
-        // The core bundles come with the first step, before the second; the end registers the player, and the game
-        // starts again and logs in.
-        Assert.Matches("TUTORIAL_STEP: 1\\r?\\n(.|\\n)*HTTP /bundles/landingpage.core 200(.|\\n)*TUTORIAL_STEP: 2\\r?\\n(.|\\n)*" +
+        // The core bundles come with the first step, before the second (the first step's tracking and the first
+        // bundle travel side by side); the end registers the player, and the game starts again and logs in.
+        Assert.Matches("TUTORIAL_STEP: 0\\r?\\n(.|\\n)*HTTP /bundles/landingpage.core 200(.|\\n)*TUTORIAL_STEP: 2\\r?\\n(.|\\n)*" +
             "LS <- RPC_LS_Player_Registration(.|\\n)*LS <- RPC_LS_Player_Login", log);
         Assert.Contains("Gamestate changed to: MAINMENU", output);
 
