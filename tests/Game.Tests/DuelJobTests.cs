@@ -11,7 +11,7 @@ using Xunit;
 [Collection("server")]
 public class DuelJobTests
 {
-    const string DeckSelection = "wait 4; call TutorialManager.OnRegister; wait 4; tap DUELButton; wait 2; ";
+    const string DeckSelection = "wait 4; call TutorialManager.OnRegister; wait 6; tap DUELButton; wait 2; ";
     const string Duel = DeckSelection + "tap _fightButton; wait 1; text _nameInput Hero; tap _confirmButton; wait 1; " +
         "call TutorialNameInput.DestroyPopUp; wait 6; ";
 

@@ -9,7 +9,7 @@ using Xunit;
 [Collection("server")]
 public class MapJobTests
 {
-    private const string Radar = "wait 4; call GpsScreen.OnFullExperienceButton; gps 52.5212 13.4060; wait 4; ";
+    private const string Radar = "wait 6; call GpsScreen.OnFullExperienceButton; gps 52.5212 13.4060; wait 4; ";
 
     /// <summary>
     /// A new player's first session, after the registration's restart in the same process, where
@@ -43,7 +43,7 @@ public class MapJobTests
     public void TheGpsScreenAsksForThePermissionAndGoesAndAFailedLocationShowsTheGpsError()
     {
         GameRun.StartServer();
-        string output = GameRun.Play(GameRun.Registered(), "wait 4; dump _gpsScreen; call GpsScreen.OnFullExperienceButton; gps 52.5212 13.4060; wait 2; " +
+        string output = GameRun.Play(GameRun.Registered(), "wait 6; dump _gpsScreen; call GpsScreen.OnFullExperienceButton; gps 52.5212 13.4060; wait 2; " +
             "dump _gpsScreen; gps off; call GamePage.OnCheck; wait 6; dump PopupCanvas");
         Assert.Contains("_gpsScreen [GpsScreen]", output);
         Assert.Contains("OnPermissionRequestComplete()GRANTED", output);

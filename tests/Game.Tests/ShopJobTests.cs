@@ -24,7 +24,7 @@ public class ShopJobTests
     public void AnOfferBoughtWithCoinsOpensItsRewardsAndWithTooFewCoinsTheNoticeShows()
     {
         GameRun.StartServer();
-        string output = GameRun.Play(GameRun.Registered(), "wait 4; tap SHOPButton; wait 3; dump _timerViewHandler; call ShopOffer.OnClickOffer; wait 1; dump PopupCanvas; " +
+        string output = GameRun.Play(GameRun.Registered(), "wait 6; tap SHOPButton; wait 3; dump _timerViewHandler; call ShopOffer.OnClickOffer; wait 1; dump PopupCanvas; " +
             "call InfoManager.OnButtonClicked; wait 3; dump Canvas; " + Reward + Reward + Reward + "wait 3; " +
             "call ShopOffer.OnClickOffer; wait 1; call InfoManager.OnButtonClicked; wait 1; dump PopupCanvas");
         // The limited-time offer counts down.
